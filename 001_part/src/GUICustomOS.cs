@@ -1,0 +1,31 @@
+using UnityEngine;
+
+[System.Serializable]
+public class GUICustomOS : MonoBehaviour
+{
+	void Start() { StartCoroutine(LoadAtlas()); }
+	System.Collections.IEnumerator LoadAtlas()
+	{
+		GamepadX.LoadJoysticks();
+		GUIAtlas guiAtlasScript = (GUIAtlas)GetComponent(typeof(GUIAtlas));
+		//if no controller...
+		if(GamepadX.controllerTypes[0] == 2 || GamepadX.controllerTypes[0] == 3 || GamepadX.joystickCount == 0) 
+			gameObject.SetActive(false);
+		else 
+			gameObject.SetActive(true);
+
+		//if PS4 controller...
+		if(GamepadX.controllerTypes[0] == 1 && guiAtlasScript)
+		{
+			while(guiAtlasScript.index != guiAtlasScript.currentIndex) yield return null;
+			GamepadX.CustomIcon(guiAtlasScript, controllerIndex.PS4);
+		}
+		//if XBox controller...
+		if(GamepadX.controllerTypes[0] == 0 || GamepadX.controllerTypes[0] == 5) 
+			if(guiAtlasScript)
+			{
+				while(guiAtlasScript.index != guiAtlasScript.currentIndex) yield return null;
+				GamepadX.CustomIcon(guiAtlasScript, controllerIndex.XBox);
+			}
+	}
+}

@@ -1,0 +1,378 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+[System.Serializable]
+public class GamepadMapping : MonoBehaviour
+{
+    [System.NonSerialized]
+    public static bool isDetecting;
+
+    public Image[] toggleConfirmImages;
+
+    public Color confirmColor;
+
+    public Color emptyColor;
+
+    public Text gamepadNameLabel;
+
+    private Toggle prevGamePadToggle;
+
+    private string currentJoystickName;
+
+    public bool isEnabled;
+
+    public Toggle[] toggles;
+
+    public Button[] buttons;
+
+    private float startSetButtonTime;
+
+    public bool isConfigAll = true;
+
+    public Button configSingleButton;
+
+    public Button configAllButton;
+
+    public virtual new void OnEnable()
+    {
+        EnableButtonsAndToggles(false);
+    }
+
+    /// <summary>
+    /// Binding buttons and toggles are shown only while configuring. The two Config buttons are
+    /// shown only when not configuring, so they always have the opposite state.
+    /// </summary>
+    public virtual new void EnableButtonsAndToggles(bool inBool)
+    {
+        int index = 0;
+        Button[] buttonArray = buttons;
+        int buttonArrayLength = buttonArray.Length;
+        while (index < buttonArrayLength)
+        {
+            {
+                buttonArray[index].gameObject.SetActive(inBool);
+            }
+            index++;
+        }
+        int index2 = 0;
+        Toggle[] toggleArray = toggles;
+        int toggleArrayLength = toggleArray.Length;
+        while (index2 < toggleArrayLength)
+        {
+            {
+                toggleArray[index2].gameObject.SetActive(inBool);
+            }
+            index2++;
+        }
+        isEnabled = inBool;
+        configSingleButton.gameObject.SetActive(!inBool);
+        configAllButton.gameObject.SetActive(!inBool);
+    }
+
+    /// <summary>
+    /// The action is chosen by the toggle's GameObject name, so renaming a toggle in the scene
+    /// silently stops it from binding. Unknown names do nothing.
+    /// </summary>
+    public virtual new void OnToggle(Toggle inToggle)
+    {
+        AudioPlayer.PlaySound(7);
+        string name = inToggle.gameObject.name;
+        switch (name)
+        {
+            case "Toggle Settings Gamepad Action":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.Top, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Attack":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.Bottom, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Skill":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.Right, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Block":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.Left, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Up":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.DPadUp, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Down":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.DPadDown, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Right":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.DPadRight, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Left":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.DPadLeft, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Up Second":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.SecondAnalogUp, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Down Second":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.SecondAnalogDown, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Right Second":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.SecondAnalogRight, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Left Second":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.SecondAnalogLeft, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad L1":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.L1, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad R1":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.R1, inToggle));
+                    break;
+                }
+            case "Toggle Settings Gamepad Start":
+                {
+                    StartCoroutine_Auto(GamepadSetToggle(buttonIndex.Start, inToggle));
+                    break;
+                }
+            default:
+                {
+                    break;
+                }
+        }
+    }
+
+    public virtual new IEnumerator GamepadSetToggle(buttonIndex inButton, Toggle inToggle)
+    {
+        startSetButtonTime = 0;
+        // Waiting one frame lets an earlier call's wait loop see isDetecting and exit before this
+        // call raises the flag again.
+        yield return null;
+        isDetecting = true;
+        // Switching to another toggle first resets the previous one. With no pad known, it is just
+        // turned off. Otherwise all marks are redrawn from that pad's saved settings.
+        if (prevGamePadToggle && prevGamePadToggle != inToggle)
+        {
+            if (string.IsNullOrEmpty(currentJoystickName))
+            {
+                prevGamePadToggle.isOn = false;
+            }
+            else
+            {
+                UpdateGamepadToggles(currentJoystickName);
+            }
+        }
+        prevGamePadToggle = inToggle;
+        if (inToggle.isOn)
+        {
+            GamepadX.SaveJoystickInitAxis();
+            startSetButtonTime = Time.time;
+            string joystickName = null;
+            // This polls once per frame until a pad reports a name. Setting isDetecting to false,
+            // from Clear or from a newer call, ends it with joystickName still null.
+            while (string.IsNullOrEmpty(joystickName) && isDetecting)
+            {
+                joystickName = GamepadX.SetButton(inButton, isConfigAll);
+                yield return null;
+            }
+            // The toggle is turned off even when detection was cancelled without a name.
+            inToggle.isOn = false;
+            // An empty currentJoystickName means this is the first binding since a Config button.
+            // Any earlier layout of the detected pad is cleared, and only the new button is
+            // written, onto the settings for the empty name. That write happens before the name is
+            // stored at line 199.
+            if (string.IsNullOrEmpty(currentJoystickName))
+            {
+                string tempButton = GamepadX.GetGamepadSettings(joystickName)[(int)inButton];
+                ClearToggles();
+                string[] newArray = GamepadX.GetGamepadSettings(currentJoystickName);
+                newArray[(int)inButton] = tempButton;
+                PlayerPrefs.SetString("GamepadSetting_" + joystickName, ToolsX.ArrayToString(newArray, ","));
+            }
+            if (!string.IsNullOrEmpty(joystickName))
+            {
+                UpdateGamepadToggles(joystickName);
+                currentJoystickName = joystickName;
+                gamepadNameLabel.text = "Gamepad Name:\n" + joystickName;
+            }
+        }
+        isDetecting = false;
+        // The half-second pause comes before moving to the next unset toggle, so the same press is
+        // not taken as the next binding.
+        yield return new WaitForSeconds(0.5f);
+        AutoSelect();
+    }
+
+    /// <summary>
+    /// Turns on the first toggle whose image still shows emptyColor. Turning it on usually fires
+    /// OnToggle again and chains the next binding. The image's parent must carry a Toggle. When no
+    /// image is empty, the binding controls are hidden.
+    /// </summary>
+    public virtual new void AutoSelect()
+    {
+        bool allSet = true;
+        int labelIndex = 0;
+        Image[] imgArray = toggleConfirmImages;
+        int imgArrayLength = imgArray.Length;
+        while (labelIndex < imgArrayLength)
+        {
+            Image img = imgArray[labelIndex];
+            {
+                // The colors are compared for exact equality, so emptyColor must be assigned
+                // exactly as UpdateGamepadToggles sets it.
+                if (img && img.color == emptyColor)
+                {
+                    allSet = false;
+                    var isOn = img.transform.parent.gameObject.GetComponent(typeof(Toggle)) as Toggle;
+                    isOn.isOn = true;
+                    break;
+                }
+            }
+            labelIndex++;
+        }
+        if (allSet)
+        {
+            EnableButtonsAndToggles(false);
+        }
+    }
+
+    public virtual new void UpdateGamepadToggles(string inJoystickName)
+    {
+        string[] settingArray = GamepadX.GetGamepadSettings(inJoystickName);
+        // The settings array is indexed with the image index, so it must hold at least as many
+        // entries as toggleConfirmImages. Null image slots are skipped but still use up an index.
+        for (int index = 0; index < toggleConfirmImages.Length; index++)
+        {
+            if (toggleConfirmImages[index])
+            {
+                toggleConfirmImages[index].gameObject.SetActive(true);
+                if (string.IsNullOrEmpty(settingArray[index]))
+                {
+                    toggleConfirmImages[index].color = emptyColor;
+                }
+                else
+                {
+                    toggleConfirmImages[index].color = confirmColor;
+                }
+            }
+        }
+        // Slots 11 and 15 light images 19 and 20 together. With either stored, both show the
+        // confirm color even if their own slots are empty.
+        if (!string.IsNullOrEmpty(settingArray[11]) || !string.IsNullOrEmpty(settingArray[15]))
+        {
+            toggleConfirmImages[19].gameObject.SetActive(true);
+            toggleConfirmImages[20].gameObject.SetActive(true);
+            toggleConfirmImages[19].color = confirmColor;
+            toggleConfirmImages[20].color = confirmColor;
+        }
+        if (!string.IsNullOrEmpty(settingArray[12]) || !string.IsNullOrEmpty(settingArray[16]))
+        {
+            toggleConfirmImages[17].gameObject.SetActive(true);
+            toggleConfirmImages[18].gameObject.SetActive(true);
+            toggleConfirmImages[17].color = confirmColor;
+            toggleConfirmImages[18].color = confirmColor;
+        }
+        // Slots 13, 23 and 24 light images 23 and 24 together, and slots 14, 21 and 22 light
+        // images 21 and 22 together. These pairs are set after the loop, so they override the
+        // empty color it gave.
+        if (!string.IsNullOrEmpty(settingArray[13]) || !string.IsNullOrEmpty(settingArray[23]) || !string.IsNullOrEmpty(settingArray[24]))
+        {
+            toggleConfirmImages[23].gameObject.SetActive(true);
+            toggleConfirmImages[24].gameObject.SetActive(true);
+            toggleConfirmImages[23].color = confirmColor;
+            toggleConfirmImages[24].color = confirmColor;
+        }
+        if (!string.IsNullOrEmpty(settingArray[14]) || !string.IsNullOrEmpty(settingArray[21]) || !string.IsNullOrEmpty(settingArray[22]))
+        {
+            toggleConfirmImages[21].gameObject.SetActive(true);
+            toggleConfirmImages[22].gameObject.SetActive(true);
+            toggleConfirmImages[21].color = confirmColor;
+            toggleConfirmImages[22].color = confirmColor;
+        }
+    }
+
+    public virtual new void ClearToggles()
+    {
+        if (!string.IsNullOrEmpty(currentJoystickName))
+        {
+            for (int index = 0; index < toggleConfirmImages.Length; index++)
+            {
+                if (toggleConfirmImages[index])
+                {
+                    toggleConfirmImages[index].gameObject.SetActive(true);
+                }
+                // Both the per-index keys and the whole-layout key are deleted for the current
+                // pad. The per-index loop runs over the image count, whether or not each image
+                // exists.
+                PlayerPrefs.DeleteKey("GamepadSetting_" + index + "_" + currentJoystickName);
+            }
+            PlayerPrefs.DeleteKey("GamepadSetting_" + currentJoystickName);
+        }
+        // The label is cleared even when no pad is known. currentJoystickName is left as it is.
+        gamepadNameLabel.text = string.Empty;
+    }
+
+    public virtual new void OnClick(Button inButton)
+    {
+        AudioPlayer.PlaySound(7);
+        string name = inButton.gameObject.name;
+        switch (name)
+        {
+            case "Btn Settings Gamepad Clear":
+                {
+                    // Clearing also stops any wait still running in GamepadSetToggle.
+                    ClearToggles();
+                    isDetecting = false;
+                    break;
+                }
+            case "Btn Settings Gamepad Config Single":
+                {
+                    isConfigAll = false;
+                    // Resetting the name makes the next binding start a fresh layout. SetButton is
+                    // called once here only to get a name, so the marks can be drawn before
+                    // AutoSelect picks the first unset toggle.
+                    currentJoystickName = string.Empty;
+                    UpdateGamepadToggles(GamepadX.SetButton(buttonIndex.Top, isConfigAll));
+                    AutoSelect();
+                    EnableButtonsAndToggles(true);
+                    break;
+                }
+            case "Btn Settings Gamepad Config All":
+                {
+                    isConfigAll = true;
+                    currentJoystickName = string.Empty;
+                    UpdateGamepadToggles(GamepadX.SetButton(buttonIndex.Top, isConfigAll));
+                    AutoSelect();
+                    EnableButtonsAndToggles(true);
+                    break;
+                }
+            default:
+                {
+                    break;
+                }
+        }
+    }
+
+    public virtual new void Main()
+    {
+    }
+}

@@ -1,0 +1,141 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Platform that parents a player who lands on it and holds them centred until they move, die or
+/// are reparented elsewhere.
+/// </summary>
+[System.Serializable]
+public class MovingPlatform : MonoBehaviour
+	{
+		bool isReady = default(bool);
+		 Vector3 prevPos = default(Vector3);
+		public GameObject controller = default(GameObject);
+		public Player playerScript = default(Player);
+		float smoothTime = 2;
+		Vector3 smoothVelocity = Vector3.zero;
+		Collider prevCollider = default(Collider);
+		PhotonView photonView = default(PhotonView);
+		GameManager gameManager = default(GameManager);
+		bool isLoaded = default(bool);
+		public int id = (int)0;
+	
+		 public virtual void  Start()
+		{
+			StartCoroutine( Load() );
+		}
+	
+		 /// <summary>
+		 /// Safe to yield on repeatedly: the setup runs once, and every RPC waits on it so
+		 /// photonView exists before use.
+		 /// </summary>
+		 public virtual IEnumerator  Load()
+		{
+			if ( (!(isLoaded)) )
+			{
+				gameManager = (GameManager)UnityEngine.Object.FindObjectOfType( typeof( GameManager ) );
+				while ( (!(gameManager.isLoaded)) )
+				{
+					yield return null;
+				}
+				if ( (gameManager.globalGameType == gameType.Online) )
+				{
+					photonView = (PhotonView)gameObject.AddComponent( typeof( PhotonView ) );
+					// View IDs are 700 plus id, so each platform needs a distinct id and must not
+					// collide with the nest range starting at 600.
+					photonView.viewID = ((int)((700) + id));
+				}
+				isLoaded = true;
+			}
+		}
+	
+		 public virtual void  OnTriggerEnter( Collider inCollider )
+		{
+			// Only an unparented player on an empty platform counts, and prevCollider stops the
+			// same collider retriggering until Dismount clears it.
+			if ( ( ( ( inCollider.gameObject.tag == "Player" && inCollider.gameObject.transform.parent == null ) && ((int)transform.childCount) == 0 ) && prevCollider != inCollider ) )
+			{
+				prevCollider = inCollider;
+				StartCoroutine( SyncPlatform( (Player)(inCollider.gameObject.GetComponent( typeof( Player ) )) ) );
+			}
+		}
+	
+		 public virtual IEnumerator  SyncPlatform( Player inPlayer ) //Called by on trigger enter
+		{
+			yield return StartCoroutine( Load() );
+			// The index into gameManager.playerScripts is sent instead of the Player, so every
+			// client must hold the same array order.
+			int playerIndex = ((int)System.Array.IndexOf<Player>( gameManager.playerScripts, inPlayer ));
+			if ( (gameManager.globalGameType == gameType.Online) )
+			{
+				// Only the owner of the landing player sends the RPC, so the landing is broadcast
+				// once rather than once per client.
+				if ( inPlayer.photonView.isMine )
+				{
+					photonView.RPC( "OnPlatform", PhotonTargets.All, System.Convert.ToInt32( playerIndex ) );
+				}
+			}
+			else
+			{
+				StartCoroutine( OnPlatform( playerIndex ) );
+			}
+		}
+	
+		[PunRPC]
+		 public virtual IEnumerator  OnPlatform( int inPlayer ) //Called by by sync platform
+		{
+			yield return StartCoroutine( Load() );
+			playerScript = gameManager.playerScripts[ inPlayer ];
+			playerScript.gameObject.transform.parent = transform;
+			playerScript.StopPlayer();
+			isReady = false;
+			// Ends when the player is destroyed, dies, starts moving or is reparented away; any of
+			// these leads to a dismount.
+			while ( (playerScript && ( (playerScript.isAlive && !(playerScript.isMoving) ) && playerScript.transform.parent == (Transform)transform )) )
+			{
+				playerScript.transform.localPosition = Vector3.MoveTowards( playerScript.transform.localPosition, Vector3.zero, ((float)((Time.deltaTime) * 15)) );
+				// Ready fires on every frame the player is still off centre, not once, and the
+				// platform is disabled while carrying.
+				if ( playerScript.transform.localPosition != Vector3.zero )
+				{
+					controller.SendMessage( "Ready", SendMessageOptions.DontRequireReceiver );
+					isReady = true;
+					gameObject.layer = ((int)(LayerMask.NameToLayer( "PlatformDisabled" )));
+				}
+				yield return null;
+			}
+			if ( (gameManager.globalGameType == gameType.Online) )
+			{
+				// Only the platform's owner broadcasts Dismount, so all clients release the player
+				// together.
+				if ( photonView.isMine )
+				{
+					photonView.RPC( "Dismount", PhotonTargets.All );
+				}
+			}
+			else
+			{
+				StartCoroutine( Dismount() );
+			}
+		}
+	
+		[PunRPC]
+		 public virtual IEnumerator  Dismount() //Called by photon sync (on platform)
+		{
+			playerScript = null;
+			for ( int transformIndex = ((int)0); transformIndex < ((int)transform.childCount); ++transformIndex )
+			{
+				transform.GetChild( ((int)transformIndex) ).parent = null;
+			}
+			gameObject.layer = ((int)(LayerMask.NameToLayer( "Platform" )));
+			// When Ready never fired, a one second wait keeps the same collider from remounting at
+			// once.
+			if ( !(isReady) )
+			{
+				yield return new WaitForSeconds( 1f );
+			}
+			prevCollider = null;
+		}
+	
+		 public virtual void  Main() {}
+	}

@@ -1,0 +1,560 @@
+using System;
+using UnityEngine;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+
+/// <summary>
+/// This class holds up to ten character profiles in charData, one row per slot and one column per
+/// field. It also builds the comma-separated AI tuning strings for each difficulty level and each
+/// boss stage.
+/// </summary>
+[Serializable]
+public class PlayerDataX : MonoBehaviour
+{
+	[NonSerialized]
+	public static bool isPlayerDataXDebbuging;
+
+	[NonSerialized]
+	public static int maxPlayers = 4;
+	[NonSerialized]
+	public static difficultyIndex difficultyLevel;
+	[NonSerialized]
+	public static float difficultyScale = 1;
+
+	[NonSerialized]
+	public static string[,] charData = (string[,]) Array.CreateInstance(typeof(string), new int[]{10, 19});
+
+	public static void UpdateData(int inNum, charIndex index, string inData)
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PlayerDataX: UpdateData: inNum " , inNum) , ", index ") , index) , ", inData ") , inData)); }
+		// If the slot is empty, a full default row is stored first, so writing a single field into
+		// an empty slot leaves a complete profile instead of a row that is blank apart from that
+		// field.
+		if (!IsDataValid(inNum)) { SaveData(inNum, Default()); }
+		string[] charDataArray = ToolsX.GetRowFromMultiArray(inNum, charData);
+		// Only this one field changes; the rest of the row is written back unchanged by SaveData.
+		charDataArray[((int) index)] = inData;
+		SaveData(inNum, charDataArray);
+	}
+
+	public static string[] CleanData(string[] inData)
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition("PlayerDataX: CleanData: inData " , Extensions.get_length(inData))); }
+		// Only rows longer than 10 entries are repaired in place; null or shorter rows are
+		// replaced whole by Default(), which drops any name or clan they held.
+		if (((inData != null) && Extensions.get_length(inData) > 10))
+		{
+			int length = Enum.GetValues(typeof(charIndex)).Length;
+			// The row is padded with empty strings up to the current charIndex count, so entries
+			// added to charIndex are filled in by the loop below instead of going out of range.
+			inData = ToolsX.ExtendArray(inData, length, string.Empty);
+			for (int n = 0; length > n; n++)
+			{
+				// Each empty slot takes the value at the same position from a fresh Default() row,
+				// which builds a complete default array on every pass.
+				if (string.IsNullOrEmpty(inData[n])) {inData[n] = Default()[n];}
+			}
+			// If the AI string does not parse to exactly one float per aiIndex entry, it is reset
+			// to the Medium-difficulty defaults, the same as a new profile.
+			if (Extensions.get_length(ToolsX.FloatArrayParse(inData[((int) charIndex.aiData)])) != Enum.GetValues(typeof(aiIndex)).Length)
+			{
+				inData[((int) charIndex.aiData)] = DefaultAI((int) 0);
+			}
+			// If the record string does not parse to exactly one int per recIndex entry, it is
+			// reset to all zeros.
+			if (Extensions.get_length(ToolsX.IntArrayParse(inData[((int) charIndex.recordData)])) != Enum.GetValues(typeof(recIndex)).Length)
+			{
+				inData[((int) charIndex.recordData)] = DefaultRec();
+			}
+		}
+		else
+		{
+			inData = Default();
+		}
+		return inData;
+	}
+
+	/// <summary>
+	/// A slot counts as occupied only when column 0 (the first column) is non-empty. DeleteData
+	/// clears only that column, so the other columns can still hold old values. inNum must be in
+	/// the range 0..9 or the array access throws.
+	/// </summary>
+	public static bool IsDataValid(int inNum)
+	{
+		return !string.IsNullOrEmpty(charData[inNum,0]);
+	}
+
+	public static string[] GetData(int inNum)
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition("PlayerDataX: GetData: inNum " , inNum)); }
+		string[] array = null;
+		// Stored rows go through CleanData before they are returned, so callers always receive a
+		// row with one entry per charIndex.
+		if ((IsDataValid(inNum))) { array = CleanData(ToolsX.GetRowFromMultiArray(inNum, charData)); }
+		else {array = Default();}
+		return array;
+	}
+
+	/// <summary>
+	/// This returns a lighter copy of the profile in which skins, stats, experience, weapons,
+	/// records and AI are blanked. Name, clan, tint and sWep are kept. The array is built by
+	/// GetData, so blanking it does not change the stored row.
+	/// </summary>
+	public static string[] GetFastData(int inNum)
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition("PlayerDataX: GetFastData: inNum " , inNum)); }
+		string[] data = GetData(inNum);
+		data[((int) charIndex.skinData)] = string.Empty;
+		data[((int) charIndex.upWepData)] = string.Empty;
+		data[((int) charIndex.statData)] = string.Empty;
+		data[((int) charIndex.stxp)] = string.Empty;
+		data[((int) charIndex.itxp)] = string.Empty;
+		data[((int) charIndex.strtxp)] = string.Empty;
+		data[((int) charIndex.mtxp)] = string.Empty;
+		data[((int) charIndex.upWep)] = string.Empty;
+		data[((int) charIndex.aWep)] = string.Empty;
+		data[((int) charIndex.sWepData)] = string.Empty;
+		data[((int) charIndex.iWep)] = string.Empty;
+		data[((int) charIndex.strWep)] = string.Empty;
+		data[((int) charIndex.mWep)] = string.Empty;
+		data[((int) charIndex.recordData)] = string.Empty;
+		data[((int) charIndex.aiData)] = string.Empty;
+		return data;
+	}
+
+	public static void SaveData(int inNum, string[] inData)
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PlayerDataX: SaveData: inNum " , inNum) , ", inData ") , Extensions.get_length(inData))); }
+		charData = ToolsX.SetMultiArrayRow(charData, inNum, inData);
+	}
+
+	public static void TransferData(int inTarget, int inSource)
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PlayerDataX: TransferData: inTarget " , inTarget) , ", inSource ") , inSource)); }
+		// The source is read through GetData, so an empty source slot copies defaults into the
+		// target and a damaged source is repaired before the copy.
+		SaveData(inTarget, GetData(inSource));
+	}
+
+	public static void DeleteData(int inNum)
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: DeleteData"); }
+		// Only column 0 is cleared. Because IsDataValid checks that column alone, this is enough
+		// to make GetData return defaults and UpdateData rebuild the row.
+		charData[inNum,0] = string.Empty;
+	}
+
+	/// <summary>
+	/// This is a default profile with the name, clan and tint replaced. The arguments are stored as
+	/// given, so a null argument leaves that field null until CleanData fills it.
+	/// </summary>
+	public static string[] Default(string otherName, string otherClan, string otherTint)
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PlayerDataX: Default: otherName " , otherName) , ", otherClan ") , otherClan) , ", otherTint ") , otherTint)); }
+		string[] arrayDefault = Default();
+		arrayDefault[((int) charIndex.charName)] = otherName;
+		arrayDefault[((int) charIndex.clanData)] = otherClan;
+		arrayDefault[((int) charIndex.tintData)] = otherTint;
+		return arrayDefault;
+	}
+
+	public static string[] Default()
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: Default"); }
+		string[] arrayDefault = new string[Enum.GetValues(typeof(charIndex)).Length];
+		arrayDefault[((int) charIndex.charName)] = "Player";
+		arrayDefault[((int) charIndex.clanData)] = "0";
+		arrayDefault[((int) charIndex.skinData)] = "0";
+		arrayDefault[((int) charIndex.tintData)] = "0.5,0.5,0.5,0.5";
+		arrayDefault[((int) charIndex.statData)] = "0";
+		arrayDefault[((int) charIndex.upWep)] = "-1";
+		arrayDefault[((int) charIndex.aWep)] = "-1";
+		arrayDefault[((int) charIndex.sWep)] = "-1";
+		arrayDefault[((int) charIndex.stxp)] = "0";
+		arrayDefault[((int) charIndex.itxp)] = "0";
+		arrayDefault[((int) charIndex.strtxp)] = "0";
+		arrayDefault[((int) charIndex.mtxp)] = "0";
+		arrayDefault[((int) charIndex.upWepData)] = "0";
+		arrayDefault[((int) charIndex.iWep)] = "0";
+		arrayDefault[((int) charIndex.strWep)] = "0";
+		arrayDefault[((int) charIndex.mWep)] = "0";
+		arrayDefault[((int) charIndex.sWepData)] = "0";
+		arrayDefault[((int) charIndex.recordData)] = DefaultRec();
+		// New profiles get the Medium AI values, since 0 is passed here as the difficulty, already
+		// multiplied by the current difficultyScale.
+		arrayDefault[((int) charIndex.aiData)] = DefaultAI( (int) 0);
+		return arrayDefault;
+	}
+
+	public static string DefaultRec()
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: DefaultRec"); }
+		// Records start at zero, with one entry per recIndex.
+		int[] iArray = new int[Enum.GetValues(typeof(recIndex)).Length];
+		return ToolsX.ArrayToString(iArray, ",");
+	}
+
+	/// <summary>
+	/// This builds the AI values for one difficulty level, in aiIndex order, as a comma-separated
+	/// string. Any value that matches none of the named levels falls through to the last branch.
+	/// </summary>
+	public static string DefaultAI(int inDifficulty)
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: DefaultAI"); }
+		float[] fArray = new float[Enum.GetValues(typeof(aiIndex)).Length];
+		int field = inDifficulty;
+		if (field == ((int) difficultyIndex.Medium))
+		{ // Medium
+
+			fArray[((int) aiIndex.dmgBase)] = 0.4f;
+			fArray[((int) aiIndex.dmgMod)] = 0.3f;
+			fArray[((int) aiIndex.atkRate)] = 0.3f;
+			fArray[((int) aiIndex.atkDist)] = 0.4f;
+			fArray[((int) aiIndex.dodRate)] = 0.2f;
+			fArray[((int) aiIndex.dodDist)] = 0.1f;
+			fArray[((int) aiIndex.parRate)] = 0.6f;
+			fArray[((int) aiIndex.counter)] = 0.4f;
+			fArray[((int) aiIndex.minDist)] = 4.2f;
+			fArray[((int) aiIndex.baseRadius)] = 0.1f;
+			fArray[((int) aiIndex.accuracy)] = 0.3f;
+			fArray[((int) aiIndex.mistakes)] = 0.2f;
+			fArray[((int) aiIndex.mvs)] = 0.2f;
+			fArray[((int) aiIndex.jmps)] = 0.2f;
+			fArray[((int) aiIndex.combo)] = 0.3f;
+			fArray[((int) aiIndex.invisible)] = 0.5f;
+		}
+		else
+		{
+			if (field == ((int) difficultyIndex.Hard))
+			{ // Hard
+				fArray[((int) aiIndex.dmgBase)] = 0.45f;
+				fArray[((int) aiIndex.dmgMod)] = 0.6f;
+				fArray[((int) aiIndex.atkRate)] = 0.3f;
+				fArray[((int) aiIndex.atkDist)] = 0.4f;
+				fArray[((int) aiIndex.dodRate)] = 0.2f;
+				fArray[((int) aiIndex.dodDist)] = 0.3f;
+				fArray[((int) aiIndex.parRate)] = 0.85f;
+				fArray[((int) aiIndex.counter)] = 0.5f;
+				fArray[((int) aiIndex.minDist)] = 3.9f;
+				fArray[((int) aiIndex.baseRadius)] = 0.08f;
+				fArray[((int) aiIndex.accuracy)] = 0.4f;
+				fArray[((int) aiIndex.mistakes)] = 0.3f;
+				fArray[((int) aiIndex.mvs)] = 0.5f;
+				fArray[((int) aiIndex.jmps)] = 0.2f;
+				fArray[((int) aiIndex.combo)] = 0.7f;
+				fArray[((int) aiIndex.invisible)] = 0.6f;
+			}
+			else
+			{
+				if (field == ((int) difficultyIndex.Intense))
+				{ // Intense
+					fArray[((int) aiIndex.dmgBase)] = 0.5f;
+					fArray[((int) aiIndex.dmgMod)] = 0.6f;
+					fArray[((int) aiIndex.atkRate)] = 0.3f;
+					fArray[((int) aiIndex.atkDist)] = 0.4f;
+					fArray[((int) aiIndex.dodRate)] = 0.2f;
+					fArray[((int) aiIndex.dodDist)] = 0.3f;
+					fArray[((int) aiIndex.parRate)] = 0.85f;
+					fArray[((int) aiIndex.counter)] = 0.5f;
+					fArray[((int) aiIndex.minDist)] = 3.6f;
+					fArray[((int) aiIndex.baseRadius)] = 0.06f;
+					fArray[((int) aiIndex.accuracy)] = 0.5f;
+					fArray[((int) aiIndex.mistakes)] = 0.5f;
+					fArray[((int) aiIndex.mvs)] = 0.3f;
+					fArray[((int) aiIndex.jmps)] = 0.2f;
+					fArray[((int) aiIndex.combo)] = 0.7f;
+					fArray[((int) aiIndex.invisible)] = 0.7f;
+				}
+				else
+				{
+					if (field == ((int) difficultyIndex.Insane))
+					{ // Insane
+						fArray[((int) aiIndex.dmgBase)] = 0.6f;
+						fArray[((int) aiIndex.dmgMod)] = 0.6f;
+						fArray[((int) aiIndex.atkRate)] = 0.3f;
+						fArray[((int) aiIndex.atkDist)] = 0.4f;
+						fArray[((int) aiIndex.dodRate)] = 0.2f;
+						fArray[((int) aiIndex.dodDist)] = 0.3f;
+						fArray[((int) aiIndex.parRate)] = 0.85f;
+						fArray[((int) aiIndex.counter)] = 0.5f;
+						fArray[((int) aiIndex.minDist)] = 3.3f;
+						fArray[((int) aiIndex.baseRadius)] = 0.04f;
+						fArray[((int) aiIndex.accuracy)] = 0.6f;
+						fArray[((int) aiIndex.mistakes)] = 0.3f;
+						fArray[((int) aiIndex.mvs)] = 0.3f;
+						fArray[((int) aiIndex.jmps)] = 0.5f;
+						fArray[((int) aiIndex.combo)] = 0.7f;
+						fArray[((int) aiIndex.invisible)] = 0.8f;
+					}
+					else
+					{
+						if (field == ((int) difficultyIndex.Inconceivable))
+						{ // Inconceivable
+							fArray[((int) aiIndex.dmgBase)] = 0.7f;
+							fArray[((int) aiIndex.dmgMod)] = 0.6f;
+							fArray[((int) aiIndex.atkRate)] = 0.3f;
+							fArray[((int) aiIndex.atkDist)] = 0.4f;
+							fArray[((int) aiIndex.dodRate)] = 0.2f;
+							fArray[((int) aiIndex.dodDist)] = 0.3f;
+							fArray[((int) aiIndex.parRate)] = 0.85f;
+							fArray[((int) aiIndex.counter)] = 0.5f;
+							fArray[((int) aiIndex.minDist)] = 3f;
+							fArray[((int) aiIndex.baseRadius)] = 0.02f;
+							fArray[((int) aiIndex.accuracy)] = 0.7f;
+							fArray[((int) aiIndex.mistakes)] = 0.6f;
+							fArray[((int) aiIndex.mvs)] = 0.6f;
+							fArray[((int) aiIndex.jmps)] = 0.4f;
+							fArray[((int) aiIndex.combo)] = 0.7f;
+							fArray[((int) aiIndex.invisible)] = 0.9f;
+						}
+						else
+						{ // Easy
+							fArray[((int) aiIndex.dmgBase)] = 0.8f;
+							fArray[((int) aiIndex.dmgMod)] = 0.6f;
+							fArray[((int) aiIndex.atkRate)] = 0.3f;
+							fArray[((int) aiIndex.atkDist)] = 0.4f;
+							fArray[((int) aiIndex.dodRate)] = 0.2f;
+							fArray[((int) aiIndex.dodDist)] = 0.3f;
+							fArray[((int) aiIndex.parRate)] = 0.85f;
+							fArray[((int) aiIndex.counter)] = 0.5f;
+							fArray[((int) aiIndex.minDist)] = 3f;
+							fArray[((int) aiIndex.baseRadius)] = 0.02f;
+							fArray[((int) aiIndex.accuracy)] = 0.7f;
+							fArray[((int) aiIndex.mistakes)] = 0.5f;
+							fArray[((int) aiIndex.mvs)] = 0.5f;
+							fArray[((int) aiIndex.jmps)] = 0.3f;
+							fArray[((int) aiIndex.combo)] = 0.7f;
+							fArray[((int) aiIndex.invisible)] = 0.9f;
+						}
+					}
+				}
+			}
+		}
+		for( int i = 0 ; i < Extensions.get_length(fArray) ; i++)
+		{
+			// Index 8 is the slot that aiIndex.minDist fills in the tables above, so it is scaled
+			// inversely: (1 - difficultyScale + 1) equals 2 - difficultyScale. With
+			// difficultyScale 1.2, Medium's 4.2 becomes 4.2 * 0.8 = 3.36 while every other value
+			// is multiplied by 1.2. If aiIndex is reordered, this literal index stops matching
+			// minDist.
+			if( i == 8 ){ fArray[i] = fArray[i] * (1f - difficultyScale + 1f) ; }
+			else fArray[i] = fArray[i] * difficultyScale ;
+		}
+		return ToolsX.ArrayToString(fArray, ",");
+	}
+
+	/// <summary>
+	/// This builds the AI values for boss stages 0 to 8. Any other stage leaves every value at 0,
+	/// and scaling keeps them at 0.
+	/// </summary>
+	public static string BossAI(int inStage)
+	{
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: DefaultAI"); }
+		float[] aiArray = new float[Enum.GetValues(typeof(aiIndex)).Length];
+		int stage = inStage;
+		if (stage == 0)
+		{
+			aiArray[((int) aiIndex.dmgBase)] = 0.95f;
+			aiArray[((int) aiIndex.dmgMod)] = 0.4f;
+			aiArray[((int) aiIndex.atkRate)] = 0.9f;
+			aiArray[((int) aiIndex.atkDist)] = 0.4f;
+			aiArray[((int) aiIndex.dodRate)] = 1f;
+			aiArray[((int) aiIndex.dodDist)] = 1f;
+			aiArray[((int) aiIndex.parRate)] = 0.85f;
+			aiArray[((int) aiIndex.counter)] = 0.9f;
+			aiArray[((int) aiIndex.minDist)] = 1f;
+			aiArray[((int) aiIndex.baseRadius)] = 0.02f;
+			aiArray[((int) aiIndex.accuracy)] = 0.9f;
+			aiArray[((int) aiIndex.mistakes)] = 0.1f;
+			aiArray[((int) aiIndex.mvs)] = 0.2f;
+			aiArray[((int) aiIndex.jmps)] = 0.1f;
+			aiArray[((int) aiIndex.combo)] = 0.6f;
+			aiArray[((int) aiIndex.invisible)] = 0.98f;
+		}
+		else
+		{
+			if (stage == 1)
+			{
+				aiArray[((int) aiIndex.dmgBase)] = 0.9f;
+				aiArray[((int) aiIndex.dmgMod)] = 0.5f;
+				aiArray[((int) aiIndex.atkRate)] = 0.9f;
+				aiArray[((int) aiIndex.atkDist)] = 0.4f;
+				aiArray[((int) aiIndex.dodRate)] = 1f;
+				aiArray[((int) aiIndex.dodDist)] = 1f;
+				aiArray[((int) aiIndex.parRate)] = 0.85f;
+				aiArray[((int) aiIndex.counter)] = 0.9f;
+				aiArray[((int) aiIndex.minDist)] = 1f;
+				aiArray[((int) aiIndex.baseRadius)] = 0.02f;
+				aiArray[((int) aiIndex.accuracy)] = 0.9f;
+				aiArray[((int) aiIndex.mistakes)] = 0.1f;
+				aiArray[((int) aiIndex.mvs)] = 0.9f;
+				aiArray[((int) aiIndex.jmps)] = 0.1f;
+				aiArray[((int) aiIndex.combo)] = 0.7f;
+				aiArray[((int) aiIndex.invisible)] = 0.98f;
+			}
+			else
+			{
+				if (stage == 2)
+				{
+					aiArray[((int) aiIndex.dmgBase)] = 0.85f;
+					aiArray[((int) aiIndex.dmgMod)] = 0.7f;
+					aiArray[((int) aiIndex.atkRate)] = 0.9f;
+					aiArray[((int) aiIndex.atkDist)] = 0.2f;
+					aiArray[((int) aiIndex.dodRate)] = 1f;
+					aiArray[((int) aiIndex.dodDist)] = 0.75f;
+					aiArray[((int) aiIndex.parRate)] = 1f;
+					aiArray[((int) aiIndex.counter)] = 0.65f;
+					aiArray[((int) aiIndex.minDist)] = 3f;
+					aiArray[((int) aiIndex.baseRadius)] = 0.01f;
+					aiArray[((int) aiIndex.accuracy)] = 0.75f;
+					aiArray[((int) aiIndex.mistakes)] = 0.5f;
+					aiArray[((int) aiIndex.mvs)] = 0.95f;
+					aiArray[((int) aiIndex.jmps)] = 0.5f;
+					aiArray[((int) aiIndex.combo)] = 0.85f;
+					aiArray[((int) aiIndex.invisible)] = 0.9f;
+				}
+				else
+				{
+					if (stage == 3)
+					{
+						aiArray[((int) aiIndex.dmgBase)] = 0.9f;
+						aiArray[((int) aiIndex.dmgMod)] = 0.6f;
+						aiArray[((int) aiIndex.atkRate)] = 0.9f;
+						aiArray[((int) aiIndex.atkDist)] = 0.2f;
+						aiArray[((int) aiIndex.dodRate)] = 1f;
+						aiArray[((int) aiIndex.dodDist)] = 1f;
+						aiArray[((int) aiIndex.parRate)] = 1f;
+						aiArray[((int) aiIndex.counter)] = 0.7f;
+						aiArray[((int) aiIndex.minDist)] = 1.75f;
+						aiArray[((int) aiIndex.baseRadius)] = 0.06f;
+						aiArray[((int) aiIndex.accuracy)] = 0.9f;
+						aiArray[((int) aiIndex.mistakes)] = 0.1f;
+						aiArray[((int) aiIndex.mvs)] = 0.9f;
+						aiArray[((int) aiIndex.jmps)] = 0.1f;
+						aiArray[((int) aiIndex.combo)] = 0.95f;
+						aiArray[((int) aiIndex.invisible)] = 0.95f;
+					}
+					else
+					{
+						if (stage == 4)
+						{
+							aiArray[((int) aiIndex.dmgBase)] = 0.9f;
+							aiArray[((int) aiIndex.dmgMod)] = 0.7f;
+							aiArray[((int) aiIndex.atkRate)] = 0.9f;
+							aiArray[((int) aiIndex.atkDist)] = 0.2f;
+							aiArray[((int) aiIndex.dodRate)] = 1f;
+							aiArray[((int) aiIndex.dodDist)] = 1f;
+							aiArray[((int) aiIndex.parRate)] = 1f;
+							aiArray[((int) aiIndex.counter)] = 0.75f;
+							aiArray[((int) aiIndex.minDist)] = 2.5f;
+							aiArray[((int) aiIndex.baseRadius)] = 0.01f;
+							aiArray[((int) aiIndex.accuracy)] = 0.8f;
+							aiArray[((int) aiIndex.mistakes)] = 0.5f;
+							aiArray[((int) aiIndex.mvs)] = 0.5f;
+							aiArray[((int) aiIndex.jmps)] = 0.5f;
+							aiArray[((int) aiIndex.combo)] = 0.9f;
+							aiArray[((int) aiIndex.invisible)] = 0.9f;
+						}
+						else
+						{
+							if (stage == 5)
+							{
+								aiArray[((int) aiIndex.dmgBase)] = 0.9f;
+								aiArray[((int) aiIndex.dmgMod)] = 0.8f;
+								aiArray[((int) aiIndex.atkRate)] = 0.9f;
+								aiArray[((int) aiIndex.atkDist)] = 0.2f;
+								aiArray[((int) aiIndex.dodRate)] = 1f;
+								aiArray[((int) aiIndex.dodDist)] = 1f;
+								aiArray[((int) aiIndex.parRate)] = 1f;
+								aiArray[((int) aiIndex.counter)] = 0.8f;
+								aiArray[((int) aiIndex.minDist)] = 1.25f;
+								aiArray[((int) aiIndex.baseRadius)] = 0.04f;
+								aiArray[((int) aiIndex.accuracy)] = 0.8f;
+								aiArray[((int) aiIndex.mistakes)] = 0.9f;
+								aiArray[((int) aiIndex.mvs)] = 0.1f;
+								aiArray[((int) aiIndex.jmps)] = 0.1f;
+								aiArray[((int) aiIndex.combo)] = 0.95f;
+								aiArray[((int) aiIndex.invisible)] = 0.95f;
+							}
+							else
+							{
+								if (stage == 6)
+								{
+									aiArray[((int) aiIndex.dmgBase)] = 0.95f;
+									aiArray[((int) aiIndex.dmgMod)] = 0.9f;
+									aiArray[((int) aiIndex.atkRate)] = 0.9f;
+									aiArray[((int) aiIndex.atkDist)] = 0.2f;
+									aiArray[((int) aiIndex.dodRate)] = 1f;
+									aiArray[((int) aiIndex.dodDist)] = 1f;
+									aiArray[((int) aiIndex.parRate)] = 1f;
+									aiArray[((int) aiIndex.counter)] = 0.85f;
+									aiArray[((int) aiIndex.minDist)] = 2f;
+									aiArray[((int) aiIndex.baseRadius)] = 0.01f;
+									aiArray[((int) aiIndex.accuracy)] = 0.85f;
+									aiArray[((int) aiIndex.mistakes)] = 0.75f;
+									aiArray[((int) aiIndex.mvs)] = 0.5f;
+									aiArray[((int) aiIndex.jmps)] = 0.95f;
+									aiArray[((int) aiIndex.combo)] = 0.95f;
+									aiArray[((int) aiIndex.invisible)] = 0.95f;
+								}
+								else
+								{
+									if (stage == 7)
+									{
+										aiArray[((int) aiIndex.dmgBase)] = 0.95f;
+										aiArray[((int) aiIndex.dmgMod)] = 0.9f;
+										aiArray[((int) aiIndex.atkRate)] = 0.9f;
+										aiArray[((int) aiIndex.atkDist)] = 0.2f;
+										aiArray[((int) aiIndex.dodRate)] = 1f;
+										aiArray[((int) aiIndex.dodDist)] = 1f;
+										aiArray[((int) aiIndex.parRate)] = 1f;
+										aiArray[((int) aiIndex.counter)] = 0.9f;
+										aiArray[((int) aiIndex.minDist)] = 1.5f;
+										aiArray[((int) aiIndex.baseRadius)] = 0.01f;
+										aiArray[((int) aiIndex.accuracy)] = 0.9f;
+										aiArray[((int) aiIndex.mistakes)] = 0.95f;
+										aiArray[((int) aiIndex.mvs)] = 0.5f;
+										aiArray[((int) aiIndex.jmps)] = 0.75f;
+										aiArray[((int) aiIndex.combo)] = 1f;
+										aiArray[((int) aiIndex.invisible)] = 1f;
+									}
+									else
+									{
+										if (stage == 8)
+										{
+											aiArray[((int) aiIndex.dmgBase)] = 0.95f;
+											aiArray[((int) aiIndex.dmgMod)] = 0.9f;
+											aiArray[((int) aiIndex.atkRate)] = 0.9f;
+											aiArray[((int) aiIndex.atkDist)] = 0.1f;
+											aiArray[((int) aiIndex.dodRate)] = 1f;
+											aiArray[((int) aiIndex.dodDist)] = 1f;
+											aiArray[((int) aiIndex.parRate)] = 1f;
+											aiArray[((int) aiIndex.counter)] = 0.95f;
+											aiArray[((int) aiIndex.minDist)] = 1f;
+											aiArray[((int) aiIndex.baseRadius)] = 0.01f;
+											aiArray[((int) aiIndex.accuracy)] = 0.98f;
+											aiArray[((int) aiIndex.mistakes)] = 0.95f;
+											aiArray[((int) aiIndex.mvs)] = 0.95f;
+											aiArray[((int) aiIndex.jmps)] = 0.95f;
+											aiArray[((int) aiIndex.combo)] = 1f;
+											aiArray[((int) aiIndex.invisible)] = 1f;
+										}
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+		for( int i = 0 ; i < Extensions.get_length(aiArray) ; i++)
+		{
+			// Same scaling as DefaultAI: slot 8 is multiplied by 2 - difficultyScale and all other
+			// slots by difficultyScale. With difficultyScale 0.5, stage 0's minDist of 1 becomes
+			// 1.5 and its dmgBase of 0.95 becomes 0.475.
+			if( i == 8 ){ aiArray[i] = aiArray[i] * (1f - difficultyScale + 1f) ; }
+			else aiArray[i] = aiArray[i] * difficultyScale ;
+		}
+		return ToolsX.ArrayToString(aiArray, ",");
+	}
+}

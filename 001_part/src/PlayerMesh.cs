@@ -1,0 +1,334 @@
+[System.Serializable]
+public class PlayerMesh : UnityEngine.MonoBehaviour
+{
+	[System.NonSerialized]
+	public static int charLength = 9;
+
+	[System.NonSerialized]
+	public static int evoLength = 2;
+
+	private UnityEngine.GameObject[] charObjs;
+
+	private UnityEngine.Animation[] charAnims;
+
+	private UnityEngine.GameObject[,] charAccessories;
+
+	private UnityEngine.Renderer[,] childRenderers;
+
+	public UnityEngine.Animation charAnimation;
+
+	public UnityEngine.GameObject[] ctrlObjs;
+
+	public int charNum;
+
+	public int typeLength;
+
+	public bool isDisabled;
+
+	private int maxMesh;
+
+	private int maxMaterials;
+
+	public bool isLoaded;
+
+	public meshStartIndex loadMeshOnStart;
+
+	private UnityEngine.Material[,,] defaultMaterials;
+
+	private UnityEngine.Material disabledMaterial;
+
+	private UnityEngine.Color currentTint;
+
+	private int currentAccessory;
+
+	public PlayerMesh()
+	{
+		// Every per-character table is sized for at most 20 renderers or accessories and 2
+		// materials per renderer.
+		this.maxMesh = 20;
+		this.maxMaterials = 2;
+	}
+
+	public virtual void Start()
+	{
+		this.StartCoroutine_Auto(this.Load());
+	}
+
+	/// <summary>
+	/// Coroutine because Single mode has to wait for CharAchievements before choosing a tint.
+	/// </summary>
+	public virtual System.Collections.IEnumerator Load()
+	{
+		meshStartIndex loadMeshOnStart;
+		switch (loadMeshOnStart = this.loadMeshOnStart)
+		{
+			case meshStartIndex.All:
+			{
+				this.LoadCharacters(0, PlayerMesh.charLength);
+				this.UpdateType(0);
+				this.DisableTint();
+				this.UpdateAccessory(-1);
+				break;
+			}
+			case meshStartIndex.Single:
+			{
+				// Kept before waiting so the achievement lookup uses the character chosen at load
+				// time.
+				int saveCharNum = this.charNum;
+				this.LoadCharacters(this.charNum, 1);
+				this.UpdateType(0);
+				while (!CharAchievements.isLoaded)
+				{
+					yield return null;
+				}
+				// Characters without a completed task get the black disabled material instead of a
+				// tint.
+				if (!CharAchievements.completedTasks[saveCharNum])
+				{
+					this.DisableTint();
+				}
+				else
+				{
+					this.UpdateTint(UnityEngine.Color.black);
+				}
+				this.UpdateAccessory(-1);
+				break;
+			}
+			default:
+			{
+				Player playerScript = (Player) ((UnityEngine.Component) this).GetComponentInParent(typeof(Player));
+				if ((bool)(UnityEngine.Object) playerScript)
+				{
+					// In-game the player's clan loads all its evolution levels, and each mesh goes
+					// on its screen's "PlayerMesh" layer for split-screen.
+					this.LoadCharacters(playerScript.charClan, PlayerMesh.evoLength);
+					this.UpdateTint(playerScript.charTint);
+					this.UpdateAccessory(playerScript.charAccessory);
+					int saveJ = 0;
+					UnityEngine.GameObject[] array = this.charObjs;
+					for (int length = array.Length; saveJ < length; saveJ++)
+					{
+						if ((bool)(UnityEngine.Object) playerScript.playerCameraScript)
+						{
+							ToolsX.SetLayerRecursively(array[saveJ], UnityEngine.LayerMask.NameToLayer(Boo.Lang.Runtime.RuntimeServices.op_Addition("PlayerMesh", playerScript.playerCameraScript.screenNum)));
+						}
+					}
+					playerScript.LoadLayers();
+				}
+				break;
+			}
+		}
+	}
+
+	public virtual UnityEngine.GameObject CreateCharacter(int inChar, int inLevel)
+	{
+		// Path is "Prefabs/Characters/Char" + two-digit character + "_Level" + level, e.g.
+		// "Prefabs/Characters/Char03_Level1".
+		return (UnityEngine.GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Prefabs/Characters/Char", inChar.ToString("00")), "_Level"), inLevel), typeof(UnityEngine.GameObject)), ((UnityEngine.Component) this).transform.position, ((UnityEngine.Component) this).transform.rotation);
+	}
+
+	public virtual void LoadCharacters(int inNum, int inLength)
+	{
+		// Loads at most once; later calls are ignored even with other arguments.
+		if (!this.isLoaded)
+		{
+			this.typeLength = inLength;
+			this.charObjs = new UnityEngine.GameObject[inLength];
+			this.charAnims = new UnityEngine.Animation[inLength];
+			this.charAccessories = ((UnityEngine.GameObject[,]) System.Array.CreateInstance(typeof(UnityEngine.GameObject), new int[2]
+			{
+				inLength,
+				this.maxMesh
+			}));
+			this.childRenderers = ((UnityEngine.Renderer[,]) System.Array.CreateInstance(typeof(UnityEngine.Renderer), new int[2]
+			{
+				inLength,
+				this.maxMesh
+			}));
+			this.defaultMaterials = ((UnityEngine.Material[,,]) System.Array.CreateInstance(typeof(UnityEngine.Material), new int[3]
+			{
+				inLength,
+				this.maxMesh,
+				this.maxMaterials
+			}));
+			this.disabledMaterial = (((UnityEngine.Material) UnityEngine.Resources.Load("Prefabs/Characters/Materials/CharAll_Black", typeof(UnityEngine.Material))));
+			for (int i = 0; i < inLength; i++)
+			{
+				// Up to evoLength entries means levels of one character; more means one level
+				// across characters, so inNum has different meanings.
+				if (inLength <= PlayerMesh.evoLength)
+				{
+					this.charObjs[i] = this.CreateCharacter(inNum, i);
+					this.CreateAccessory(i, i);
+				}
+				else
+				{
+					this.charObjs[i] = this.CreateCharacter(i, inNum);
+					this.CreateAccessory(i, 0);
+				}
+				this.charObjs[i].transform.parent = ((UnityEngine.Component) this).transform;
+				this.charAnims[i] = ((UnityEngine.Animation) this.charObjs[i].GetComponent(typeof(UnityEngine.Animation)));
+				UnityEngine.Renderer[] componentsInChildren = this.charObjs[i].GetComponentsInChildren<UnityEngine.Renderer>(true);
+				for (int j = 0; j < UnityScript.Lang.Extensions.get_length((System.Array) componentsInChildren); j++)
+				{
+					// Renderer and material slots beyond 20 or 2 would overflow the fixed tables.
+					this.childRenderers[i, j] = componentsInChildren[j];
+					for (int k = 0; k < UnityScript.Lang.Extensions.get_length((System.Array) componentsInChildren[j].materials); k++)
+					{
+						// Saved originals let UpdateTint put them back after DisableTint swaps in
+						// the black material.
+						this.defaultMaterials[i, j, k] = componentsInChildren[j].materials[k];
+					}
+				}
+			}
+			this.isLoaded = true;
+		}
+	}
+
+	public virtual void CreateAccessory(int inChar, int inLevel)
+	{
+		int packNum = 0;
+		UnityEngine.GameObject accessoryPack = (UnityEngine.GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Prefabs/Skills/Models/CharAccessory_Level", inLevel), "_Pack"), packNum.ToString("00")), typeof(UnityEngine.GameObject)), ((UnityEngine.Component) this).transform.position, ((UnityEngine.Component) this).transform.rotation);
+		accessoryPack.transform.parent = ((UnityEngine.Component) this).transform;
+		UnityEngine.GameObject[] ctrls = ToolsX.FindEnumsInRecursiveChildren(this.charObjs[inChar], typeof(ctrlsIndex));
+		UnityEngine.GameObject[] packObjs = ToolsX.ChildrenToArray(accessoryPack);
+		UnityEngine.GameObject[] backSkills = ToolsX.FindNamesInRecursiveChildren(ctrls[2], "Skill", true);
+		UnityEngine.GameObject[] headSkills = ToolsX.FindNamesInRecursiveChildren(ctrls[1], "Skill", true);
+		UnityEngine.GameObject[] skillObjs = ToolsX.JoinObjArray(headSkills, backSkills);
+		UnityEngine.GameObject[] accessoryObjs = ToolsX.JoinObjArray(packObjs, skillObjs);
+		// Accessories are matched by a two-digit number in their name; slot i holds the one
+		// numbered i.
+		for (int i = 0; i < this.maxMesh; i++)
+		{
+			for (int j = 0; j < UnityScript.Lang.Extensions.get_length((System.Array) accessoryObjs); j++)
+			{
+				if (((UnityEngine.Object) accessoryObjs[j]).name.Contains(i.ToString("00")))
+				{
+					if (((UnityEngine.Object) accessoryObjs[j]).name.Contains("Back"))
+					{
+						if ((bool)(UnityEngine.Object) this.charAccessories[inChar, i])
+						{
+							// A second accessory with the same number takes the next slot, and the
+							// loop then continues from that slot.
+							i++;
+						}
+						this.charAccessories[inChar, i] = accessoryObjs[j];
+						accessoryObjs[j].transform.parent = ctrls[2].transform;
+					}
+					else if (((UnityEngine.Object) accessoryObjs[j]).name.Contains("Head"))
+					{
+						if ((bool)(UnityEngine.Object) this.charAccessories[inChar, i])
+						{
+							i++;
+						}
+						this.charAccessories[inChar, i] = accessoryObjs[j];
+						accessoryObjs[j].transform.parent = ctrls[1].transform;
+					}
+					// Back items attach to ctrls[2], head items to ctrls[1]; both snap to the
+					// attach point.
+					accessoryObjs[j].transform.localPosition = UnityEngine.Vector3.zero;
+					accessoryObjs[j].transform.localRotation = UnityEngine.Quaternion.identity;
+				}
+			}
+		}
+		// Items have already been moved onto the character, so destroying the pack leaves them in
+		// place.
+		UnityEngine.Object.Destroy(accessoryPack);
+	}
+
+	public virtual void ShowMesh(bool inBool)
+	{
+		for (int i = 0; i < this.maxMesh; i++)
+		{
+			if ((bool)(UnityEngine.Object) this.childRenderers[this.charNum, i])
+			{
+				this.childRenderers[this.charNum, i].enabled = inBool;
+			}
+		}
+	}
+
+	public virtual void ActivateMesh(bool inBool)
+	{
+		for (int i = 0; i < this.maxMesh; i++)
+		{
+			if ((bool)(UnityEngine.Object) this.childRenderers[this.charNum, i])
+			{
+				((UnityEngine.Component) this.childRenderers[this.charNum, i]).gameObject.SetActive(inBool);
+			}
+		}
+	}
+
+	public virtual void UpdateType(int inNum)
+	{
+		// Out-of-range types are ignored; in range, the new mesh gets the current tint and
+		// accessory again.
+		if (inNum < UnityScript.Lang.Extensions.get_length((System.Array) this.charObjs))
+		{
+			ToolsX.SingleObjectToggle(this.charObjs[inNum], this.charObjs, true);
+			this.charAnimation = this.charAnims[inNum];
+			this.ctrlObjs = ToolsX.FindEnumsInRecursiveChildren(this.charObjs[inNum], typeof(ctrlsIndex));
+			this.charNum = inNum;
+			this.UpdateTint(this.currentTint);
+			this.UpdateAccessory(this.currentAccessory);
+		}
+	}
+
+	public virtual void DisableTint()
+	{
+		this.isDisabled = true;
+		this.currentTint = UnityEngine.Color.black;
+		for (int i = 0; i < this.maxMesh; i++)
+		{
+			if ((bool)(UnityEngine.Object) this.childRenderers[this.charNum, i])
+			{
+				UnityEngine.Material[] materials = this.childRenderers[this.charNum, i].materials;
+				for (int j = 0; j < UnityScript.Lang.Extensions.get_length((System.Array) this.childRenderers[this.charNum, i].materials); j++)
+				{
+					materials[j] = this.disabledMaterial;
+				}
+				this.childRenderers[this.charNum, i].materials = materials;
+			}
+		}
+	}
+
+	public virtual void UpdateTint(UnityEngine.Color inTint)
+	{
+		this.isDisabled = false;
+		this.currentTint = inTint;
+		for (int i = 0; i < this.maxMesh; i++)
+		{
+			if ((bool)(UnityEngine.Object) this.childRenderers[this.charNum, i])
+			{
+				UnityEngine.Material[] materials = this.childRenderers[this.charNum, i].materials;
+				for (int j = 0; j < UnityScript.Lang.Extensions.get_length((System.Array) this.childRenderers[this.charNum, i].materials); j++)
+				{
+					// Restores the saved material if DisableTint replaced it before setting the
+					// tint.
+					if (materials[j] != this.defaultMaterials[this.charNum, i, j])
+					{
+						materials[j] = this.defaultMaterials[this.charNum, i, j];
+					}
+					materials[j].SetColor("_Color", inTint);
+				}
+				this.childRenderers[this.charNum, i].materials = materials;
+			}
+		}
+	}
+
+	public virtual void UpdateAccessory(int inAccessory)
+	{
+		this.currentAccessory = inAccessory;
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array) this.charObjs); i++)
+		{
+			for (int j = 0; j < this.maxMesh; j++)
+			{
+				if ((bool)(UnityEngine.Object) this.charAccessories[i, j])
+				{
+					// Only accessories of the shown character whose name has the two-digit number
+					// are visible; zero or negative hides all.
+					this.charAccessories[i, j].SetActive(inAccessory > 0 && this.charNum == i && ((UnityEngine.Object) this.charAccessories[i, j]).name.Contains(inAccessory.ToString("00")));
+				}
+			}
+		}
+	}
+}

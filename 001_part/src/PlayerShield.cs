@@ -1,0 +1,215 @@
+[System.Serializable]
+public class PlayerShield : UnityEngine.MonoBehaviour
+{
+	public Player playerScript;
+
+	public GUIBar shieldBar;
+
+	public UnityEngine.MeshRenderer shieldMeshRenderer;
+
+	public UnityEngine.Material[] shieldMaterials;
+
+	public Effects fxShieldHit;
+
+	public UnityEngine.GameObject fxShieldRestore;
+
+	private float shieldScale;
+
+	public bool isBlockBurst;
+
+	private bool isBlockReady;
+
+	private bool isBlockStartUp;
+
+	private bool isBlockStartDown;
+
+	private float blockOffTime;
+
+	private float blockStartTime;
+
+	public PlayerShield()
+	{
+	}
+
+	/// <summary>
+	/// Meant to be called each frame: raises, holds and lowers the shield while blocking, then
+	/// refills the bar over 0.4 s.
+	/// </summary>
+	public virtual void ShieldUpdate()
+	{
+		if (!this.isBlockBurst && this.playerScript.hasCtrl)
+		{
+			if (this.playerScript.isBlocking && !this.playerScript.isOnGoal && !this.playerScript.isMoving && this.isBlockReady)
+			{
+				((UnityEngine.Component) this.shieldBar).gameObject.SetActive(false);
+				((UnityEngine.Renderer) this.shieldMeshRenderer).enabled = true;
+				this.playerScript.playerAttack.AttackOff();
+				if ((bool)(UnityEngine.Object) this.playerScript.playerCameraScript)
+				{
+					this.playerScript.playerCameraScript.isUsedTutorials[3] = true;
+				}
+				if (this.isBlockStartUp)
+				{
+					// The start time is set only on the first frame of shield state 2, so the
+					// charge duration is measured once.
+					if (this.playerScript.shield != 2)
+					{
+						this.blockStartTime = UnityEngine.Time.time;
+					}
+					this.playerScript.shield = 2;
+					// Charging ends once the shield reaches height 0.12 and charStats[3]/10
+					// seconds have passed.
+					if (((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y != 0.12f || !(UnityEngine.Time.time >= this.blockStartTime + this.playerScript.charStats[3] / 10.0F))
+					{
+						if (((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y < 0 || !(((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y <= 0.12f))
+						{
+							((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = UnityEngine.Vector3.zero;
+						}
+						((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = UnityEngine.Vector3.MoveTowards(((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition, new UnityEngine.Vector3(0, 0.12f, 0), UnityEngine.Time.deltaTime * 1.5f);
+						// Scale follows height: at 0.12 the scale is 1.8.
+						this.shieldScale = ((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y * 15;
+						((UnityEngine.Component) this.shieldMeshRenderer).transform.localScale = new UnityEngine.Vector3(this.shieldScale, this.shieldScale, this.shieldScale);
+						this.shieldBar.UpdateBar(0.0F);
+						this.playerScript.PlayAudio(12, 0.25F);
+						((UnityEngine.Renderer) this.shieldMeshRenderer).material = this.shieldMaterials[1];
+					}
+					else
+					{
+						this.isBlockStartUp = false;
+						this.playerScript.shield = 1;
+						((UnityEngine.Renderer) this.shieldMeshRenderer).material = this.shieldMaterials[0];
+					}
+				}
+				else
+				{
+					if (((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y != 0.1f)
+					{
+						((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = UnityEngine.Vector3.MoveTowards(((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition, new UnityEngine.Vector3(0, 0.1f, 0), UnityEngine.Time.deltaTime * 0.1f);
+						// Idle size is 0.1 * 14 = 1.4.
+						this.shieldScale = ((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y * 14;
+						((UnityEngine.Component) this.shieldMeshRenderer).transform.localScale = new UnityEngine.Vector3(this.shieldScale, this.shieldScale, this.shieldScale);
+					}
+					// When the shield value runs out while held, it breaks.
+					if (this.playerScript.shield <= 0)
+					{
+						((PlayerShield) this).ShieldBurst();
+					}
+				}
+				this.isBlockStartDown = true;
+			}
+			else
+			{
+				((UnityEngine.Component) this.shieldBar).gameObject.SetActive(true);
+				if (this.isBlockStartDown)
+				{
+					// Releasing drops the shield value to zero at once; the mesh then sinks back
+					// to height 0.
+					this.playerScript.shield = 0;
+					if (((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y != 0)
+					{
+						if (((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y < 0 || !(((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y <= 0.12f))
+						{
+							((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = new UnityEngine.Vector3(0, 0.1f, 0);
+						}
+						((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = UnityEngine.Vector3.MoveTowards(((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition, UnityEngine.Vector3.zero, UnityEngine.Time.deltaTime * 0.7f);
+						this.shieldScale = ((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y * 14;
+						((UnityEngine.Component) this.shieldMeshRenderer).transform.localScale = new UnityEngine.Vector3(this.shieldScale, this.shieldScale, this.shieldScale);
+					}
+					else
+					{
+						((UnityEngine.Renderer) this.shieldMeshRenderer).enabled = false;
+						this.isBlockStartDown = false;
+						// Marks when the shield is fully down; the bar refill counts from here.
+						this.blockOffTime = UnityEngine.Time.time;
+					}
+					this.isBlockReady = false;
+				}
+				else if (!(UnityEngine.Time.time >= this.blockOffTime + 0.4f))
+				{
+					// Bar goes 0 to 1 over 0.4 s; 0.2 s after lowering it shows 0.5.
+					float inBar = (UnityEngine.Time.time - this.blockOffTime) / 0.4f;
+					this.shieldBar.UpdateBar(inBar);
+				}
+				else
+				{
+					UnityEngine.Vector3 localPosition = ((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition;
+					localPosition.y = 0;
+					((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = localPosition;
+					// Only after refill can blocking restart with a new charge phase.
+					this.isBlockStartUp = true;
+					this.isBlockReady = true;
+				}
+			}
+		}
+		if (this.playerScript.isOnGoal || this.isBlockBurst)
+		{
+			((UnityEngine.Component) this.shieldBar).gameObject.SetActive(false);
+		}
+		// A dead player holding a shield always has it burst.
+		if (!this.playerScript.isAlive && this.playerScript.shield > 0)
+		{
+			this.playerScript.shield = 0;
+			((PlayerShield) this).ShieldBurst();
+		}
+	}
+
+	public virtual void ShieldBurst()
+	{
+		if ((bool)(UnityEngine.Object) this.playerScript.playerCameraScript)
+		{
+			this.playerScript.playerCameraScript.imgBlock.Off();
+			((UnityEngine.Component) this.playerScript.playerCameraScript.imgTutorials[3]).gameObject.SetActive(false);
+			RazerX.ActiveControlColor(this.playerScript.playerCameraScript.screenNum, 3, false);
+			this.playerScript.playerCameraScript.animTutorials[3].Rewind();
+			this.playerScript.playerCameraScript.animTutorials[3].Stop();
+		}
+		((UnityEngine.Component) this.fxShieldHit).gameObject.SetActive(true);
+		this.StartCoroutine_Auto(this.fxShieldHit.on());
+		((UnityEngine.Renderer) this.shieldMeshRenderer).enabled = false;
+		UnityEngine.Vector3 localPosition = ((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition;
+		localPosition.y = 0;
+		((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = localPosition;
+		((UnityEngine.Component) this.shieldMeshRenderer).transform.localScale = new UnityEngine.Vector3(0.0F, 0.0F, 0.0F);
+		this.playerScript.PlayAudio(6, 1.0F);
+		((UnityEngine.Component) this.shieldBar).gameObject.SetActive(false);
+		((UnityEngine.Renderer) this.shieldMeshRenderer).enabled = false;
+		// While burst, ShieldUpdate skips blocking until BlockRestore clears this.
+		this.isBlockBurst = true;
+	}
+
+	public virtual void LoadBlock()
+	{
+		this.shieldBar.UpdateBar(1.0F);
+		((PlayerShield) this).BlockRestore();
+	}
+
+	public virtual void BlockRestore()
+	{
+		// The restore effect plays only when a living player recovers a burst shield; toggling
+		// restarts it.
+		if (this.playerScript.isAlive && this.isBlockBurst)
+		{
+			this.fxShieldRestore.SetActive(false);
+			this.fxShieldRestore.SetActive(true);
+		}
+		this.isBlockBurst = false;
+		this.isBlockStartUp = true;
+		this.isBlockReady = true;
+		if ((bool)(UnityEngine.Object) this.playerScript.playerCameraScript)
+		{
+			this.playerScript.playerCameraScript.imgBlock.On();
+			((UnityEngine.Component) this.playerScript.playerCameraScript.imgTutorials[3]).gameObject.SetActive(true);
+			RazerX.ActiveControlColor(this.playerScript.playerCameraScript.screenNum, 3, true);
+			// The tutorial prompt keeps flashing until the player has used block once.
+			if (!this.playerScript.playerCameraScript.isUsedTutorials[3])
+			{
+				this.playerScript.playerCameraScript.animTutorials[3].Play("ButtonAlert");
+			}
+			else
+			{
+				this.playerScript.playerCameraScript.animTutorials[3].Rewind();
+				this.playerScript.playerCameraScript.animTutorials[3].Stop();
+			}
+		}
+	}
+}

@@ -1,0 +1,298 @@
+#pragma warning disable 109
+
+using System;
+using System.Collections;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+[Serializable]
+public class SettingsMenu : MonoBehaviour
+{
+	private Toggle soundToggle;
+
+	private Toggle musicToggle;
+
+	public Toggle[] languageToggles;
+
+	private int prevLanguage;
+
+	public GamepadMapping gamepadMapping;
+
+	public Animation panelConfirmAnim;
+
+	private MainManager mainManager;
+
+	private Animation animComponent;
+
+	public Button[] allButtons;
+
+	public Toggle[] allToggles;
+
+	public Scrollbar scrollBar;
+
+	public Resolution[] resolutions;
+
+	public List resList;
+
+	public Button resetConfirmButton;
+
+	public virtual void Awake()
+	{
+		mainManager = (MainManager)UnityEngine.Object.FindObjectOfType(typeof(MainManager));
+		animComponent = (Animation)GetComponent(typeof(Animation));
+		soundToggle = (Toggle)((Component)((Component)transform.Find("Toggle Sound")).GetComponent(typeof(Toggle)));
+		musicToggle = (Toggle)((Component)((Component)transform.Find("Toggle Music")).GetComponent(typeof(Toggle)));
+	}
+
+	public virtual void Start()
+	{
+		resolutions = Screen.resolutions;
+		LoadResolutions();
+	}
+
+	public virtual void LoadResolutions()
+	{
+		// Holds the existing buttons, one slot for the row prefab button, then one slot per
+		// resolution.
+		Button[] array = new Button[allButtons.Length + resolutions.Length + 1];
+		int i = default(int);
+		for (i = 0; i < allButtons.Length; i++)
+		{
+			array[i] = allButtons[i];
+		}
+		// The prefab button takes the slot straight after the original buttons.
+		array[allButtons.Length] = resList.rowPrefab.button;
+		string[] array2 = new string[resolutions.Length];
+		int[] array3 = new int[resolutions.Length];
+		bool[] array4 = new bool[resolutions.Length];
+		for (i = 0; i < resolutions.Length; i++)
+		{
+			// Labels are stored in reverse order, so slot 0 holds the last entry of
+			// Screen.resolutions; with 5 resolutions, resolutions[0] lands in slot 4.
+			array2[resolutions.Length - i - 1] = RuntimeServices.op_Addition(RuntimeServices.op_Addition((object)resolutions[i].width, "x"), (object)resolutions[i].height);
+			// Each row's value is its reversed index, which is what OnClick parses back from
+			// descLabel to look up the matching entry in resolutions.
+			array3[i] = resolutions.Length - i - 1;
+			array4[i] = true;
+			// Row buttons go after the row prefab slot, so allButtons grows by one per resolution
+			// and EnableButtonsAndToggles covers them too.
+			array[allButtons.Length + i + 1] = resList.listRow[i].button;
+		}
+		allButtons = array;
+		resList.Populate(array2, array3, array4);
+	}
+
+	public virtual void OnEnable()
+	{
+		StartCoroutine_Auto(Open());
+	}
+
+	public virtual IEnumerator Open()
+	{
+		animComponent.Play("ShowSideMenu");
+		// Assumes languageToggles are ordered by the stored language value; any toggle past the
+		// array end is simply never selected.
+		SingleToggleSelect(languageToggles, PlayerPrefs.GetInt("Language"));
+		soundToggle.isOn = AudioPlayer.isSoundOn;
+		musicToggle.isOn = AudioPlayer.isMusicOn;
+		// Selection is cleared and set again a frame later, so the event system picks up the first
+		// child after the show animation has started.
+		mainManager.eventSystem.SetSelectedGameObject(null);
+		yield return null;
+		mainManager.eventSystem.SetSelectedGameObject(((Component)transform.GetChild(0)).gameObject);
+	}
+
+	public virtual IEnumerator Close()
+	{
+		// Hides any open confirm panel first so it does not stay up over the closing menu.
+		if (((Component)panelConfirmAnim).gameObject.activeSelf)
+		{
+			StartCoroutine_Auto(HideConfirmPanel());
+		}
+		animComponent.Play("HideSideMenu");
+		yield return new WaitForSeconds(animComponent["HideSideMenu"].length);
+	}
+
+	public virtual void OnToggle(Toggle inToggle)
+	{
+		string text = ((UnityEngine.Object)((Component)inToggle).gameObject).name;
+		if (text == "Toggle Sound")
+		{
+			AudioPlayer.UpdateSoundSettings(inToggle.isOn);
+		}
+		else if (text == "Toggle Music")
+		{
+			AudioPlayer.UpdateMusicSettings(inToggle.isOn);
+			// Music restarts with the new setting applied.
+			AudioPlayer.PlayMusic(9, true, AudioPlayer.defaultVolume);
+		}
+		else if (text == "Toggle English")
+		{
+			UpdateLanguage(0);
+		}
+		else if (text == "Toggle Chinese")
+		{
+			UpdateLanguage(1);
+		}
+		else if (text == "Toggle Chinese Simplified")
+		{
+			UpdateLanguage(2);
+		}
+		else if (text == "Toggle Japanese")
+		{
+			UpdateLanguage(3);
+		}
+		else if (text == "Toggle Korean")
+		{
+			// The language values are not in toggle order; Korean maps to 10 and German to 9.
+			UpdateLanguage(10);
+		}
+		else if (text == "Toggle Russian")
+		{
+			UpdateLanguage(4);
+		}
+		else if (text == "Toggle German")
+		{
+			UpdateLanguage(9);
+		}
+		else if (text == "Toggle French")
+		{
+			UpdateLanguage(5);
+		}
+		else if (text == "Toggle Italian")
+		{
+			UpdateLanguage(6);
+		}
+	}
+
+	public virtual void OnClick(Button inButton)
+	{
+		AudioPlayer.PlaySound(7);
+		string text = ((UnityEngine.Object)((Component)inButton).gameObject).name;
+		if (text == "Btn Reset Steam Yes")
+		{
+			StartCoroutine_Auto(HideConfirmPanel());
+			SteamX.ResetStats();
+			PlayerPrefs.DeleteAll();
+			SceneManager.LoadScene("Start");
+		}
+		else if (text == "Btn Reset Yes")
+		{
+			StartCoroutine_Auto(HideConfirmPanel());
+			PlayerPrefs.DeleteAll();
+			SceneManager.LoadScene("Start");
+		}
+		else if (text == "Btn Reset No")
+		{
+			StartCoroutine_Auto(HideConfirmPanel());
+		}
+		else if (text == "Btn Reset")
+		{
+			((UnityEngine.Object)((Component)resetConfirmButton).gameObject).name = "Btn Reset Yes";
+			ShowConfirmPanel();
+		}
+		else if (text == "Btn Reset Steam")
+		{
+			((UnityEngine.Object)((Component)resetConfirmButton).gameObject).name = "Btn Reset Steam Yes";
+			ShowConfirmPanel();
+		}
+		else if (text == "Btn Resolution")
+		{
+			ListRow listRow = (ListRow)((Component)((Component)((Component)inButton).transform).parent).gameObject.GetComponent(typeof(ListRow));
+			// Relies on descLabel holding a plain integer index set by Populate; other text makes
+			// int.Parse throw.
+			int num = int.Parse(listRow.descLabel.text);
+			// Always requests full screen, whatever the current mode is.
+			Screen.SetResolution(resolutions[num].width, resolutions[num].height, true);
+		}
+		else if (text == "Btn FullScreen")
+		{
+			Screen.fullScreen = !Screen.fullScreen;
+		}
+		else
+		{
+			StartCoroutine_Auto(MenuOpen(inButton));
+		}
+	}
+
+	public virtual void EnableButtonsAndToggles(bool inBool)
+	{
+		Button[] array = allButtons;
+		int num = default(int);
+		int num2 = ((Array)array).Length;
+		for (num = 0; num < num2; num++)
+		{
+			Button val = array[num];
+			((Selectable)val).interactable = inBool;
+		}
+		Toggle[] array2 = allToggles;
+		int num3 = default(int);
+		num2 = ((Array)array2).Length;
+		for (num3 = 0; num3 < num2; num3++)
+		{
+			Toggle val2 = array2[num3];
+			((Selectable)val2).interactable = inBool;
+		}
+		((Selectable)scrollBar).interactable = inBool;
+		// Gamepad controls are only disabled here, never enabled again.
+		if (!inBool && gamepadMapping.isEnabled)
+		{
+			gamepadMapping.EnableButtonsAndToggles(false);
+		}
+	}
+
+	public virtual void ShowConfirmPanel()
+	{
+		((Component)panelConfirmAnim).gameObject.SetActive(true);
+		EnableButtonsAndToggles(false);
+		panelConfirmAnim.Play("ShowMenuUp");
+		mainManager.eventSystem.SetSelectedGameObject(((Component)((Component)panelConfirmAnim).transform.GetChild(0)).gameObject);
+	}
+
+	public virtual IEnumerator HideConfirmPanel()
+	{
+		if (((Component)panelConfirmAnim).gameObject.activeSelf)
+		{
+			panelConfirmAnim.Play("HideMenuDown");
+			// Controls are enabled at the start of the hide animation, not when it finishes.
+			EnableButtonsAndToggles(true);
+			yield return new WaitForSeconds(panelConfirmAnim["HideMenuDown"].length);
+			((Component)panelConfirmAnim).gameObject.SetActive(false);
+			mainManager.eventSystem.SetSelectedGameObject(null);
+			yield return null;
+			mainManager.eventSystem.SetSelectedGameObject(((Component)((Component)this).transform.GetChild(0)).gameObject);
+		}
+	}
+
+	public virtual IEnumerator MenuOpen(Button inButton)
+	{
+		// Waits for the hide animation to end before going back to the previous menu.
+		yield return StartCoroutine_Auto(Close());
+		string text = ((UnityEngine.Object)((Component)inButton).gameObject).name;
+		if (text == "Btn Back")
+		{
+			mainManager.MenuBack();
+		}
+	}
+
+	public virtual void DefaultSettings()
+	{
+		AudioPlayer.LoadSettings();
+	}
+
+	public virtual void UpdateLanguage(int inLanguage)
+	{
+		LanguageX.UpdateLanguage((dict)inLanguage);
+		LanguageX.UpdateAllChildLabels(((Component)mainManager).gameObject);
+	}
+
+	public virtual void SingleToggleSelect(Toggle[] inToggles, int inSelect)
+	{
+		for (int i = 0; i < inToggles.Length; i++)
+		{
+			inToggles[i].isOn = (i == inSelect);
+		}
+	}
+}
