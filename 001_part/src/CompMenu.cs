@@ -49,7 +49,7 @@ public class CompMenu : MonoBehaviour
 	{
 		PhotonX.Connect();
 		if (PhotonNetwork.inRoom) StartCoroutine(PhotonX.Leave());
-		prevCompMenu = compMenuIndex.None;
+		prevCompMenu = (compMenuIndex)(-1);
 		GameData.charCount = 4;
 		GameData.screenCount = 4;
 		GameData.gameMode = gameMode.King;

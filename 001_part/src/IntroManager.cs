@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 [Serializable]
 public class IntroManager : MonoBehaviour
 {
-	public ScreenFade fade;
+	public GUIFade fade;
 
 	public GameObject logoObj;
 

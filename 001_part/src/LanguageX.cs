@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
 
-public enum dict {all, en, fr, it, de, es, rs, ru, pt, jp}
 
 [System.Serializable]
 public class LanguageX : MonoBehaviour {
@@ -18,7 +17,7 @@ public class LanguageX : MonoBehaviour {
 	public Text loadingLabel;
 
 	public static dict LoadLanguage () {
-		// A missing key defaults to 0, which maps to dict.all.
+		// A missing key defaults to 0, which maps to dict.en.
 		if(!PlayerPrefs.HasKey("Language")) PlayerPrefs.SetInt("Language", 0);
 		currentLanguage = (dict)PlayerPrefs.GetInt("Language");
 		if(dictionary == null) dictionary = ToolsX.CsvToMultiArray("Language/Dict");

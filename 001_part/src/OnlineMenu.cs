@@ -197,7 +197,7 @@ public class OnlineMenu : MonoBehaviour {
 		// press from connecting or creating twice.
 		if(Time.time > pressedTime + 0.5f) {
 			pressedTime = Time.time;
-			AudioPlayer.PlaySound(SoundIndex.Menu_Selection);
+			AudioPlayer.PlaySound((int)soundIndex.Press);
 			
 			if(inButton.gameObject.name == "Btn Retry Connection")
 				PhotonX.Connect();

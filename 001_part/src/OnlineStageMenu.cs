@@ -67,7 +67,7 @@ public class OnlineStageMenu : MonoBehaviour
     {
         if (isDebbuging) Debug.Log(this.GetType() + ": OnClick: " + inButton.gameObject.name);
 
-        AudioPlayer.PlaySound(Sound.Menu);
+        AudioPlayer.PlaySound((int)soundIndex.Press);
 
         switch (inButton.gameObject.name)
         {

@@ -39,7 +39,7 @@ public class PlayMenu : MonoBehaviour
  
     public void OnClick(Button inButton)
     {
-        AudioPlayer.PlaySound(Sound.Menu);
+        AudioPlayer.PlaySound((int)soundIndex.Press);
 
         switch (inButton.gameObject.name)
         { 

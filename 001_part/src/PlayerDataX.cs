@@ -20,9 +20,11 @@ public class PlayerDataX : MonoBehaviour
 	public static difficultyIndex difficultyLevel;
 	[NonSerialized]
 	public static float difficultyScale = 1;
+	// AI presets on the 0..6 scale DefaultAI takes (Player.LoadDifficulty); 5, 6 and other values fall to Easy.
+	public enum aiLevelIndex {Medium, Hard, Intense, Insane, Inconceivable}
 
 	[NonSerialized]
-	public static string[,] charData = (string[,]) Array.CreateInstance(typeof(string), new int[]{10, 19});
+	public static string[,] charData = (string[,]) System.Array.CreateInstance(typeof(string), new int[]{10, 19});
 
 	public static void UpdateData(int inNum, charIndex index, string inData)
 	{
@@ -56,15 +58,15 @@ public class PlayerDataX : MonoBehaviour
 			}
 			// If the AI string does not parse to exactly one float per aiIndex entry, it is reset
 			// to the Medium-difficulty defaults, the same as a new profile.
-			if (Extensions.get_length(ToolsX.FloatArrayParse(inData[((int) charIndex.aiData)])) != Enum.GetValues(typeof(aiIndex)).Length)
+			if (Extensions.get_length(ToolsX.FloatArrayParse(inData[((int) charIndex.AI)])) != Enum.GetValues(typeof(aiIndex)).Length)
 			{
-				inData[((int) charIndex.aiData)] = DefaultAI((int) 0);
+				inData[((int) charIndex.AI)] = DefaultAI((int) 0);
 			}
 			// If the record string does not parse to exactly one int per recIndex entry, it is
 			// reset to all zeros.
-			if (Extensions.get_length(ToolsX.IntArrayParse(inData[((int) charIndex.recordData)])) != Enum.GetValues(typeof(recIndex)).Length)
+			if (Extensions.get_length(ToolsX.IntArrayParse(inData[((int) charIndex.Rec)])) != Enum.GetValues(typeof(recIndex)).Length)
 			{
-				inData[((int) charIndex.recordData)] = DefaultRec();
+				inData[((int) charIndex.Rec)] = DefaultRec();
 			}
 		}
 		else
@@ -97,28 +99,28 @@ public class PlayerDataX : MonoBehaviour
 
 	/// <summary>
 	/// This returns a lighter copy of the profile in which skins, stats, experience, weapons,
-	/// records and AI are blanked. Name, clan, tint and sWep are kept. The array is built by
+	/// records and AI are blanked. Name, clan, tint and accessory are kept. The array is built by
 	/// GetData, so blanking it does not change the stored row.
 	/// </summary>
 	public static string[] GetFastData(int inNum)
 	{
 		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition("PlayerDataX: GetFastData: inNum " , inNum)); }
 		string[] data = GetData(inNum);
-		data[((int) charIndex.skinData)] = string.Empty;
-		data[((int) charIndex.upWepData)] = string.Empty;
-		data[((int) charIndex.statData)] = string.Empty;
-		data[((int) charIndex.stxp)] = string.Empty;
-		data[((int) charIndex.itxp)] = string.Empty;
-		data[((int) charIndex.strtxp)] = string.Empty;
-		data[((int) charIndex.mtxp)] = string.Empty;
-		data[((int) charIndex.upWep)] = string.Empty;
-		data[((int) charIndex.aWep)] = string.Empty;
-		data[((int) charIndex.sWepData)] = string.Empty;
-		data[((int) charIndex.iWep)] = string.Empty;
-		data[((int) charIndex.strWep)] = string.Empty;
-		data[((int) charIndex.mWep)] = string.Empty;
-		data[((int) charIndex.recordData)] = string.Empty;
-		data[((int) charIndex.aiData)] = string.Empty;
+		data[((int) charIndex.Class)] = string.Empty;
+		data[((int) charIndex.Points)] = string.Empty;
+		data[((int) charIndex.Weapon)] = string.Empty;
+		data[((int) charIndex.Inventory)] = string.Empty;
+		data[((int) charIndex.Purchases)] = string.Empty;
+		data[((int) charIndex.Score)] = string.Empty;
+		data[((int) charIndex.HighScore)] = string.Empty;
+		data[((int) charIndex.Special)] = string.Empty;
+		data[((int) charIndex.Shield)] = string.Empty;
+		data[((int) charIndex.PlayCount)] = string.Empty;
+		data[((int) charIndex.Level)] = string.Empty;
+		data[((int) charIndex.Achievements)] = string.Empty;
+		data[((int) charIndex.Goals)] = string.Empty;
+		data[((int) charIndex.Rec)] = string.Empty;
+		data[((int) charIndex.AI)] = string.Empty;
 		return data;
 	}
 
@@ -152,9 +154,9 @@ public class PlayerDataX : MonoBehaviour
 	{
 		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PlayerDataX: Default: otherName " , otherName) , ", otherClan ") , otherClan) , ", otherTint ") , otherTint)); }
 		string[] arrayDefault = Default();
-		arrayDefault[((int) charIndex.charName)] = otherName;
-		arrayDefault[((int) charIndex.clanData)] = otherClan;
-		arrayDefault[((int) charIndex.tintData)] = otherTint;
+		arrayDefault[((int) charIndex.Name)] = otherName;
+		arrayDefault[((int) charIndex.Clan)] = otherClan;
+		arrayDefault[((int) charIndex.Tint)] = otherTint;
 		return arrayDefault;
 	}
 
@@ -162,27 +164,27 @@ public class PlayerDataX : MonoBehaviour
 	{
 		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: Default"); }
 		string[] arrayDefault = new string[Enum.GetValues(typeof(charIndex)).Length];
-		arrayDefault[((int) charIndex.charName)] = "Player";
-		arrayDefault[((int) charIndex.clanData)] = "0";
-		arrayDefault[((int) charIndex.skinData)] = "0";
-		arrayDefault[((int) charIndex.tintData)] = "0.5,0.5,0.5,0.5";
-		arrayDefault[((int) charIndex.statData)] = "0";
-		arrayDefault[((int) charIndex.upWep)] = "-1";
-		arrayDefault[((int) charIndex.aWep)] = "-1";
-		arrayDefault[((int) charIndex.sWep)] = "-1";
-		arrayDefault[((int) charIndex.stxp)] = "0";
-		arrayDefault[((int) charIndex.itxp)] = "0";
-		arrayDefault[((int) charIndex.strtxp)] = "0";
-		arrayDefault[((int) charIndex.mtxp)] = "0";
-		arrayDefault[((int) charIndex.upWepData)] = "0";
-		arrayDefault[((int) charIndex.iWep)] = "0";
-		arrayDefault[((int) charIndex.strWep)] = "0";
-		arrayDefault[((int) charIndex.mWep)] = "0";
-		arrayDefault[((int) charIndex.sWepData)] = "0";
-		arrayDefault[((int) charIndex.recordData)] = DefaultRec();
+		arrayDefault[((int) charIndex.Name)] = "Player";
+		arrayDefault[((int) charIndex.Clan)] = "0";
+		arrayDefault[((int) charIndex.Class)] = "0";
+		arrayDefault[((int) charIndex.Tint)] = "0.5,0.5,0.5,0.5";
+		arrayDefault[((int) charIndex.Weapon)] = "0";
+		arrayDefault[((int) charIndex.Special)] = "-1";
+		arrayDefault[((int) charIndex.Shield)] = "-1";
+		arrayDefault[((int) charIndex.Accessory)] = "-1";
+		arrayDefault[((int) charIndex.Inventory)] = "0";
+		arrayDefault[((int) charIndex.Purchases)] = "0";
+		arrayDefault[((int) charIndex.Score)] = "0";
+		arrayDefault[((int) charIndex.HighScore)] = "0";
+		arrayDefault[((int) charIndex.Points)] = "0";
+		arrayDefault[((int) charIndex.Level)] = "0";
+		arrayDefault[((int) charIndex.Achievements)] = "0";
+		arrayDefault[((int) charIndex.Goals)] = "0";
+		arrayDefault[((int) charIndex.PlayCount)] = "0";
+		arrayDefault[((int) charIndex.Rec)] = DefaultRec();
 		// New profiles get the Medium AI values, since 0 is passed here as the difficulty, already
 		// multiplied by the current difficultyScale.
-		arrayDefault[((int) charIndex.aiData)] = DefaultAI( (int) 0);
+		arrayDefault[((int) charIndex.AI)] = DefaultAI( (int) 0);
 		return arrayDefault;
 	}
 
@@ -203,128 +205,128 @@ public class PlayerDataX : MonoBehaviour
 		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: DefaultAI"); }
 		float[] fArray = new float[Enum.GetValues(typeof(aiIndex)).Length];
 		int field = inDifficulty;
-		if (field == ((int) difficultyIndex.Medium))
+		if (field == ((int) aiLevelIndex.Medium))
 		{ // Medium
 
-			fArray[((int) aiIndex.dmgBase)] = 0.4f;
-			fArray[((int) aiIndex.dmgMod)] = 0.3f;
-			fArray[((int) aiIndex.atkRate)] = 0.3f;
-			fArray[((int) aiIndex.atkDist)] = 0.4f;
-			fArray[((int) aiIndex.dodRate)] = 0.2f;
-			fArray[((int) aiIndex.dodDist)] = 0.1f;
-			fArray[((int) aiIndex.parRate)] = 0.6f;
-			fArray[((int) aiIndex.counter)] = 0.4f;
-			fArray[((int) aiIndex.minDist)] = 4.2f;
-			fArray[((int) aiIndex.baseRadius)] = 0.1f;
-			fArray[((int) aiIndex.accuracy)] = 0.3f;
-			fArray[((int) aiIndex.mistakes)] = 0.2f;
-			fArray[((int) aiIndex.mvs)] = 0.2f;
-			fArray[((int) aiIndex.jmps)] = 0.2f;
-			fArray[((int) aiIndex.combo)] = 0.3f;
-			fArray[((int) aiIndex.invisible)] = 0.5f;
+			fArray[((int) aiIndex.UpSelect)] = 0.4f;
+			fArray[((int) aiIndex.PlayerAttacks)] = 0.3f;
+			fArray[((int) aiIndex.SpecialSelect)] = 0.3f;
+			fArray[((int) aiIndex.ActionSelect)] = 0.4f;
+			fArray[((int) aiIndex.AvoidTrap)] = 0.2f;
+			fArray[((int) aiIndex.AvoidShield)] = 0.1f;
+			fArray[((int) aiIndex.ObjectiveSelect)] = 0.6f;
+			fArray[((int) aiIndex.HighestAttacks)] = 0.4f;
+			fArray[((int) aiIndex.ReloadTime)] = 4.2f;
+			fArray[((int) aiIndex.DismountSelect)] = 0.1f;
+			fArray[((int) aiIndex.DismountAttacks)] = 0.3f;
+			fArray[((int) aiIndex.ShieldAttacks)] = 0.2f;
+			fArray[((int) aiIndex.ChargeAttacks)] = 0.2f;
+			fArray[((int) aiIndex.SkillAttacks)] = 0.2f;
+			fArray[((int) aiIndex.Recoveries)] = 0.3f;
+			fArray[((int) aiIndex.EndPanic)] = 0.5f;
 		}
 		else
 		{
-			if (field == ((int) difficultyIndex.Hard))
+			if (field == ((int) aiLevelIndex.Hard))
 			{ // Hard
-				fArray[((int) aiIndex.dmgBase)] = 0.45f;
-				fArray[((int) aiIndex.dmgMod)] = 0.6f;
-				fArray[((int) aiIndex.atkRate)] = 0.3f;
-				fArray[((int) aiIndex.atkDist)] = 0.4f;
-				fArray[((int) aiIndex.dodRate)] = 0.2f;
-				fArray[((int) aiIndex.dodDist)] = 0.3f;
-				fArray[((int) aiIndex.parRate)] = 0.85f;
-				fArray[((int) aiIndex.counter)] = 0.5f;
-				fArray[((int) aiIndex.minDist)] = 3.9f;
-				fArray[((int) aiIndex.baseRadius)] = 0.08f;
-				fArray[((int) aiIndex.accuracy)] = 0.4f;
-				fArray[((int) aiIndex.mistakes)] = 0.3f;
-				fArray[((int) aiIndex.mvs)] = 0.5f;
-				fArray[((int) aiIndex.jmps)] = 0.2f;
-				fArray[((int) aiIndex.combo)] = 0.7f;
-				fArray[((int) aiIndex.invisible)] = 0.6f;
+				fArray[((int) aiIndex.UpSelect)] = 0.45f;
+				fArray[((int) aiIndex.PlayerAttacks)] = 0.6f;
+				fArray[((int) aiIndex.SpecialSelect)] = 0.3f;
+				fArray[((int) aiIndex.ActionSelect)] = 0.4f;
+				fArray[((int) aiIndex.AvoidTrap)] = 0.2f;
+				fArray[((int) aiIndex.AvoidShield)] = 0.3f;
+				fArray[((int) aiIndex.ObjectiveSelect)] = 0.85f;
+				fArray[((int) aiIndex.HighestAttacks)] = 0.5f;
+				fArray[((int) aiIndex.ReloadTime)] = 3.9f;
+				fArray[((int) aiIndex.DismountSelect)] = 0.08f;
+				fArray[((int) aiIndex.DismountAttacks)] = 0.4f;
+				fArray[((int) aiIndex.ShieldAttacks)] = 0.3f;
+				fArray[((int) aiIndex.ChargeAttacks)] = 0.5f;
+				fArray[((int) aiIndex.SkillAttacks)] = 0.2f;
+				fArray[((int) aiIndex.Recoveries)] = 0.7f;
+				fArray[((int) aiIndex.EndPanic)] = 0.6f;
 			}
 			else
 			{
-				if (field == ((int) difficultyIndex.Intense))
+				if (field == ((int) aiLevelIndex.Intense))
 				{ // Intense
-					fArray[((int) aiIndex.dmgBase)] = 0.5f;
-					fArray[((int) aiIndex.dmgMod)] = 0.6f;
-					fArray[((int) aiIndex.atkRate)] = 0.3f;
-					fArray[((int) aiIndex.atkDist)] = 0.4f;
-					fArray[((int) aiIndex.dodRate)] = 0.2f;
-					fArray[((int) aiIndex.dodDist)] = 0.3f;
-					fArray[((int) aiIndex.parRate)] = 0.85f;
-					fArray[((int) aiIndex.counter)] = 0.5f;
-					fArray[((int) aiIndex.minDist)] = 3.6f;
-					fArray[((int) aiIndex.baseRadius)] = 0.06f;
-					fArray[((int) aiIndex.accuracy)] = 0.5f;
-					fArray[((int) aiIndex.mistakes)] = 0.5f;
-					fArray[((int) aiIndex.mvs)] = 0.3f;
-					fArray[((int) aiIndex.jmps)] = 0.2f;
-					fArray[((int) aiIndex.combo)] = 0.7f;
-					fArray[((int) aiIndex.invisible)] = 0.7f;
+					fArray[((int) aiIndex.UpSelect)] = 0.5f;
+					fArray[((int) aiIndex.PlayerAttacks)] = 0.6f;
+					fArray[((int) aiIndex.SpecialSelect)] = 0.3f;
+					fArray[((int) aiIndex.ActionSelect)] = 0.4f;
+					fArray[((int) aiIndex.AvoidTrap)] = 0.2f;
+					fArray[((int) aiIndex.AvoidShield)] = 0.3f;
+					fArray[((int) aiIndex.ObjectiveSelect)] = 0.85f;
+					fArray[((int) aiIndex.HighestAttacks)] = 0.5f;
+					fArray[((int) aiIndex.ReloadTime)] = 3.6f;
+					fArray[((int) aiIndex.DismountSelect)] = 0.06f;
+					fArray[((int) aiIndex.DismountAttacks)] = 0.5f;
+					fArray[((int) aiIndex.ShieldAttacks)] = 0.5f;
+					fArray[((int) aiIndex.ChargeAttacks)] = 0.3f;
+					fArray[((int) aiIndex.SkillAttacks)] = 0.2f;
+					fArray[((int) aiIndex.Recoveries)] = 0.7f;
+					fArray[((int) aiIndex.EndPanic)] = 0.7f;
 				}
 				else
 				{
-					if (field == ((int) difficultyIndex.Insane))
+					if (field == ((int) aiLevelIndex.Insane))
 					{ // Insane
-						fArray[((int) aiIndex.dmgBase)] = 0.6f;
-						fArray[((int) aiIndex.dmgMod)] = 0.6f;
-						fArray[((int) aiIndex.atkRate)] = 0.3f;
-						fArray[((int) aiIndex.atkDist)] = 0.4f;
-						fArray[((int) aiIndex.dodRate)] = 0.2f;
-						fArray[((int) aiIndex.dodDist)] = 0.3f;
-						fArray[((int) aiIndex.parRate)] = 0.85f;
-						fArray[((int) aiIndex.counter)] = 0.5f;
-						fArray[((int) aiIndex.minDist)] = 3.3f;
-						fArray[((int) aiIndex.baseRadius)] = 0.04f;
-						fArray[((int) aiIndex.accuracy)] = 0.6f;
-						fArray[((int) aiIndex.mistakes)] = 0.3f;
-						fArray[((int) aiIndex.mvs)] = 0.3f;
-						fArray[((int) aiIndex.jmps)] = 0.5f;
-						fArray[((int) aiIndex.combo)] = 0.7f;
-						fArray[((int) aiIndex.invisible)] = 0.8f;
+						fArray[((int) aiIndex.UpSelect)] = 0.6f;
+						fArray[((int) aiIndex.PlayerAttacks)] = 0.6f;
+						fArray[((int) aiIndex.SpecialSelect)] = 0.3f;
+						fArray[((int) aiIndex.ActionSelect)] = 0.4f;
+						fArray[((int) aiIndex.AvoidTrap)] = 0.2f;
+						fArray[((int) aiIndex.AvoidShield)] = 0.3f;
+						fArray[((int) aiIndex.ObjectiveSelect)] = 0.85f;
+						fArray[((int) aiIndex.HighestAttacks)] = 0.5f;
+						fArray[((int) aiIndex.ReloadTime)] = 3.3f;
+						fArray[((int) aiIndex.DismountSelect)] = 0.04f;
+						fArray[((int) aiIndex.DismountAttacks)] = 0.6f;
+						fArray[((int) aiIndex.ShieldAttacks)] = 0.3f;
+						fArray[((int) aiIndex.ChargeAttacks)] = 0.3f;
+						fArray[((int) aiIndex.SkillAttacks)] = 0.5f;
+						fArray[((int) aiIndex.Recoveries)] = 0.7f;
+						fArray[((int) aiIndex.EndPanic)] = 0.8f;
 					}
 					else
 					{
-						if (field == ((int) difficultyIndex.Inconceivable))
+						if (field == ((int) aiLevelIndex.Inconceivable))
 						{ // Inconceivable
-							fArray[((int) aiIndex.dmgBase)] = 0.7f;
-							fArray[((int) aiIndex.dmgMod)] = 0.6f;
-							fArray[((int) aiIndex.atkRate)] = 0.3f;
-							fArray[((int) aiIndex.atkDist)] = 0.4f;
-							fArray[((int) aiIndex.dodRate)] = 0.2f;
-							fArray[((int) aiIndex.dodDist)] = 0.3f;
-							fArray[((int) aiIndex.parRate)] = 0.85f;
-							fArray[((int) aiIndex.counter)] = 0.5f;
-							fArray[((int) aiIndex.minDist)] = 3f;
-							fArray[((int) aiIndex.baseRadius)] = 0.02f;
-							fArray[((int) aiIndex.accuracy)] = 0.7f;
-							fArray[((int) aiIndex.mistakes)] = 0.6f;
-							fArray[((int) aiIndex.mvs)] = 0.6f;
-							fArray[((int) aiIndex.jmps)] = 0.4f;
-							fArray[((int) aiIndex.combo)] = 0.7f;
-							fArray[((int) aiIndex.invisible)] = 0.9f;
+							fArray[((int) aiIndex.UpSelect)] = 0.7f;
+							fArray[((int) aiIndex.PlayerAttacks)] = 0.6f;
+							fArray[((int) aiIndex.SpecialSelect)] = 0.3f;
+							fArray[((int) aiIndex.ActionSelect)] = 0.4f;
+							fArray[((int) aiIndex.AvoidTrap)] = 0.2f;
+							fArray[((int) aiIndex.AvoidShield)] = 0.3f;
+							fArray[((int) aiIndex.ObjectiveSelect)] = 0.85f;
+							fArray[((int) aiIndex.HighestAttacks)] = 0.5f;
+							fArray[((int) aiIndex.ReloadTime)] = 3f;
+							fArray[((int) aiIndex.DismountSelect)] = 0.02f;
+							fArray[((int) aiIndex.DismountAttacks)] = 0.7f;
+							fArray[((int) aiIndex.ShieldAttacks)] = 0.6f;
+							fArray[((int) aiIndex.ChargeAttacks)] = 0.6f;
+							fArray[((int) aiIndex.SkillAttacks)] = 0.4f;
+							fArray[((int) aiIndex.Recoveries)] = 0.7f;
+							fArray[((int) aiIndex.EndPanic)] = 0.9f;
 						}
 						else
 						{ // Easy
-							fArray[((int) aiIndex.dmgBase)] = 0.8f;
-							fArray[((int) aiIndex.dmgMod)] = 0.6f;
-							fArray[((int) aiIndex.atkRate)] = 0.3f;
-							fArray[((int) aiIndex.atkDist)] = 0.4f;
-							fArray[((int) aiIndex.dodRate)] = 0.2f;
-							fArray[((int) aiIndex.dodDist)] = 0.3f;
-							fArray[((int) aiIndex.parRate)] = 0.85f;
-							fArray[((int) aiIndex.counter)] = 0.5f;
-							fArray[((int) aiIndex.minDist)] = 3f;
-							fArray[((int) aiIndex.baseRadius)] = 0.02f;
-							fArray[((int) aiIndex.accuracy)] = 0.7f;
-							fArray[((int) aiIndex.mistakes)] = 0.5f;
-							fArray[((int) aiIndex.mvs)] = 0.5f;
-							fArray[((int) aiIndex.jmps)] = 0.3f;
-							fArray[((int) aiIndex.combo)] = 0.7f;
-							fArray[((int) aiIndex.invisible)] = 0.9f;
+							fArray[((int) aiIndex.UpSelect)] = 0.8f;
+							fArray[((int) aiIndex.PlayerAttacks)] = 0.6f;
+							fArray[((int) aiIndex.SpecialSelect)] = 0.3f;
+							fArray[((int) aiIndex.ActionSelect)] = 0.4f;
+							fArray[((int) aiIndex.AvoidTrap)] = 0.2f;
+							fArray[((int) aiIndex.AvoidShield)] = 0.3f;
+							fArray[((int) aiIndex.ObjectiveSelect)] = 0.85f;
+							fArray[((int) aiIndex.HighestAttacks)] = 0.5f;
+							fArray[((int) aiIndex.ReloadTime)] = 3f;
+							fArray[((int) aiIndex.DismountSelect)] = 0.02f;
+							fArray[((int) aiIndex.DismountAttacks)] = 0.7f;
+							fArray[((int) aiIndex.ShieldAttacks)] = 0.5f;
+							fArray[((int) aiIndex.ChargeAttacks)] = 0.5f;
+							fArray[((int) aiIndex.SkillAttacks)] = 0.3f;
+							fArray[((int) aiIndex.Recoveries)] = 0.7f;
+							fArray[((int) aiIndex.EndPanic)] = 0.9f;
 						}
 					}
 				}
@@ -332,11 +334,11 @@ public class PlayerDataX : MonoBehaviour
 		}
 		for( int i = 0 ; i < Extensions.get_length(fArray) ; i++)
 		{
-			// Index 8 is the slot that aiIndex.minDist fills in the tables above, so it is scaled
+			// Index 8 is the slot that aiIndex.ReloadTime fills in the tables above, so it is scaled
 			// inversely: (1 - difficultyScale + 1) equals 2 - difficultyScale. With
 			// difficultyScale 1.2, Medium's 4.2 becomes 4.2 * 0.8 = 3.36 while every other value
 			// is multiplied by 1.2. If aiIndex is reordered, this literal index stops matching
-			// minDist.
+			// ReloadTime.
 			if( i == 8 ){ fArray[i] = fArray[i] * (1f - difficultyScale + 1f) ; }
 			else fArray[i] = fArray[i] * difficultyScale ;
 		}
@@ -354,190 +356,190 @@ public class PlayerDataX : MonoBehaviour
 		int stage = inStage;
 		if (stage == 0)
 		{
-			aiArray[((int) aiIndex.dmgBase)] = 0.95f;
-			aiArray[((int) aiIndex.dmgMod)] = 0.4f;
-			aiArray[((int) aiIndex.atkRate)] = 0.9f;
-			aiArray[((int) aiIndex.atkDist)] = 0.4f;
-			aiArray[((int) aiIndex.dodRate)] = 1f;
-			aiArray[((int) aiIndex.dodDist)] = 1f;
-			aiArray[((int) aiIndex.parRate)] = 0.85f;
-			aiArray[((int) aiIndex.counter)] = 0.9f;
-			aiArray[((int) aiIndex.minDist)] = 1f;
-			aiArray[((int) aiIndex.baseRadius)] = 0.02f;
-			aiArray[((int) aiIndex.accuracy)] = 0.9f;
-			aiArray[((int) aiIndex.mistakes)] = 0.1f;
-			aiArray[((int) aiIndex.mvs)] = 0.2f;
-			aiArray[((int) aiIndex.jmps)] = 0.1f;
-			aiArray[((int) aiIndex.combo)] = 0.6f;
-			aiArray[((int) aiIndex.invisible)] = 0.98f;
+			aiArray[((int) aiIndex.UpSelect)] = 0.95f;
+			aiArray[((int) aiIndex.PlayerAttacks)] = 0.4f;
+			aiArray[((int) aiIndex.SpecialSelect)] = 0.9f;
+			aiArray[((int) aiIndex.ActionSelect)] = 0.4f;
+			aiArray[((int) aiIndex.AvoidTrap)] = 1f;
+			aiArray[((int) aiIndex.AvoidShield)] = 1f;
+			aiArray[((int) aiIndex.ObjectiveSelect)] = 0.85f;
+			aiArray[((int) aiIndex.HighestAttacks)] = 0.9f;
+			aiArray[((int) aiIndex.ReloadTime)] = 1f;
+			aiArray[((int) aiIndex.DismountSelect)] = 0.02f;
+			aiArray[((int) aiIndex.DismountAttacks)] = 0.9f;
+			aiArray[((int) aiIndex.ShieldAttacks)] = 0.1f;
+			aiArray[((int) aiIndex.ChargeAttacks)] = 0.2f;
+			aiArray[((int) aiIndex.SkillAttacks)] = 0.1f;
+			aiArray[((int) aiIndex.Recoveries)] = 0.6f;
+			aiArray[((int) aiIndex.EndPanic)] = 0.98f;
 		}
 		else
 		{
 			if (stage == 1)
 			{
-				aiArray[((int) aiIndex.dmgBase)] = 0.9f;
-				aiArray[((int) aiIndex.dmgMod)] = 0.5f;
-				aiArray[((int) aiIndex.atkRate)] = 0.9f;
-				aiArray[((int) aiIndex.atkDist)] = 0.4f;
-				aiArray[((int) aiIndex.dodRate)] = 1f;
-				aiArray[((int) aiIndex.dodDist)] = 1f;
-				aiArray[((int) aiIndex.parRate)] = 0.85f;
-				aiArray[((int) aiIndex.counter)] = 0.9f;
-				aiArray[((int) aiIndex.minDist)] = 1f;
-				aiArray[((int) aiIndex.baseRadius)] = 0.02f;
-				aiArray[((int) aiIndex.accuracy)] = 0.9f;
-				aiArray[((int) aiIndex.mistakes)] = 0.1f;
-				aiArray[((int) aiIndex.mvs)] = 0.9f;
-				aiArray[((int) aiIndex.jmps)] = 0.1f;
-				aiArray[((int) aiIndex.combo)] = 0.7f;
-				aiArray[((int) aiIndex.invisible)] = 0.98f;
+				aiArray[((int) aiIndex.UpSelect)] = 0.9f;
+				aiArray[((int) aiIndex.PlayerAttacks)] = 0.5f;
+				aiArray[((int) aiIndex.SpecialSelect)] = 0.9f;
+				aiArray[((int) aiIndex.ActionSelect)] = 0.4f;
+				aiArray[((int) aiIndex.AvoidTrap)] = 1f;
+				aiArray[((int) aiIndex.AvoidShield)] = 1f;
+				aiArray[((int) aiIndex.ObjectiveSelect)] = 0.85f;
+				aiArray[((int) aiIndex.HighestAttacks)] = 0.9f;
+				aiArray[((int) aiIndex.ReloadTime)] = 1f;
+				aiArray[((int) aiIndex.DismountSelect)] = 0.02f;
+				aiArray[((int) aiIndex.DismountAttacks)] = 0.9f;
+				aiArray[((int) aiIndex.ShieldAttacks)] = 0.1f;
+				aiArray[((int) aiIndex.ChargeAttacks)] = 0.9f;
+				aiArray[((int) aiIndex.SkillAttacks)] = 0.1f;
+				aiArray[((int) aiIndex.Recoveries)] = 0.7f;
+				aiArray[((int) aiIndex.EndPanic)] = 0.98f;
 			}
 			else
 			{
 				if (stage == 2)
 				{
-					aiArray[((int) aiIndex.dmgBase)] = 0.85f;
-					aiArray[((int) aiIndex.dmgMod)] = 0.7f;
-					aiArray[((int) aiIndex.atkRate)] = 0.9f;
-					aiArray[((int) aiIndex.atkDist)] = 0.2f;
-					aiArray[((int) aiIndex.dodRate)] = 1f;
-					aiArray[((int) aiIndex.dodDist)] = 0.75f;
-					aiArray[((int) aiIndex.parRate)] = 1f;
-					aiArray[((int) aiIndex.counter)] = 0.65f;
-					aiArray[((int) aiIndex.minDist)] = 3f;
-					aiArray[((int) aiIndex.baseRadius)] = 0.01f;
-					aiArray[((int) aiIndex.accuracy)] = 0.75f;
-					aiArray[((int) aiIndex.mistakes)] = 0.5f;
-					aiArray[((int) aiIndex.mvs)] = 0.95f;
-					aiArray[((int) aiIndex.jmps)] = 0.5f;
-					aiArray[((int) aiIndex.combo)] = 0.85f;
-					aiArray[((int) aiIndex.invisible)] = 0.9f;
+					aiArray[((int) aiIndex.UpSelect)] = 0.85f;
+					aiArray[((int) aiIndex.PlayerAttacks)] = 0.7f;
+					aiArray[((int) aiIndex.SpecialSelect)] = 0.9f;
+					aiArray[((int) aiIndex.ActionSelect)] = 0.2f;
+					aiArray[((int) aiIndex.AvoidTrap)] = 1f;
+					aiArray[((int) aiIndex.AvoidShield)] = 0.75f;
+					aiArray[((int) aiIndex.ObjectiveSelect)] = 1f;
+					aiArray[((int) aiIndex.HighestAttacks)] = 0.65f;
+					aiArray[((int) aiIndex.ReloadTime)] = 3f;
+					aiArray[((int) aiIndex.DismountSelect)] = 0.01f;
+					aiArray[((int) aiIndex.DismountAttacks)] = 0.75f;
+					aiArray[((int) aiIndex.ShieldAttacks)] = 0.5f;
+					aiArray[((int) aiIndex.ChargeAttacks)] = 0.95f;
+					aiArray[((int) aiIndex.SkillAttacks)] = 0.5f;
+					aiArray[((int) aiIndex.Recoveries)] = 0.85f;
+					aiArray[((int) aiIndex.EndPanic)] = 0.9f;
 				}
 				else
 				{
 					if (stage == 3)
 					{
-						aiArray[((int) aiIndex.dmgBase)] = 0.9f;
-						aiArray[((int) aiIndex.dmgMod)] = 0.6f;
-						aiArray[((int) aiIndex.atkRate)] = 0.9f;
-						aiArray[((int) aiIndex.atkDist)] = 0.2f;
-						aiArray[((int) aiIndex.dodRate)] = 1f;
-						aiArray[((int) aiIndex.dodDist)] = 1f;
-						aiArray[((int) aiIndex.parRate)] = 1f;
-						aiArray[((int) aiIndex.counter)] = 0.7f;
-						aiArray[((int) aiIndex.minDist)] = 1.75f;
-						aiArray[((int) aiIndex.baseRadius)] = 0.06f;
-						aiArray[((int) aiIndex.accuracy)] = 0.9f;
-						aiArray[((int) aiIndex.mistakes)] = 0.1f;
-						aiArray[((int) aiIndex.mvs)] = 0.9f;
-						aiArray[((int) aiIndex.jmps)] = 0.1f;
-						aiArray[((int) aiIndex.combo)] = 0.95f;
-						aiArray[((int) aiIndex.invisible)] = 0.95f;
+						aiArray[((int) aiIndex.UpSelect)] = 0.9f;
+						aiArray[((int) aiIndex.PlayerAttacks)] = 0.6f;
+						aiArray[((int) aiIndex.SpecialSelect)] = 0.9f;
+						aiArray[((int) aiIndex.ActionSelect)] = 0.2f;
+						aiArray[((int) aiIndex.AvoidTrap)] = 1f;
+						aiArray[((int) aiIndex.AvoidShield)] = 1f;
+						aiArray[((int) aiIndex.ObjectiveSelect)] = 1f;
+						aiArray[((int) aiIndex.HighestAttacks)] = 0.7f;
+						aiArray[((int) aiIndex.ReloadTime)] = 1.75f;
+						aiArray[((int) aiIndex.DismountSelect)] = 0.06f;
+						aiArray[((int) aiIndex.DismountAttacks)] = 0.9f;
+						aiArray[((int) aiIndex.ShieldAttacks)] = 0.1f;
+						aiArray[((int) aiIndex.ChargeAttacks)] = 0.9f;
+						aiArray[((int) aiIndex.SkillAttacks)] = 0.1f;
+						aiArray[((int) aiIndex.Recoveries)] = 0.95f;
+						aiArray[((int) aiIndex.EndPanic)] = 0.95f;
 					}
 					else
 					{
 						if (stage == 4)
 						{
-							aiArray[((int) aiIndex.dmgBase)] = 0.9f;
-							aiArray[((int) aiIndex.dmgMod)] = 0.7f;
-							aiArray[((int) aiIndex.atkRate)] = 0.9f;
-							aiArray[((int) aiIndex.atkDist)] = 0.2f;
-							aiArray[((int) aiIndex.dodRate)] = 1f;
-							aiArray[((int) aiIndex.dodDist)] = 1f;
-							aiArray[((int) aiIndex.parRate)] = 1f;
-							aiArray[((int) aiIndex.counter)] = 0.75f;
-							aiArray[((int) aiIndex.minDist)] = 2.5f;
-							aiArray[((int) aiIndex.baseRadius)] = 0.01f;
-							aiArray[((int) aiIndex.accuracy)] = 0.8f;
-							aiArray[((int) aiIndex.mistakes)] = 0.5f;
-							aiArray[((int) aiIndex.mvs)] = 0.5f;
-							aiArray[((int) aiIndex.jmps)] = 0.5f;
-							aiArray[((int) aiIndex.combo)] = 0.9f;
-							aiArray[((int) aiIndex.invisible)] = 0.9f;
+							aiArray[((int) aiIndex.UpSelect)] = 0.9f;
+							aiArray[((int) aiIndex.PlayerAttacks)] = 0.7f;
+							aiArray[((int) aiIndex.SpecialSelect)] = 0.9f;
+							aiArray[((int) aiIndex.ActionSelect)] = 0.2f;
+							aiArray[((int) aiIndex.AvoidTrap)] = 1f;
+							aiArray[((int) aiIndex.AvoidShield)] = 1f;
+							aiArray[((int) aiIndex.ObjectiveSelect)] = 1f;
+							aiArray[((int) aiIndex.HighestAttacks)] = 0.75f;
+							aiArray[((int) aiIndex.ReloadTime)] = 2.5f;
+							aiArray[((int) aiIndex.DismountSelect)] = 0.01f;
+							aiArray[((int) aiIndex.DismountAttacks)] = 0.8f;
+							aiArray[((int) aiIndex.ShieldAttacks)] = 0.5f;
+							aiArray[((int) aiIndex.ChargeAttacks)] = 0.5f;
+							aiArray[((int) aiIndex.SkillAttacks)] = 0.5f;
+							aiArray[((int) aiIndex.Recoveries)] = 0.9f;
+							aiArray[((int) aiIndex.EndPanic)] = 0.9f;
 						}
 						else
 						{
 							if (stage == 5)
 							{
-								aiArray[((int) aiIndex.dmgBase)] = 0.9f;
-								aiArray[((int) aiIndex.dmgMod)] = 0.8f;
-								aiArray[((int) aiIndex.atkRate)] = 0.9f;
-								aiArray[((int) aiIndex.atkDist)] = 0.2f;
-								aiArray[((int) aiIndex.dodRate)] = 1f;
-								aiArray[((int) aiIndex.dodDist)] = 1f;
-								aiArray[((int) aiIndex.parRate)] = 1f;
-								aiArray[((int) aiIndex.counter)] = 0.8f;
-								aiArray[((int) aiIndex.minDist)] = 1.25f;
-								aiArray[((int) aiIndex.baseRadius)] = 0.04f;
-								aiArray[((int) aiIndex.accuracy)] = 0.8f;
-								aiArray[((int) aiIndex.mistakes)] = 0.9f;
-								aiArray[((int) aiIndex.mvs)] = 0.1f;
-								aiArray[((int) aiIndex.jmps)] = 0.1f;
-								aiArray[((int) aiIndex.combo)] = 0.95f;
-								aiArray[((int) aiIndex.invisible)] = 0.95f;
+								aiArray[((int) aiIndex.UpSelect)] = 0.9f;
+								aiArray[((int) aiIndex.PlayerAttacks)] = 0.8f;
+								aiArray[((int) aiIndex.SpecialSelect)] = 0.9f;
+								aiArray[((int) aiIndex.ActionSelect)] = 0.2f;
+								aiArray[((int) aiIndex.AvoidTrap)] = 1f;
+								aiArray[((int) aiIndex.AvoidShield)] = 1f;
+								aiArray[((int) aiIndex.ObjectiveSelect)] = 1f;
+								aiArray[((int) aiIndex.HighestAttacks)] = 0.8f;
+								aiArray[((int) aiIndex.ReloadTime)] = 1.25f;
+								aiArray[((int) aiIndex.DismountSelect)] = 0.04f;
+								aiArray[((int) aiIndex.DismountAttacks)] = 0.8f;
+								aiArray[((int) aiIndex.ShieldAttacks)] = 0.9f;
+								aiArray[((int) aiIndex.ChargeAttacks)] = 0.1f;
+								aiArray[((int) aiIndex.SkillAttacks)] = 0.1f;
+								aiArray[((int) aiIndex.Recoveries)] = 0.95f;
+								aiArray[((int) aiIndex.EndPanic)] = 0.95f;
 							}
 							else
 							{
 								if (stage == 6)
 								{
-									aiArray[((int) aiIndex.dmgBase)] = 0.95f;
-									aiArray[((int) aiIndex.dmgMod)] = 0.9f;
-									aiArray[((int) aiIndex.atkRate)] = 0.9f;
-									aiArray[((int) aiIndex.atkDist)] = 0.2f;
-									aiArray[((int) aiIndex.dodRate)] = 1f;
-									aiArray[((int) aiIndex.dodDist)] = 1f;
-									aiArray[((int) aiIndex.parRate)] = 1f;
-									aiArray[((int) aiIndex.counter)] = 0.85f;
-									aiArray[((int) aiIndex.minDist)] = 2f;
-									aiArray[((int) aiIndex.baseRadius)] = 0.01f;
-									aiArray[((int) aiIndex.accuracy)] = 0.85f;
-									aiArray[((int) aiIndex.mistakes)] = 0.75f;
-									aiArray[((int) aiIndex.mvs)] = 0.5f;
-									aiArray[((int) aiIndex.jmps)] = 0.95f;
-									aiArray[((int) aiIndex.combo)] = 0.95f;
-									aiArray[((int) aiIndex.invisible)] = 0.95f;
+									aiArray[((int) aiIndex.UpSelect)] = 0.95f;
+									aiArray[((int) aiIndex.PlayerAttacks)] = 0.9f;
+									aiArray[((int) aiIndex.SpecialSelect)] = 0.9f;
+									aiArray[((int) aiIndex.ActionSelect)] = 0.2f;
+									aiArray[((int) aiIndex.AvoidTrap)] = 1f;
+									aiArray[((int) aiIndex.AvoidShield)] = 1f;
+									aiArray[((int) aiIndex.ObjectiveSelect)] = 1f;
+									aiArray[((int) aiIndex.HighestAttacks)] = 0.85f;
+									aiArray[((int) aiIndex.ReloadTime)] = 2f;
+									aiArray[((int) aiIndex.DismountSelect)] = 0.01f;
+									aiArray[((int) aiIndex.DismountAttacks)] = 0.85f;
+									aiArray[((int) aiIndex.ShieldAttacks)] = 0.75f;
+									aiArray[((int) aiIndex.ChargeAttacks)] = 0.5f;
+									aiArray[((int) aiIndex.SkillAttacks)] = 0.95f;
+									aiArray[((int) aiIndex.Recoveries)] = 0.95f;
+									aiArray[((int) aiIndex.EndPanic)] = 0.95f;
 								}
 								else
 								{
 									if (stage == 7)
 									{
-										aiArray[((int) aiIndex.dmgBase)] = 0.95f;
-										aiArray[((int) aiIndex.dmgMod)] = 0.9f;
-										aiArray[((int) aiIndex.atkRate)] = 0.9f;
-										aiArray[((int) aiIndex.atkDist)] = 0.2f;
-										aiArray[((int) aiIndex.dodRate)] = 1f;
-										aiArray[((int) aiIndex.dodDist)] = 1f;
-										aiArray[((int) aiIndex.parRate)] = 1f;
-										aiArray[((int) aiIndex.counter)] = 0.9f;
-										aiArray[((int) aiIndex.minDist)] = 1.5f;
-										aiArray[((int) aiIndex.baseRadius)] = 0.01f;
-										aiArray[((int) aiIndex.accuracy)] = 0.9f;
-										aiArray[((int) aiIndex.mistakes)] = 0.95f;
-										aiArray[((int) aiIndex.mvs)] = 0.5f;
-										aiArray[((int) aiIndex.jmps)] = 0.75f;
-										aiArray[((int) aiIndex.combo)] = 1f;
-										aiArray[((int) aiIndex.invisible)] = 1f;
+										aiArray[((int) aiIndex.UpSelect)] = 0.95f;
+										aiArray[((int) aiIndex.PlayerAttacks)] = 0.9f;
+										aiArray[((int) aiIndex.SpecialSelect)] = 0.9f;
+										aiArray[((int) aiIndex.ActionSelect)] = 0.2f;
+										aiArray[((int) aiIndex.AvoidTrap)] = 1f;
+										aiArray[((int) aiIndex.AvoidShield)] = 1f;
+										aiArray[((int) aiIndex.ObjectiveSelect)] = 1f;
+										aiArray[((int) aiIndex.HighestAttacks)] = 0.9f;
+										aiArray[((int) aiIndex.ReloadTime)] = 1.5f;
+										aiArray[((int) aiIndex.DismountSelect)] = 0.01f;
+										aiArray[((int) aiIndex.DismountAttacks)] = 0.9f;
+										aiArray[((int) aiIndex.ShieldAttacks)] = 0.95f;
+										aiArray[((int) aiIndex.ChargeAttacks)] = 0.5f;
+										aiArray[((int) aiIndex.SkillAttacks)] = 0.75f;
+										aiArray[((int) aiIndex.Recoveries)] = 1f;
+										aiArray[((int) aiIndex.EndPanic)] = 1f;
 									}
 									else
 									{
 										if (stage == 8)
 										{
-											aiArray[((int) aiIndex.dmgBase)] = 0.95f;
-											aiArray[((int) aiIndex.dmgMod)] = 0.9f;
-											aiArray[((int) aiIndex.atkRate)] = 0.9f;
-											aiArray[((int) aiIndex.atkDist)] = 0.1f;
-											aiArray[((int) aiIndex.dodRate)] = 1f;
-											aiArray[((int) aiIndex.dodDist)] = 1f;
-											aiArray[((int) aiIndex.parRate)] = 1f;
-											aiArray[((int) aiIndex.counter)] = 0.95f;
-											aiArray[((int) aiIndex.minDist)] = 1f;
-											aiArray[((int) aiIndex.baseRadius)] = 0.01f;
-											aiArray[((int) aiIndex.accuracy)] = 0.98f;
-											aiArray[((int) aiIndex.mistakes)] = 0.95f;
-											aiArray[((int) aiIndex.mvs)] = 0.95f;
-											aiArray[((int) aiIndex.jmps)] = 0.95f;
-											aiArray[((int) aiIndex.combo)] = 1f;
-											aiArray[((int) aiIndex.invisible)] = 1f;
+											aiArray[((int) aiIndex.UpSelect)] = 0.95f;
+											aiArray[((int) aiIndex.PlayerAttacks)] = 0.9f;
+											aiArray[((int) aiIndex.SpecialSelect)] = 0.9f;
+											aiArray[((int) aiIndex.ActionSelect)] = 0.1f;
+											aiArray[((int) aiIndex.AvoidTrap)] = 1f;
+											aiArray[((int) aiIndex.AvoidShield)] = 1f;
+											aiArray[((int) aiIndex.ObjectiveSelect)] = 1f;
+											aiArray[((int) aiIndex.HighestAttacks)] = 0.95f;
+											aiArray[((int) aiIndex.ReloadTime)] = 1f;
+											aiArray[((int) aiIndex.DismountSelect)] = 0.01f;
+											aiArray[((int) aiIndex.DismountAttacks)] = 0.98f;
+											aiArray[((int) aiIndex.ShieldAttacks)] = 0.95f;
+											aiArray[((int) aiIndex.ChargeAttacks)] = 0.95f;
+											aiArray[((int) aiIndex.SkillAttacks)] = 0.95f;
+											aiArray[((int) aiIndex.Recoveries)] = 1f;
+											aiArray[((int) aiIndex.EndPanic)] = 1f;
 										}
 									}
 								}
@@ -550,8 +552,8 @@ public class PlayerDataX : MonoBehaviour
 		for( int i = 0 ; i < Extensions.get_length(aiArray) ; i++)
 		{
 			// Same scaling as DefaultAI: slot 8 is multiplied by 2 - difficultyScale and all other
-			// slots by difficultyScale. With difficultyScale 0.5, stage 0's minDist of 1 becomes
-			// 1.5 and its dmgBase of 0.95 becomes 0.475.
+			// slots by difficultyScale. With difficultyScale 0.5, stage 0's ReloadTime of 1 becomes
+			// 1.5 and its UpSelect of 0.95 becomes 0.475.
 			if( i == 8 ){ aiArray[i] = aiArray[i] * (1f - difficultyScale + 1f) ; }
 			else aiArray[i] = aiArray[i] * difficultyScale ;
 		}

@@ -72,7 +72,7 @@ public class PracticeCharacterMenu : MonoBehaviour
  
     public void OnClick(Button inButton)
     {
-        AudioPlayer.PlaySound(Sound.Menu);
+        AudioPlayer.PlaySound((int)soundIndex.Press);
 
         switch (inButton.gameObject.name)
         {

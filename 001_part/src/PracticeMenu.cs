@@ -40,7 +40,7 @@ public class PracticeMenu : MonoBehaviour
  
     public void OnClick(Button inButton)
     {
-        AudioPlayer.PlaySound(Sound.Menu);
+        AudioPlayer.PlaySound((int)soundIndex.Press);
 
         switch (inButton.gameObject.name)
         { 

@@ -26,7 +26,7 @@ public class ReplayManager : MonoBehaviour {
 			}
 		}
 
-		if(GameData.gameType != gameType.Story && GameData.gameType == gameType.Online){
+		if(GameData.gameType == gameType.Online){
 			// Online, only the master client loads the level so all clients follow it.
 			if(PhotonNetwork.isMasterClient)
 				PhotonNetwork.LoadLevel(GameData.stageNames[PlayerPrefs.GetInt("StageSelect") % GameData.stagesLength]);

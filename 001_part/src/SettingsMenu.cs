@@ -200,7 +200,7 @@ public class SettingsMenu : MonoBehaviour
 		}
 		else if (text == "Btn Resolution")
 		{
-			ListRow listRow = (ListRow)((Component)((Component)((Component)inButton).transform).parent).gameObject.GetComponent(typeof(ListRow));
+			ListRow listRow = (ListRow)((Component)(((Component)inButton).transform).parent).gameObject.GetComponent(typeof(ListRow));
 			// Relies on descLabel holding a plain integer index set by Populate; other text makes
 			// int.Parse throw.
 			int num = int.Parse(listRow.descLabel.text);

@@ -231,7 +231,7 @@ public class SkillElement : MonoBehaviour
 			hitPlayers = ToolsX.AddToObjArray(hitPlayers, other.gameObject);
 			// Counts distinct players hit by this single use; the progress call is made on every
 			// new hit from the third on.
-			if(hitPlayers.Length >= 3) CharAchievements.SetProgress(ACHIEVEMENT.POWEREDUP, playerSkillScript.playerScript);
+			if(hitPlayers.Length >= 3) CharAchievements.SetProgress((int)progressIndex.SkillTripleHit, playerSkillScript.playerScript);
 			Player hitPlayer = (Player)other.gameObject.GetComponentInParent(typeof(Player));
 			
 			// Avoid response if on goal

@@ -15,7 +15,7 @@ public class StartManager : MonoBehaviour
 
 	private int currentMenu;
 
-	public ae fade;
+	public GUIFade fade;
 
 	public StartManager()
 	{
