@@ -310,7 +310,7 @@ public class ToolsX : MonoBehaviour
 
 	public static void DestroyAllChildren(GameObject inObj)
 	{
-		for (int i = 0; i < inObj.transform.childCount; i++) Destroy(inObj.transform.GetChild(i).gameObject);
+		for (int i = inObj.transform.childCount - 1; i >= 0; i--) Destroy(inObj.transform.GetChild(i).gameObject);
 	}
 
 	/// <summary>

@@ -34,7 +34,7 @@ namespace UnityEngine
 		// Drops every object and coroutine: a clean engine for the next run or test.
 		public static void Reset()
 		{
-			foreach (GameObject go in roots) MarkDestroyed(go);
+			foreach (GameObject go in roots.ToList()) DestroyNow(go);
 			roots.Clear(); routines.Clear(); destroyQueue.Clear(); pendingScene = null; activeScene = "";
 			deferAwake = 0; Time.Reset(); Input.Reset();
 		}

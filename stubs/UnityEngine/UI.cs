@@ -78,6 +78,12 @@ namespace UnityEngine.SceneManagement
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 		public static Scene GetActiveScene() { return new Scene { name = EngineLoop.activeScene }; }
 		public static void LoadScene(string sceneName) { EngineLoop.RequestScene(sceneName); }
-		internal static void RaiseSceneLoaded(string name) { if (sceneLoaded != null) sceneLoaded(new Scene { name = name }, LoadSceneMode.Single); }
+		internal static void RaiseSceneLoaded(string name)
+		{
+			if (sceneLoaded == null) return;
+			foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+				try { handler(new Scene { name = name }, LoadSceneMode.Single); }
+				catch (System.Exception e) { EngineLoop.LogException(e); }
+		}
 	}
 }
