@@ -68,7 +68,11 @@ namespace Corale.Colore.Core
 
 namespace Corale.Colore.Razer.Keyboard
 {
-	// Only the keys RazerX names. RazerX.LoadKeyMap lays them out in declaration order, and OnGoal
-	// lights the 10 columns left of D0, so D0 must come at least 7 members in.
-	public enum Key { Q, W, T, P, A, S, D, F, G, H, Z, M, D0, Space, Oem7, Oem9, Oem10, Oem11, Up, Left, Down, Right }
+	// The keys RazerX names, in keyboard rows as the SDK orders them: RazerX.LoadKeyMap starts a new row at each
+	// MacroN key, and OnGoal lights the ten keys left of D0 (the number row) as a countdown.
+	public enum Key
+	{
+		Escape, Macro1, D1, D2, D3, D4, D5, D6, D7, D8, D9, D0, Macro2, Q, W, T, P, Oem7, Macro3, A, S, D, F, G, H, Oem9, Oem10,
+		Macro4, Z, M, Oem11, Up, Macro5, Space, Left, Down, Right
+	}
 }

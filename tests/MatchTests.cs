@@ -1,0 +1,196 @@
+using System.Linq;
+using System.Reflection;
+using Corale.Colore.Core;
+using Corale.Colore.Razer.Keyboard;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Color = Corale.Colore.Core.Color;
+
+// The match jobs: their scenes are engine scenes with no set-up, so each test builds only what the code reads.
+public class MatchTests : EngineTest
+{
+	static T Off<T>(string name) where T : Component { var go = new GameObject(name); go.SetActive(false); return go.AddComponent<T>(); }
+	static void Set(object o, string field, object value) { o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value); }
+
+	// A stage's GameManager, already loaded (its Load needs the stage's art), and its players, as OnGameStart leaves them.
+	static GameManager Manager(int stage, params Player[] players)
+	{
+		GameManager gm = Off<GameManager>(GameData.stageNames[stage]);
+		gm.isLoaded = true;
+		gm.globalStageSelect = stage;
+		gm.playerScripts = players;
+		gm.playerCameraScripts = new PlayerCamera[0];
+		gm.globalCharCount = players.Length;
+		gm.globalCharTypes = players.Select(p => p.isHuman ? "Human" : "CPU").ToArray();
+		gm.gameObject.SetActive(true);
+		return gm;
+	}
+
+	static Player Player(string name, bool human = false) { Player p = Off<Player>(name); p.charName = name; p.isHuman = human; return p; }
+
+	[Fact]
+	public void TutorialTeachesDismountThenAttackUntilDoneThenGoesInOrder()
+	{
+		TutorialManager.playTutorial = -1;
+		TutorialManager tutor = Off<TutorialManager>("Tutorial");
+		int Next() { tutor.LoadTutorial(); return tutor.tutorNum; }
+		Assert.Equal(new[] { 5, 5 }, new[] { Next(), Next() });
+		for (int i = 0; i < 6; i++) TutorialManager.Counter("Dismount", 5);
+		Assert.True(TutorialManager.IsDone("Dismount"));
+		Assert.Equal(3, Next());
+		for (int i = 0; i < 6; i++) TutorialManager.Counter("Attack", 5);
+		Assert.Equal(new[] { 4, 5, 6, 7, 8, 0, 1 }, Enumerable.Range(0, 7).Select(i => Next()).ToArray());
+	}
+
+	class MiniGame : MiniGameManager { public override void Start() { LoadStage(); PlayAI(); } }
+
+	[Fact]
+	public void MiniGameSavesTheFiringOrderAsCharacterOrder()
+	{
+		GameData.charTypes = new[] { "Human", "Human", "Human", "Human" };
+		GameManager gm = Off<GameManager>("MiniGame");
+		gm.startPlatforms = Enumerable.Range(0, 4).Select(i => new GameObject("start " + i).AddComponent<ActionPlatform>().transform).ToArray();
+		gm.playerScripts = Enumerable.Range(0, 4).Select(i => Player("P" + i)).ToArray();
+		foreach (Player p in gm.playerScripts) (p.playerMeshScript = p.gameObject.AddComponent<PlayerMesh>()).charAnimation = p.gameObject.AddComponent<Animation>();
+		MiniGame mini = Off<MiniGame>("MiniGameManager");
+		mini.gameManager = gm;
+		mini.smokeFX = gm.startPlatforms.Select(t => t.gameObject.AddComponent<ParticleSystem>()).ToArray();
+		mini.placeImages = gm.startPlatforms.Select(t => t.gameObject.AddComponent<Image>()).ToArray();
+		mini.placeAnims = gm.startPlatforms.Select(t => t.gameObject.AddComponent<Animation>()).ToArray();
+		mini.prizeSprites = Enumerable.Range(0, 5).Select(i => new Sprite()).ToArray();
+		mini.labelCounter = mini.gameObject.AddComponent<Text>();
+		for (int i = 0; i < 4; i++) { GamepadX.controllerTypes[i] = (int)controllerIndex.KB0; GamepadX.keyboardIDs[i] = i; }
+		mini.gameObject.SetActive(true);
+		foreach (int i in new[] { 2, 0, 3, 1 }) { Input.Press("KB" + i + "_" + GamepadX.JoystickToKeyboard(buttonIndex.Top)); Frames(3); }
+		Seconds(1.5f);
+		GamepadX.controllerTypes = new[] { -1, -1, -1, -1 };
+		GamepadX.keyboardIDs = new[] { -1, -1, -1, -1 };
+		Assert.Equal(new[] { 2, 0, 3, 1 }, PlayerPrefsX.GetIntArray("CharacterOrder"));
+		Assert.Same(mini.prizeSprites[0], mini.placeImages[2].sprite);
+		Assert.Same(mini.prizeSprites[3], mini.placeImages[1].sprite);
+	}
+
+	[Fact]
+	public void ResultsRankByGoalThenKillsAndTallyTheWinnerOnTheGoal()
+	{
+		LanguageX.LoadLanguage();
+		Player al = Player("Al"), bea = Player("Bea", true), cy = Player("Cy");
+		al.kills = 3; cy.kills = 5; bea.goalTargetNum = 1; bea.isOnGoal = true;
+		GameManager gm = Manager(1, al, bea, cy);
+		gm.mainCameraScript = Off<MainCamera>("Main Camera");
+		gm.mainCameraScript.menuStats = new GameObject("Stats");
+		gm.mainCameraScript.titleGuiLabel = gm.mainCameraScript.gameObject.AddComponent<TextMesh>();
+		gm.mainCameraScript.scoresGuiLabel = new GameObject("Scores").AddComponent<TextMesh>();
+		Set(gm, "statsAnimation", gm.mainCameraScript.menuStats.AddComponent<Animation>());
+		gm.GameFinished();
+		Assert.True(gm.isGameOver);
+		Assert.Equal(new[] { "1st\tBea", "2nd\tCy", "3rd\tAl" }, gm.mainCameraScript.scoresGuiLabel.text.Split('\n').Take(3).Select(l => string.Join("\t", l.Split('\t').Take(2))));
+		Assert.Equal(new[] { 1, 2, 0 }, PlayerPrefsX.GetIntArray("CharacterOrder"));
+		Assert.Equal(new[] { 0, 1, 0, 0, 0 }, PlayerPrefsX.GetIntArray("PlayerWins"));
+	}
+
+	[Fact]
+	public void PauseMenuTogglesAreSaved()
+	{
+		GameManager gm = Manager(1);
+		AudioPlayer audio = Off<AudioPlayer>("Main Camera");
+		audio.audioPrefabs = Enumerable.Range(0, 3).Select(i => audio.gameObject.AddComponent<AudioSource>()).ToArray();
+		audio.soundPrefabs = new AudioClip[19];
+		audio.musicPrefabs = new AudioClip[10];
+		MainCamera cam = audio.gameObject.AddComponent<MainCamera>();
+		cam.clearCamera = new GameObject("Clear").AddComponent<Camera>();
+		cam.soundToggle = new GameObject("Toggle Sound").AddComponent<Toggle>();
+		cam.musicToggle = new GameObject("Toggle Music").AddComponent<Toggle>();
+		cam.tutorialToggle = new GameObject("Toggle Tutorial").AddComponent<Toggle>();
+		cam.cpuToggle = new GameObject("Toggle CPU").AddComponent<Toggle>();
+		gm.globalStageSelect = -1;
+		audio.gameObject.SetActive(true);
+		foreach (Toggle t in new[] { cam.soundToggle, cam.musicToggle, cam.tutorialToggle, cam.cpuToggle }) { t.isOn = false; cam.OnToggle(t); }
+		foreach (string key in new[] { "AudioSoundOn", "AudioMusicOn", "TutorialOn", "ShowCPUScreen" })
+			Assert.True(PlayerPrefs.HasKey(key) && !PlayerPrefsX.GetBool(key), key);
+		cam.cpuToggle.isOn = true; cam.OnToggle(cam.cpuToggle);
+		Assert.True(PlayerPrefsX.GetBool("ShowCPUScreen"));
+	}
+
+	[Fact]
+	public void BossComesOnGodAndOnTheBossStagesAndAiRisesWithGamesAndFallsWithLosses()
+	{
+		StageAchievements.Load();
+		CharAchievements.Load();
+		bool Boss(difficultyIndex level, int stage)
+		{
+			PlayerDataX.difficultyLevel = level;
+			GameManager gm = Manager(stage, Player("Ann", true));
+			Set(gm, "isHumanAvailable", true);
+			gm.GetBossStage();
+			return gm.globalCharCount == 2 && gm.globalCharTypes[1] == "Boss" && PlayerDataX.GetData(1)[(int)charIndex.Accessory] == "10";
+		}
+		Assert.True(Boss(difficultyIndex.God, 1));
+		Assert.True(Boss(difficultyIndex.Beginner, 2));
+		Assert.True(Boss(difficultyIndex.Advanced, 8));
+		PlayerDataX.difficultyLevel = difficultyIndex.Beginner;
+
+		// The AI level rises by one every 5 games (the demo counts 1 stage done), plus 0..2, and drops after losses.
+		Player cpu = Player("CPU");
+		int[] Levels(int games, int losses) { GameManager.gameCount = games; GameManager.lossTally = losses; return Enumerable.Range(0, 200).Select(i => cpu.LoadDifficulty()).Distinct().OrderBy(l => l).ToArray(); }
+		Assert.Equal(new[] { 0, 1, 2 }, Levels(0, 0));
+		Assert.Equal(new[] { 2, 3, 4 }, Levels(10, 0));
+		Assert.Equal(new[] { 6 }, Levels(40, 0));
+		Assert.Equal(new[] { 0, 1, 2 }, Levels(10, 1));
+		GameManager.gameCount = GameManager.lossTally = 0;
+	}
+
+	[Fact]
+	public void ChatSendsTheLineAndAutoBotStopBotHandThePlayerToTheAi()
+	{
+		Player me = Player("Me", true);
+		me.playerCtrlScript = Off<PlayerCtrl>("Player_Ctrl 0");
+		OnlinePlayerMessage chat = new GameObject("Online Message").AddComponent<OnlinePlayerMessage>();
+		chat.photonView = chat.gameObject.AddComponent<PhotonView>();
+		chat.playerCamera = Off<PlayerCamera>("Player Camera");
+		chat.playerCamera.playerScript = me;
+		chat.sendText = new GameObject("Send").AddComponent<Text>();
+		chat.receiveText = new GameObject("Receive").AddComponent<Text>();
+		void Say(string line) { chat.StartCoroutine(chat.StartTyping()); Input.Type(line + "\n"); Input.Press("return"); Frames(2); }
+		Say("AutoBot");
+		Assert.True(me.isNpc);
+		Say("StopBot");
+		Assert.False(me.isNpc);
+		Assert.True(me.playerCtrlScript.isCtrlEnabled);
+		Assert.Equal("AutoBot\nStopBot", chat.receiveText.text);
+	}
+
+	[Fact]
+	public void DemoShowsStageChallengesAndOpensOnlyStageZero()
+	{
+		LanguageX.LoadLanguage();
+		StageAchievements.Load();
+		CharAchievements.Load();
+		Assert.Equal(string.Empty, StageAchievements.descriptions[0, 0]);
+		Assert.Equal("0 / 10\n\nWin 10 times on this stage\nDEMO", StageAchievements.descriptions[0, 2]);
+		Assert.Equal("0 / 1\n\nWin 1 times as King\nDEMO", StageAchievements.descriptions[2, 2]);
+		Assert.Equal(new[] { true, false, false }, Enumerable.Range(0, 3).Select(s => StageAchievements.completedTasks[0, s]));
+		Assert.Equal(Enumerable.Repeat(100, 9), PlayerPrefsX.GetIntArray("CharAchievementCounters"));
+	}
+
+	[Fact]
+	public void CountdownLightsTheGoalHoldersColourAndAHitRipplesThenRestoresTheControls()
+	{
+		new GameObject("RazerX").AddComponent<RazerX>();
+		IKeyboard keyboard = Keyboard.Instance;
+		RazerX.AssignControls(0, 0);
+		RazerX.OnGoal(1, 3);
+		Assert.Equal(Color.Black, keyboard[Key.D2]);
+		Assert.Equal(Color.Blue, keyboard[Key.D3]);
+		Assert.Equal(Color.Blue, keyboard[Key.Escape]);
+		RazerX.OnGoal(-1, 10);
+		Assert.Equal(Color.Black, keyboard[Key.D9]);
+		RazerX razer = Find<RazerX>();
+		razer.ExplodeControls(0);
+		Assert.Equal(Color.Yellow, keyboard[Key.G]);
+		Seconds(4f);
+		Assert.Equal(Color.Red, keyboard[Key.W]);
+		Assert.Equal(Color.Red, keyboard[Key.G]);
+	}
+}
