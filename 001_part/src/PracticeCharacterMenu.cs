@@ -92,8 +92,8 @@ public class PracticeCharacterMenu : MonoBehaviour
                 mainManager.MenuBack();
             break;
             case "Btn Next":
-                // Next opens the Online menu.
-                mainManager.MenuOpen(menuIndex.Online);
+                // Next opens the Practice menu, where the character select's own Next goes too.
+                mainManager.MenuOpen(menuIndex.Practice);
             break;
         }
     }

@@ -53,6 +53,7 @@ namespace UnityEngine
 					object v = f.GetValue(target);
 					object mapped;
 					if (v is Object && map.TryGetValue(v, out mapped)) f.SetValue(target, mapped);
+					else if (v is Events.UnityEventBase) f.SetValue(target, ((Events.UnityEventBase)v).CopyFor(o => o != null && map.TryGetValue(o, out mapped) ? mapped : o));
 					else if (v is Array)
 					{
 						Array a = (Array)((Array)v).Clone();

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UI, events, event system and scene manager: UnityEvent listeners run on Invoke, the selected
 // object is kept, and SceneManager.LoadScene asks the player loop (EngineLoop) to load the scene at the frame's end.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
@@ -8,10 +9,25 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public abstract class UnityEventBase { }
+	public abstract class UnityEventBase
+	{
+		// The copy on an instantiated object: listeners joined by a scene set-up stand for the inspector's calls,
+		// which Instantiate keeps, pointing at the copies of the objects they name (remap).
+		internal UnityEventBase CopyFor(System.Func<object, object> remap) { var e = (UnityEventBase)MemberwiseClone(); e.Rebind(remap); return e; }
+		internal abstract void Rebind(System.Func<object, object> remap);
+		internal static T Rebind<T>(T call, System.Func<object, object> remap) where T : System.Delegate
+		{
+			object target = call.Target;
+			if (target == null || target is Object) return target == null ? call : (T)System.Delegate.CreateDelegate(typeof(T), remap(target), call.Method);
+			object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
+			foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) f.SetValue(copy, remap(f.GetValue(target)));
+			return (T)System.Delegate.CreateDelegate(typeof(T), copy, call.Method);
+		}
+	}
 	public class UnityEvent : UnityEventBase
 	{
 		List<UnityAction> calls = new List<UnityAction>();
+		internal override void Rebind(System.Func<object, object> remap) { calls = calls.ConvertAll(c => Rebind(c, remap)); }
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
@@ -19,6 +35,7 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+		internal override void Rebind(System.Func<object, object> remap) { calls = calls.ConvertAll(c => Rebind(c, remap)); }
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in calls.ToArray()) call(arg0); }
@@ -54,7 +71,6 @@ namespace UnityEngine.UI
 	{
 		public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-		internal override Component CloneComponent() { var b = (Button)base.CloneComponent(); b.onClick = new ButtonClickedEvent(); return b; }
 	}
 	public class Toggle : Selectable
 	{
@@ -62,7 +78,6 @@ namespace UnityEngine.UI
 		bool on;
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 		public bool isOn { get { return on; } set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-		internal override Component CloneComponent() { var t = (Toggle)base.CloneComponent(); t.onValueChanged = new ToggleEvent(); return t; }
 	}
 	public class Slider : Selectable { public float value { get; set; } }
 	public class Scrollbar : Selectable { public float value { get; set; } }

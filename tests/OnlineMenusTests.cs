@@ -1,0 +1,201 @@
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+using System.Linq;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+// The online jobs on the Photon, Steam and backend stand-ins, each from Main through the menus.
+public class OnlineMenusTests : EngineTest, System.IDisposable
+{
+	static readonly string me = SteamX.GetSteamIDString();
+
+	// The Photon stand-in's client outlives the engine reset: each test starts and ends offline.
+	public OnlineMenusTests() { Dispose(); }
+	public void Dispose() { if (PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated) PhotonNetwork.Disconnect(); }
+
+	// The backend stand-in on a port of this test's own; DatabaseX posts there.
+	static void Backend(int port)
+	{
+		string url = "http://127.0.0.1:" + port + "/";
+		GameBackend.Backend.Stop();
+		GameBackend.Backend.Start(url);
+		DatabaseX.urlTimer = url + "timer"; DatabaseX.urlComp = url + "comp"; DatabaseX.urlInbox = url + "inbox";
+		DatabaseX.urlInvite = url + "invite"; DatabaseX.urlAnalytics = url + "analytics";
+	}
+
+	// Start signs in to Steam (writing Username), then Main.
+	static MainManager Main()
+	{
+		Load("Start");
+		Load("Main");
+		Seconds(1f);
+		return Find<MainManager>();
+	}
+
+	static T Menu<T>(MainManager main, menuIndex menu) where T : Component { return main.menus[(int)menu].GetComponent<T>(); }
+
+	[Fact]
+	public void OnlineCharacterShowsTheSteamUser()
+	{
+		MainManager main = Main();
+		Click("Btn Play");
+		Click("Btn Online");
+		OnlineCharacterMenu menu = Menu<OnlineCharacterMenu>(main, menuIndex.OnlineCharacter);
+		Until(() => menu.playerAvatar.nameLabel.text == SteamFriends.GetPersonaName());
+		Assert.Equal("Avatar " + me, menu.playerAvatar.profileImage.sprite.name);
+	}
+
+	// Lobby: friends listed and invited through the backend; the rematch row joins the friend's room from history.
+	[Fact]
+	public void OnlineLobbyInvitesAFriendAndRematches()
+	{
+		Backend(47811);
+		SteamFriends.AddFriend(76561197960265800UL, "Ann", true);
+		PhotonServer.OnlineFriends["Bob"] = "Bobroom";
+		PlayerPrefs.SetInt("PhotonRegion", 3);
+		MainManager main = Main();
+		PlayerPrefsX.SetStringArray("OnlineJoinHistory", new[] { "Bob" });
+		PlayerPrefsX.SetIntArray("OnlineJoinHistoryCount", new[] { 1 });
+		Click("Btn Play");
+		Click("Btn Online");
+		Click("Btn Next");
+		Until(() => PhotonNetwork.insideLobby);
+		Seconds(2f);
+		Click("Btn Invite Friend");
+		Until(() => GameBackend.Backend.invites.ContainsKey(SteamX.friendsIDs[0].ToString()));
+		Assert.Equal(me, GameBackend.Backend.invites[SteamX.friendsIDs[0].ToString()]);
+		Click("Btn Join Rematch");
+		Until(() => main.currentMenu == (int)menuIndex.OnlineStage);
+		Assert.Equal("Bobroom", PhotonNetwork.room.name);
+		Assert.Equal(new[] { 2 }, PlayerPrefsX.GetIntArray("OnlineJoinHistoryCount"));
+		Assert.Equal(3, PlayerPrefs.GetInt("PhotonRegion"));
+	}
+
+	// Room: alone, the start waits for players; once a second client holds a slot, the master's pick is sent by RPC
+	// and the game loads with the stage handed over.
+	[Fact]
+	public void OnlineRoomStartsThePickedStageOnceASecondPlayerIsIn()
+	{
+		MainManager main = Main();
+		Click("Btn Play");
+		Click("Btn Online");
+		Click("Btn Next");
+		Until(() => PhotonNetwork.insideLobby);
+		Click("Btn Create Game");
+		Until(() => main.currentMenu == (int)menuIndex.OnlineStage);
+		Seconds(1f);
+		OnlineStageMenu menu = Menu<OnlineStageMenu>(main, menuIndex.OnlineStage);
+		Assert.False(menu.startButton.interactable);
+		Assert.Equal(SteamFriends.GetPersonaName(), menu.playerAvatars[0].nameLabel.text);
+		PhotonNetwork.room.SetCustomProperties(new Hashtable { { "i1", "7" }, { "v1", "1" }, { "t", "2" } });
+		Seconds(1f);
+		int stage = Menu<StagesMenu>(main, menuIndex.OnlineStage).select;
+		Click("Btn Game");
+		Until(() => ActiveScene == "Tutorial");
+		Assert.Equal(stage, PlayerPrefs.GetInt("StageSelect"));
+		Assert.Equal(gameType.Online, GameData.gameType);
+	}
+
+	[Fact]
+	public void WebInviteShowsTheBannerAndYesJoinsTheSendersHiddenRoom()
+	{
+		Backend(47812);
+		SteamFriends.AddFriend(76561197960265801UL, "Cid", true);
+		GameBackend.Backend.invites[me] = "76561197960265801";
+		MainManager main = Main();
+		Until(() => PhotonX.instance.inviteAnim.gameObject.activeInHierarchy);
+		Assert.Contains("Cid", PhotonX.instance.inviteLabel.text);
+		Click("Btn Join Yes");
+		Assert.Equal((int)menuIndex.OnlineCharacter, main.currentMenu);
+		Click("Btn Next");
+		Until(() => main.currentMenu == (int)menuIndex.OnlineStage);
+		Assert.Equal("76561197960265801", PhotonNetwork.room.name);
+		Assert.Equal("1", PhotonNetwork.room.customProperties[PhotonX.Hidden]);
+	}
+
+	[Fact]
+	public void CompetitionShowsWeekTimerAndPastWinnersThenMatchmakesInTheCompLobby()
+	{
+		Backend(47813);
+		GameBackend.Backend.leaders[1] = ("Champ", me, 999999);
+		MainManager main = Main();
+		Click("Btn Comp");
+		CompMenu comp = Menu<CompMenu>(main, menuIndex.Comp);
+		Until(() => comp.winnersList.listRow.Length > 0 && comp.winnersList.listRow[0].nameLabel.text == "Champ");
+		Assert.True(int.Parse(comp.weekNumberLabel.text) > 1);
+		Until(() => comp.weeklyTimerLabel.text != "");
+		Click("Btn Ranked Match");
+		CharacterSelect select = Menu<OnlineCharacterMenu>(main, menuIndex.CompCharacter).characterSelect;
+		Until(() => select.isLoaded);
+		Input.Press("0");
+		Until(() => PhotonNetwork.inRoom && PhotonX.isCompetition);
+		Seconds(1f);
+		Assert.Equal((int)menuIndex.Comp, main.currentMenu);
+		Assert.False(comp.rankedMatchButton.interactable);
+	}
+
+	[Fact]
+	public void AnalyticsRecordsTheMatchAndUploadsTheSessionOnEnteringMainKeepingItsId()
+	{
+		Backend(47814);
+		AnalyticsX.id = -1;
+		Main();
+		Until(() => AnalyticsX.id > 0);
+		int id = AnalyticsX.id;
+		Load("Lantern");
+		GameObject go = new GameObject("Lantern");
+		go.SetActive(false);
+		GameManager gm = go.AddComponent<GameManager>();
+		gm.isLoaded = true;
+		gm.playerScripts = new[] { go.AddComponent<Player>() };
+		gm.playerScripts[0].isHuman = true;
+		gm.playerCameraScripts = new PlayerCamera[0];
+		go.SetActive(true);
+		AnalyticsX.instance.LevelLoaded(UnityEngine.SceneManagement.SceneManager.GetActiveScene(), UnityEngine.SceneManagement.LoadSceneMode.Single);
+		AnalyticsX.instance.OnGameOver(true);
+		Assert.Equal(1, UnityEngine.Analytics.Analytics.Events.Last().Value["stage"]);
+		Load("Main");
+		Until(() => GameBackend.Backend.analytics[id - 1][8] == "1 | ");
+		Assert.Equal(id, AnalyticsX.id);
+	}
+
+	// Rules the jobs rest on.
+	[Fact]
+	public void JoinClaimsTheFirstFreeSlotAndLeaveReleasesItAndRecounts()
+	{
+		Main();
+		PhotonX.Connect();
+		Until(() => PhotonNetwork.insideLobby);
+		PhotonX.instance.StartCoroutine(PhotonX.CreateRoom("Slots", false));
+		Until(() => PhotonNetwork.inRoom);
+		Hashtable props = PhotonNetwork.room.customProperties;
+		Assert.Equal(new object[] { PhotonNetwork.player.ID.ToString(), "-1", "1" }, new[] { props["i0"], props["i1"], props["t"] });
+		Assert.Equal(me, props["v0"]);
+		PhotonNetwork.room.SetCustomProperties(new Hashtable { { "i1", "7" }, { "t", "2" } });
+		PhotonX.instance.StartCoroutine(PhotonX.Leave());
+		Assert.Equal(new object[] { "-1", "-1", "7", "1" }, new[] { props["i0"], props["v0"], props["i1"], props["t"] });
+		Assert.Equal(-1, PhotonX.viewID);
+	}
+
+	[Fact]
+	public void JoinHistoryRaisesAKnownNameInPlaceAndPutsANewOneFirstDroppingTheLeastJoined()
+	{
+		OnlineMenu menu = Main().menus[(int)menuIndex.Online].GetComponent<OnlineMenu>();
+		foreach (string name in new[] { "A", "B", "C", "D", "E", "F", "G", "H", "I", "B", "J" }) menu.AddToJoinHistory(name);
+		Assert.Equal(new[] { "J", "B", "I", "H", "G", "F", "E", "D", "C", "A" }, PlayerPrefsX.GetStringArray("OnlineJoinHistory"));
+		Assert.Equal(new[] { 1, 2, 1, 1, 1, 1, 1, 1, 1, 1 }, PlayerPrefsX.GetIntArray("OnlineJoinHistoryCount"));
+		menu.AddToJoinHistory("K");
+		Assert.Equal(new[] { "K", "B", "J", "I", "H", "G", "F", "E", "D", "C" }, PlayerPrefsX.GetStringArray("OnlineJoinHistory"));
+	}
+
+	[Fact]
+	public void SyncDataClearsDoneFirstAndSetsItEvenWhenTheRequestFails()
+	{
+		PlayerPrefs.SetInt("Probe_Done", 1);
+		MonoBehaviour runner = new GameObject("Runner").AddComponent<DatabaseX>();
+		runner.StartCoroutine(DatabaseX.SyncData("Probe", "x", "http://127.0.0.1:1/none"));
+		Assert.False(PlayerPrefs.HasKey("Probe_Done"));
+		Until(() => PlayerPrefs.HasKey("Probe_Done"));
+		Assert.NotEqual("", PlayerPrefs.GetString("Probe"));
+	}
+}

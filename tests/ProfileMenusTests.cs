@@ -1,0 +1,69 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ProfileMenusTests : EngineTest
+{
+	// Job 18: first open adds the three default profiles; a profile named on the keyboard is saved, then deleted.
+	[Fact]
+	public void CustomProfileCreatedAndDeleted()
+	{
+		Load("Main");
+		Frames(1);
+		Click("Btn Custom");
+		Assert.Equal("Indie", PlayerPrefsX.GetStringArray("Profile2")[0]);
+		Click("Toggle Edit");
+		Click("Toggle Edit");
+		foreach (string key in new[] { "Key B", "Key O", "Key B", "Btn Submit" }) Click(key);
+		Assert.Equal("Bob", PlayerPrefsX.GetStringArray("Profile3")[0]);
+		Click("Btn Delete Profile");
+		Assert.False(PlayerPrefs.HasKey("Profile3"));
+	}
+
+	// Jobs 19 and 33: sound and music off saved, French relabels the scene, screen settings, Reset Steam back to Start.
+	[Fact]
+	public void SettingsSavedAndReset()
+	{
+		Load("Main");
+		Frames(1);
+		Click("Btn Settings");
+		Click("Toggle Sound");
+		Click("Toggle Music");
+		Assert.False(PlayerPrefsX.GetBool("AudioSoundOn") || PlayerPrefsX.GetBool("AudioMusicOn"));
+		Click("Toggle French");
+		Assert.Equal(5, PlayerPrefs.GetInt("Language"));
+		Assert.Equal("Réglages", Find<MainManager>().GetComponentsInChildren<Text>(true).First(t => t.name == "Text Settings").text);
+		Click("Btn FullScreen");
+		Assert.False(Screen.fullScreen);
+		Find<SettingsMenu>().resList.listRow[2].button.onClick.Invoke();
+		Assert.True(Screen.width == 1280 && Screen.fullScreen);
+		Click("Btn Reset Steam");
+		Click("Btn Reset Steam Yes");
+		Assert.Equal("Start", ActiveScene);
+		Assert.False(PlayerPrefs.HasKey("Language"));
+	}
+
+	// Job 20: a plugged pad's button and axis are captured into its GamepadSetting, and Clear deletes it.
+	[Fact]
+	public void GamepadButtonsAndAxesCapturedThenCleared()
+	{
+		Input.joystickNames = new[] { "Test Pad" };
+		GamepadX.joystickCount = 0;
+		try
+		{
+			Load("Main");
+			Frames(1);
+			Click("Btn Settings");
+			Click("Btn Settings Gamepad Config All");
+			for (int b = 0; b < 7; b++) { Input.Press("joystick 1 button " + b); Seconds(1); }
+			Input.SetAxis("Joy0_Axis2", -1);
+			Seconds(1);
+			string[] setting = PlayerPrefs.GetString("GamepadSetting_Test Pad").Split(',');
+			Assert.Equal(new[] { "0", "1", "2", "3", "4", "5", "6", "Axis2-" }, new[] { 0, 1, 2, 3, 4, 7, 9, 12 }.Select(i => setting[i]));
+			Click("Btn Settings Gamepad Clear");
+			Assert.False(PlayerPrefs.HasKey("GamepadSetting_Test Pad"));
+		}
+		finally { Input.joystickNames = new string[0]; GamepadX.ResetControllers(); GamepadMapping.isDetecting = false; }
+	}
+}
