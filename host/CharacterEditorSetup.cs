@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using static SceneBuilder;
 
-// Shared builder for the character editor (Custom menu; the Local character select may use it too):
-//   public static GUICharacterEditor CharacterEditorSetup.Build(string name, GameObject parent)
-// A camera rig carrying GUICharacterEditor with every part its fields name: the PlayerMesh (loads all characters),
+// The character editor of the Custom menu and of each character select: a camera rig carrying GUICharacterEditor with every part its fields name: the PlayerMesh (loads all characters),
 // select image and button, labels, atlases, the accessory [0], tint [1] and profile [2] carousels (each under its own
 // parent, tagged as CarouselInput tells them apart, reporting to the rig), four stat bars and the clan buttons. The
 // caller makes it inactive where its menu opens it; the menu's code sets guiMainControl. The character prefab
@@ -27,7 +25,7 @@ public static class CharacterEditorSetup
 		editor.imgController = Add<MeshFilter>("Img Controller", rig).gameObject.AddComponent<GUIAtlas>();
 		editor.imgNextButton = Add<MeshFilter>("Img Next Button", rig).gameObject.AddComponent<GUIAtlas>();
 		editor.labelPressTo = Add<TextMesh>("Text Press To Continue", rig);
-		editor.labelReady = Add<TextMesh>("Label Ready", rig);
+		editor.labelReady = Add<TextMesh>("Text Ready", rig);
 		editor.labelName = Add<TextMesh>("Label Name", rig);
 		string[] tags = { "GUIStyleCarousel", "GUIColorCarousel", "GUIProfileCarousel" };
 		int[] counts = { 6, 20, 0 }; // accessories, one per GameData colour swatch, profiles added from PlayerPrefs
@@ -60,15 +58,17 @@ public static class CharacterEditorSetup
 		return editor;
 	}
 
-	// Art placeholders PlayerMesh reads: each character prefab (level 0) has an Animation and the ctrlsIndex parts.
+	// The character models PlayerMesh loads by Resources path are art: blank placeholders, given the Animation and
+	// the ctrlsIndex attach points (head and back take the accessories) that the mesh code looks up.
 	static void CharacterPrefabs()
 	{
 		for (int i = 0; i < PlayerMesh.charLength; i++)
-		{
-			GameObject prefab = (GameObject)Resources.Load("Prefabs/Characters/Char" + i.ToString("00") + "_Level0", typeof(GameObject));
-			if (prefab.transform.childCount > 0) continue;
-			prefab.AddComponent<Animation>();
-			foreach (string part in Enum.GetNames(typeof(ctrlsIndex))) Obj(part, prefab);
-		}
+			for (int level = 0; level < PlayerMesh.evoLength; level++)
+			{
+				GameObject prefab = (GameObject)Resources.Load("Prefabs/Characters/Char" + i.ToString("00") + "_Level" + level, typeof(GameObject));
+				if (prefab.transform.childCount > 0) continue;
+				prefab.AddComponent<Animation>();
+				foreach (string part in Enum.GetNames(typeof(ctrlsIndex))) Obj(part, prefab);
+			}
 	}
 }

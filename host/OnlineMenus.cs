@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using static SceneBuilder;
 
 // The online menus: character select with the Steam user, the Photon lobby, the room's stage menu, the weekly
-// competition, and PhotonX's invite banner.
+// competition.
 public static partial class Scenes
 {
 	static GameObject BuildOnlineCharacterMenu() { return OnlineCharacter("OnlineCharacter", menuIndex.Online, "Btn Next", "Btn Back"); }
@@ -34,7 +34,6 @@ public static partial class Scenes
 	// Panels per onlineMenuIndex; the region list stays beside them so a region can be picked at any time.
 	static GameObject BuildOnlineMenu()
 	{
-		InviteBanner();
 		OnlineMenu menu = Menu<OnlineMenu>("Menu Online", canvas);
 		GameObject go = menu.gameObject;
 		menu.onlineMenus = Enum.GetNames(typeof(onlineMenuIndex)).Select(n => UI("Panel " + n, go)).ToArray();
@@ -66,14 +65,7 @@ public static partial class Scenes
 		menu.startButton = stages.nextButton = Btn("Btn Game", go, menu.OnClick);
 		menu.randomButton = Btn("Btn Random", go, menu.OnClick);
 		Btn("Btn Back", go, menu.OnClick);
-		stages.achievementBar = UI("Slider Achievements", go).AddComponent<Slider>();
-		stages.stageDesc = Label("Text Stage Desc", go);
-		stages.achievementsDesc = Label("Text Achievements Desc", go);
-		stages.missionDesc = Label("Text Mission", go);
-		stages.countDesc = Label("Text Count", go);
-		stages.stageParent = Obj("Stage Map", go);
-		stages.locatorPin = Obj("Locator Pin", stages.stageParent);
-		stages.newHighlights = Array.ConvertAll(Enum.GetNames(typeof(stageIndex)), s => Obj("New", Art<MeshRenderer>("Highlight", Obj(s, stages.stageParent)).gameObject));
+		StageMap(stages);
 		menu.playerAvatars = Enumerable.Range(0, PhotonX.maxPlayers).Select(i => OnlineAvatar("Avatar " + i, go)).ToArray();
 		return go;
 	}
@@ -118,20 +110,5 @@ public static partial class Scenes
 		list.rowPrefab = row;
 		if (button != null) row.button = Btn(button, row.gameObject, onClick);
 		return list;
-	}
-
-	// PhotonX hides a notice by switching off the notice's parent, so each notice gets a panel of its own under
-	// PhotonX; the invite banner waits hidden with its Join Yes and No buttons. Done once, on the PhotonX kept.
-	static void InviteBanner()
-	{
-		foreach (PhotonX photonX in (PhotonX[])UnityEngine.Object.FindObjectsOfType(typeof(PhotonX)))
-		{
-			if (photonX.inviteAnim.transform.parent != photonX.transform) continue;
-			photonX.inviteAnim.transform.SetParent(UI("Invite Panel", photonX.gameObject).transform, false);
-			photonX.smallAnim.transform.SetParent(UI("Notice Panel", photonX.gameObject).transform, false);
-			photonX.inviteAnim.gameObject.SetActive(false);
-			Btn("Btn Join Yes", photonX.inviteAnim.gameObject, photonX.OnClick);
-			Btn("Btn Join No", photonX.inviteAnim.gameObject, photonX.OnClick);
-		}
 	}
 }

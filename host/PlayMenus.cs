@@ -45,6 +45,13 @@ public static partial class Scenes
 		GameObject go = menu.gameObject;
 		menu.nextButton = Btn("Btn Game", go, menu.OnClick);
 		Btns(go, menu.OnClick, "Btn Random", "Btn Back");
+		StageMap(menu);
+		return go;
+	}
+
+	static void StageMap(StagesMenu menu)
+	{
+		GameObject go = menu.gameObject;
 		menu.achievementBar = UI("Slider Achievements", go).AddComponent<Slider>();
 		menu.stageDesc = Label("Text Stage Desc", go);
 		menu.achievementsDesc = Label("Text Achievements Desc", go);
@@ -52,9 +59,7 @@ public static partial class Scenes
 		menu.countDesc = Label("Text Count", go);
 		menu.stageParent = Obj("Stage Map", go);
 		menu.locatorPin = Obj("Locator Pin", menu.stageParent);
-		string[] stages = Enum.GetNames(typeof(stageIndex));
-		menu.newHighlights = Array.ConvertAll(stages, stage => Obj("New", Art<MeshRenderer>("Highlight", Obj(stage, menu.stageParent)).gameObject));
-		return go;
+		menu.newHighlights = Array.ConvertAll(Enum.GetNames(typeof(stageIndex)), stage => Obj("New", Art<MeshRenderer>("Highlight", Obj(stage, menu.stageParent)).gameObject));
 	}
 
 	static GameObject BuildLocalMenu()
@@ -105,82 +110,15 @@ public static partial class Scenes
 	}
 
 	// A character select, inactive until its menu opens: one player camera with its editor, which the select
-	// copies for every further player. The editor's mesh loads the character models, blank placeholders here.
+	// copies for every further player.
 	static CharacterSelect CharacterSelect(string name, int players, menuIndex next)
 	{
-		CharacterModels();
 		GameObject go = Obj(name, mainManager.gameObject);
 		go.SetActive(false);
 		CharacterSelect select = go.AddComponent<CharacterSelect>();
 		select.charLength = players;
 		select.nextMenu = next;
-		Camera camera = Art<Camera>("Player Camera", go);
-		select.playerCameraComponents = new[] { camera };
-		GameObject e = camera.gameObject;
-		GUICharacterEditor editor = e.AddComponent<GUICharacterEditor>();
-		editor.playerMeshScript = Add<PlayerMesh>("Player Mesh", e);
-		editor.playerMeshScript.loadMeshOnStart = meshStartIndex.All;
-		editor.imgSelectRenderer = Art<MeshRenderer>("Img Select", e);
-		editor.imgSelect = editor.imgSelectRenderer.gameObject;
-		editor.selectButton = Add<GUIButton>("Btn Player Select", e);
-		editor.selectButtonRenderer = editor.selectButton.gameObject.AddComponent<MeshRenderer>();
-		Add<TextMesh>("Text Select", editor.selectButton.gameObject);
-		editor.imgController = Atlas("Img Controller", e);
-		editor.imgNextButton = Atlas("Img Next Button", e);
-		editor.labelPressTo = Add<TextMesh>("Text Press To Continue", e);
-		editor.labelReady = Add<TextMesh>("Text Ready", e);
-		editor.labelName = Add<TextMesh>("Text Player Name", e);
-		// carouselScripts: [0] accessory (style), [1] colour (one slot per GameData swatch), [2] profiles (filled from Profile<n>).
-		editor.carouselScripts = new[] { Carousel("Style", e, 10), Carousel("Color", e, 20), Carousel("Profile", e, 0) };
-		editor.statBars = Array.ConvertAll(new[] { "Charge", "Speed", "Shield", "Skill" }, stat =>
-		{
-			GUIBar bar = Add<GUIBar>("Bar " + stat, e);
-			bar.barIndicator = Obj("Indicator", bar.gameObject);
-			return bar;
-		});
-		editor.btnClanLeft = Obj("Btn Player Left", e);
-		editor.btnClanRight = Obj("Btn Player Right", e);
+		select.playerCameraComponents = new[] { CharacterEditorSetup.Build("Player Camera", go).GetComponent<Camera>() };
 		return select;
-	}
-
-	static GUIAtlas Atlas(string name, GameObject parent)
-	{
-		GameObject go = Obj(name, parent);
-		go.AddComponent<MeshFilter>();
-		return go.AddComponent<GUIAtlas>();
-	}
-
-	// A ring that builds its slots from the inactive template (a button with its label and lock) under its centre;
-	// its row object is what the select shows and hides, its tag what the editor tells the rings apart by.
-	static GUICarousel Carousel(string name, GameObject editor, int count)
-	{
-		GUICarousel carousel = Add<GUICarousel>("Carousel " + name, Obj("Row " + name, editor));
-		carousel.tag = "GUI" + name + "Carousel";
-		carousel.center = Obj("Center", carousel.gameObject).transform;
-		GameObject slot = Obj("Slot", carousel.gameObject);
-		slot.SetActive(false);
-		GUIButton button = Add<GUIButton>("Btn Slot", slot);
-		Add<TextMesh>("Label", button.gameObject);
-		Obj("Lock", button.gameObject);
-		carousel.prefab = slot.transform;
-		carousel.create = carousel.total = count;
-		carousel.guiButtons = new GUIButton[0];
-		carousel.guiMainControl = editor;
-		carousel.cameraComponent = editor.GetComponent<Camera>();
-		return carousel;
-	}
-
-	// The character models PlayerMesh loads by Resources path are art: blank placeholders, given the Animation and
-	// the ctrlsIndex attach points (head and back take the accessories) that the mesh code looks up.
-	static void CharacterModels()
-	{
-		for (int c = 0; c < PlayerMesh.charLength; c++)
-			for (int level = 0; level < PlayerMesh.evoLength; level++)
-			{
-				GameObject model = (GameObject)Resources.Load("Prefabs/Characters/Char" + c.ToString("00") + "_Level" + level, typeof(GameObject));
-				if (model.transform.childCount > 0) continue;
-				model.AddComponent<Animation>();
-				foreach (string ctrl in Enum.GetNames(typeof(ctrlsIndex))) Obj(ctrl, model);
-			}
 	}
 }

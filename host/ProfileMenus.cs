@@ -66,16 +66,7 @@ public static partial class Scenes
 		menu.allToggles = toggles.Concat(menu.languageToggles).ToArray();
 		menu.scrollBar = UI("Scrollbar", go).AddComponent<Scrollbar>();
 
-		List list = UI("List Resolutions", go).AddComponent<List>();
-		list.listRect = (RectTransform)UI("Content", list.gameObject).transform;
-		list.emptyLabel = Label("Label Empty", list.gameObject);
-		list.rowPrefab = UI("Row", list.gameObject).AddComponent<ListRow>();
-		list.rowPrefab.rectTrans = (RectTransform)list.rowPrefab.transform;
-		list.rowPrefab.nameLabel = Label("Label Name", list.rowPrefab.gameObject);
-		list.rowPrefab.descLabel = Label("Label Desc", list.rowPrefab.gameObject);
-		list.rowPrefab.button = Btn("Btn Resolution", list.rowPrefab.gameObject, menu.OnClick);
-		list.rowPrefab.gameObject.SetActive(false);
-		menu.resList = list;
+		menu.resList = RowList("List Resolutions", go, "Btn Resolution", menu.OnClick);
 
 		menu.panelConfirmAnim = UI("Panel Confirm", go).AddComponent<Animation>();
 		menu.resetConfirmButton = Btn("Btn Reset Yes", menu.panelConfirmAnim.gameObject, menu.OnClick);

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 // The start: registers the scene set-ups, loads Start and runs frames. Each typed line is the player's input:
-//   <button name>         clicks that button (or flips that toggle) in the open menu
+//   <button name>[#n]     clicks that button (the n-th of a list's rows) or flips that toggle in the open menu
 //   key <name>            a key or named input button for one frame ("key escape", "key KB0_Attack")
 //   pad <n> <button>      button <button> of joystick <n> for one frame (plug pads in with "pads <name>,...")
 //   type <text>           typed characters
@@ -54,7 +54,11 @@ public static class Program
 				Input.Press("joystick " + p[0] + " button " + p[1]);
 				return 1f;
 		}
-		Selectable target = Visible().FirstOrDefault(s => s.name == line);
+		// "Name#n" picks the n-th of several buttons that share a name (the rows of a list).
+		int hash = line.LastIndexOf('#'), nth;
+		if (hash < 0 || !int.TryParse(line.Substring(hash + 1), out nth)) nth = 1;
+		else line = line.Substring(0, hash);
+		Selectable target = Visible().Where(s => s.name == line).Skip(nth - 1).FirstOrDefault();
 		if (target == null) Console.WriteLine("No button or key '" + line + "' here.");
 		else if (target is Button) ((Button)target).onClick.Invoke();
 		else ((Toggle)target).isOn = !((Toggle)target).isOn;
@@ -66,6 +70,15 @@ public static class Program
 		return ((Selectable[])UnityEngine.Object.FindObjectsOfType(typeof(Selectable))).Where(s => s.interactable && (s is Button || s is Toggle));
 	}
 
+	// A toggle shows its state; a button that shares its name with others (a list's rows) shows its number and row.
+	static string Describe(Selectable s)
+	{
+		if (s is Toggle) return s.name + (((Toggle)s).isOn ? " (on)" : " (off)");
+		var same = Visible().Where(o => o.name == s.name).ToList();
+		ListRow row = s.transform.parent ? s.transform.parent.GetComponent<ListRow>() : null;
+		return same.Count < 2 ? s.name : s.name + "#" + (same.IndexOf(s) + 1) + (row && row.nameLabel ? " (" + row.nameLabel.text + ")" : "");
+	}
+
 	// Runs frames for the given game time, one frame every step of real time, and prints what opened.
 	public static void Run(float seconds)
 	{
@@ -75,7 +88,7 @@ public static class Program
 			Thread.Sleep((int)(EngineLoop.frameStep * 1000));
 		}
 		string now = string.Join("\n", Visible().GroupBy(s => s.transform.parent ? s.transform.parent.name : "")
-			.Select(g => "[" + g.Key + "] " + string.Join(" | ", g.Select(s => s is Toggle ? s.name + (((Toggle)s).isOn ? " (on)" : " (off)") : s.name))));
+			.Select(g => "[" + g.Key + "] " + string.Join(" | ", g.Select(Describe))));
 		if (now != shown) Console.WriteLine(now == "" ? "(nothing to click)" : now);
 		shown = now;
 		AudioSource channel = AudioPlayer.audioComponents != null && AudioPlayer.audioComponents.Length > 0 ? AudioPlayer.audioComponents[0] : null;

@@ -78,9 +78,14 @@ public static partial class Scenes
 		Add<AnalyticsX>("AnalyticsX");
 		Add<RazerX>("RazerX");
 		PhotonX photonX = Add<PhotonX>("PhotonX");
-		photonX.inviteAnim = Art<Animation>("Invite", photonX.gameObject);
+		// PhotonX hides a notice by switching off the notice's parent, so each has a panel of its own; the invite
+		// banner waits hidden with its Join Yes and No buttons.
+		photonX.inviteAnim = Art<Animation>("Invite", UI("Invite Panel", photonX.gameObject));
+		photonX.inviteAnim.gameObject.SetActive(false);
 		photonX.inviteLabel = Label("Text Invite Name", photonX.inviteAnim.gameObject);
-		photonX.smallAnim = Art<Animation>("Notice", photonX.gameObject);
+		Btn("Btn Join Yes", photonX.inviteAnim.gameObject, photonX.OnClick);
+		Btn("Btn Join No", photonX.inviteAnim.gameObject, photonX.OnClick);
+		photonX.smallAnim = Art<Animation>("Notice", UI("Notice Panel", photonX.gameObject));
 		photonX.smallAnim.gameObject.SetActive(false);
 		photonX.smallTitleLabel = Label("Text Notice Title", photonX.smallAnim.gameObject);
 		photonX.smallDescLabel = Label("Text Notice Desc", photonX.smallAnim.gameObject);

@@ -69,6 +69,9 @@ public class OnlineMenusTests : EngineTest, System.IDisposable
 		Assert.Equal("Bobroom", PhotonNetwork.room.name);
 		Assert.Equal(new[] { 2 }, PlayerPrefsX.GetIntArray("OnlineJoinHistoryCount"));
 		Assert.Equal(3, PlayerPrefs.GetInt("PhotonRegion"));
+		// The region rows are listed in reverse; a row connects to the region it names.
+		Menu<OnlineMenu>(main, menuIndex.Online).regionList.listRow.First(r => r.nameLabel.text == "Europe").button.onClick.Invoke();
+		Assert.Equal(6, PlayerPrefs.GetInt("PhotonRegion"));
 	}
 
 	// Room: alone, the start waits for players; once a second client holds a slot, the master's pick is sent by RPC

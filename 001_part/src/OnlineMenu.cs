@@ -229,7 +229,8 @@ public class OnlineMenu : MonoBehaviour {
 				keyboard.Show(gameObject, LanguageX.GetText("Text Game Name"));
 			else if(inButton.gameObject.name == "Btn Connect") {
 				ListRow listRow = (ListRow)inButton.transform.parent.gameObject.GetComponent(typeof(ListRow));
-				PhotonX.ConnectToRegion(listRow.index);
+				// The rows hold the regions in reverse order (LoadRegions), so row i is region maxRows - (i + 1).
+				PhotonX.ConnectToRegion(regionList.maxRows - (listRow.index + 1));
 			} else
 				StartCoroutine(MenuOpen(inButton));
 		}

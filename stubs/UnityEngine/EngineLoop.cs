@@ -190,15 +190,21 @@ namespace UnityEngine
 			frameCount++;
 			Time.Advance(frameStep);
 			Input.NextFrame();
+			DestroyDue(); // what was destroyed since the last frame (a duplicate in its Awake) gets no Start
 			foreach (MonoBehaviour b in Live()) if (!b.started && b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
 			foreach (MonoBehaviour b in Live()) if (b.isActiveAndEnabled) Send(b, "FixedUpdate");
 			foreach (MonoBehaviour b in Live()) if (b.isActiveAndEnabled) Send(b, "Update");
 			foreach (Routine r in routines.ToList())
 				if (routines.Contains(r) && !r.owner.destroyed && r.owner.gameObject.activeInHierarchy && Ready(r)) Step(r);
 			foreach (MonoBehaviour b in Live()) if (b.isActiveAndEnabled) Send(b, "LateUpdate");
+			DestroyDue();
+			if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadSceneNow(s); }
+		}
+
+		static void DestroyDue()
+		{
 			foreach (var d in destroyQueue.ToList())
 				if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
-			if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadSceneNow(s); }
 		}
 
 		internal static void RequestScene(string name) { pendingScene = name; }
