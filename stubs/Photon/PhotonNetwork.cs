@@ -123,14 +123,15 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	// Answered from PhotonServer.OnlineFriends; Friends is filled when the answer arrives.
+	// Answered from the Steam stand-in's friends and PhotonServer.OnlineFriends (with their rooms); Friends is filled
+	// when the answer arrives.
 	public static bool FindFriends(string[] friendsToFind)
 	{
 		if (state != ClientState.JoinedLobby && state != ClientState.ConnectedToMaster) return false;
 		Later(() => Friends = friendsToFind.Select(n =>
 		{
 			string r;
-			bool online = PhotonServer.OnlineFriends.TryGetValue(n, out r);
+			bool online = PhotonServer.OnlineFriends.TryGetValue(n, out r) | Steamworks.SteamFriends.IsOnline(n);
 			return new FriendInfo { Name = n, IsOnline = online, Room = online ? r ?? "" : "" };
 		}).ToList());
 		return true;

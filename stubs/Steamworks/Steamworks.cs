@@ -77,6 +77,8 @@ namespace Steamworks
 		static readonly List<(ulong id, string name, bool online)> friends = new List<(ulong, string, bool)>();
 		/// <summary>Test hook: adds a friend of the local user.</summary>
 		public static void AddFriend(ulong id, string name, bool online) { friends.Add((id, name, online)); }
+		// For the Photon stand-in's FindFriends: a friend of this name is signed in.
+		internal static bool IsOnline(string name) { return friends.Any(f => f.name == name && f.online); }
 		public static string GetPersonaName() { return Environment.GetEnvironmentVariable("STEAM_PERSONA_NAME") ?? "Player"; }
 		public static int GetFriendCount(EFriendFlags iFriendFlags) { return friends.Count; }
 		public static CSteamID GetFriendByIndex(int iFriend, EFriendFlags iFriendFlags) { return new CSteamID(friends[iFriend].id); }
