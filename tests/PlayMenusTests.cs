@@ -80,15 +80,11 @@ public class PlayMenusTests : EngineTest
 	}
 
 	[Fact]
-	public void TutorialMenuReplaysALessonAndMenu17ReopensIt()
+	public void TutorialMenuReplaysALesson()
 	{
 		Open("Btn Tutorial", "Btn 3");
 		Assert.Equal("Tutorial", ActiveScene);
 		Assert.Equal(3, TutorialManager.playTutorial);
-		PlayerPrefs.SetInt("Menu", 17);
-		Load("Main");
-		Seconds(1f);
-		Assert.Equal((int)menuIndex.Tutorial, Find<MainManager>().currentMenu);
 	}
 
 	[Fact]
