@@ -92,22 +92,14 @@ public class ToolsX : MonoBehaviour
 	///// ARRAYS
 	////////////////////////////
 
+	public static int[] AddToIntArray(int[] inArray, int inValue) { return Append(inArray, inValue); }
+
+	public static GameObject[] AddToObjArray(GameObject[] inArray, GameObject inValue) { return Append(inArray, inValue); }
+
+	public static string[] AddToStringArray(string[] inArray, string inValue) { return Append(inArray, inValue); }
+
 	// Array.Resize makes a new array from null, so a null history starts empty.
-	public static int[] AddToIntArray(int[] inArray, int inValue)
-	{
-		Array.Resize(ref inArray, (inArray == null ? 0 : inArray.Length) + 1);
-		inArray[inArray.Length - 1] = inValue;
-		return inArray;
-	}
-
-	public static GameObject[] AddToObjArray(GameObject[] inArray, GameObject inValue)
-	{
-		Array.Resize(ref inArray, (inArray == null ? 0 : inArray.Length) + 1);
-		inArray[inArray.Length - 1] = inValue;
-		return inArray;
-	}
-
-	public static string[] AddToStringArray(string[] inArray, string inValue)
+	static T[] Append<T>(T[] inArray, T inValue)
 	{
 		Array.Resize(ref inArray, (inArray == null ? 0 : inArray.Length) + 1);
 		inArray[inArray.Length - 1] = inValue;

@@ -94,7 +94,6 @@ namespace UnityEngine
 			for (int i = 0; i < list.Count; i++) result.SetValue(list[i], i);
 			return (Object[])result;
 		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 	}
 
 	public sealed class GameObject : Object
@@ -233,8 +232,6 @@ namespace UnityEngine
 		public Component GetComponentInParent(Type t) { return go.GetComponentInParent(t); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -278,7 +275,6 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, r => r.routine == routine); }
 		public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, r => r.methodName == methodName); }
-		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 }
