@@ -29,6 +29,18 @@ public class MatchTests : EngineTest
 
 	static Player Player(string name, bool human = false) { Player p = Off<Player>(name); p.charName = name; p.isHuman = human; return p; }
 
+	// The results that the match's end shows: the main camera's stats menu and its labels.
+	static GameManager Stats(GameManager gm)
+	{
+		LanguageX.LoadLanguage();
+		gm.mainCameraScript = Off<MainCamera>("Main Camera");
+		gm.mainCameraScript.menuStats = new GameObject("Stats");
+		gm.mainCameraScript.titleGuiLabel = gm.mainCameraScript.gameObject.AddComponent<TextMesh>();
+		gm.mainCameraScript.scoresGuiLabel = new GameObject("Scores").AddComponent<TextMesh>();
+		Set(gm, "statsAnimation", gm.mainCameraScript.menuStats.AddComponent<Animation>());
+		return gm;
+	}
+
 	[Fact]
 	public void TutorialTeachesDismountThenAttackUntilDoneThenGoesInOrder()
 	{
@@ -43,7 +55,7 @@ public class MatchTests : EngineTest
 		Assert.Equal(new[] { 4, 5, 6, 7, 8, 0, 1 }, Enumerable.Range(0, 7).Select(i => Next()).ToArray());
 	}
 
-	class MiniGame : MiniGameManager { public override void Start() { LoadStage(); PlayAI(); } }
+	class MiniGame : MiniGameManager { public override void Start() { GamepadX.LoadJoysticks(); LoadStage(); PlayAI(); } }
 
 	[Fact]
 	public void MiniGameSavesTheFiringOrderAsCharacterOrder()
@@ -60,11 +72,13 @@ public class MatchTests : EngineTest
 		mini.placeAnims = gm.startPlatforms.Select(t => t.gameObject.AddComponent<Animation>()).ToArray();
 		mini.prizeSprites = Enumerable.Range(0, 5).Select(i => new Sprite()).ToArray();
 		mini.labelCounter = mini.gameObject.AddComponent<Text>();
-		for (int i = 0; i < 4; i++) { GamepadX.controllerTypes[i] = (int)controllerIndex.KB0; GamepadX.keyboardIDs[i] = i; }
+		// Players 1 and 2 on keyboards 0 and 1, 3 and 4 on pads 3 and 4 (Top is this pad's button 3), as the character select saved them.
+		Input.joystickNames = new[] { "", "", "Controller (XBOX 360 For Windows)", "Controller (XBOX 360 For Windows)" }; GamepadX.joystickCount = 0;
+		for (int i = 0; i < 4; i++) PlayerPrefs.SetInt("ControllerType" + i, (int)new[] { controllerIndex.KB0, controllerIndex.KB1, controllerIndex.XBox, controllerIndex.XBox }[i]);
 		mini.gameObject.SetActive(true);
-		foreach (int i in new[] { 2, 0, 3, 1 }) { Input.Press("KB" + i + "_" + GamepadX.JoystickToKeyboard(buttonIndex.Top)); Frames(3); }
+		foreach (int i in new[] { 2, 0, 3, 1 }) { Input.Press(i < 2 ? "KB" + i + "_" + GamepadX.JoystickToKeyboard(buttonIndex.Top) : "joystick " + (i + 1) + " button 3"); Frames(3); }
 		Seconds(1.5f);
-		GamepadX.controllerTypes = new[] { -1, -1, -1, -1 };
+		Input.joystickNames = new string[0]; GamepadX.ResetControllers();
 		GamepadX.keyboardIDs = new[] { -1, -1, -1, -1 };
 		Assert.Equal(new[] { 2, 0, 3, 1 }, PlayerPrefsX.GetIntArray("CharacterOrder"));
 		Assert.Same(mini.prizeSprites[0], mini.placeImages[2].sprite);
@@ -74,20 +88,37 @@ public class MatchTests : EngineTest
 	[Fact]
 	public void ResultsRankByGoalThenKillsAndTallyTheWinnerOnTheGoal()
 	{
-		LanguageX.LoadLanguage();
 		Player al = Player("Al"), bea = Player("Bea", true), cy = Player("Cy");
 		al.kills = 3; cy.kills = 5; bea.goalTargetNum = 1; bea.isOnGoal = true;
-		GameManager gm = Manager(1, al, bea, cy);
-		gm.mainCameraScript = Off<MainCamera>("Main Camera");
-		gm.mainCameraScript.menuStats = new GameObject("Stats");
-		gm.mainCameraScript.titleGuiLabel = gm.mainCameraScript.gameObject.AddComponent<TextMesh>();
-		gm.mainCameraScript.scoresGuiLabel = new GameObject("Scores").AddComponent<TextMesh>();
-		Set(gm, "statsAnimation", gm.mainCameraScript.menuStats.AddComponent<Animation>());
+		GameManager gm = Stats(Manager(1, al, bea, cy));
 		gm.GameFinished();
 		Assert.True(gm.isGameOver);
 		Assert.Equal(new[] { "1st\tBea", "2nd\tCy", "3rd\tAl" }, gm.mainCameraScript.scoresGuiLabel.text.Split('\n').Take(3).Select(l => string.Join("\t", l.Split('\t').Take(2))));
 		Assert.Equal(new[] { 1, 2, 0 }, PlayerPrefsX.GetIntArray("CharacterOrder"));
 		Assert.Equal(new[] { 0, 1, 0, 0, 0 }, PlayerPrefsX.GetIntArray("PlayerWins"));
+	}
+
+	// Job 11: King ends when a player has held the goal for its time limit, Treasure when the delivered total reaches the goal count.
+	[Fact]
+	public void HoldingTheGoalToTheLimitOrDeliveringTheGoalCountEndsTheMatch()
+	{
+		Player king = Player("King");
+		(king.playerMeshScript = king.gameObject.AddComponent<PlayerMesh>()).charAnimation = king.gameObject.AddComponent<Animation>();
+		king.isOnGoal = true; king.goalTargetNum = 30; Set(king, "goalTimeLimit", 31f);
+		// One more second on the goal of a 30 s match (Load adds 1 to the limit); it runs before the manager is up, whose Start begins a new round.
+		Seconds(1.1f);
+		GameManager gm = king.gameManagerScript = Stats(Manager(1, king));
+		king.GoalTimerUpdate();
+		Assert.True(gm.isGameOver);
+
+		Player hoard = Player("Hoard");
+		gm = hoard.gameManagerScript = Stats(Manager(1, hoard));
+		GameCollectManager store = gm.gameCollectManager = Off<GameCollectManager>("Collect");
+		store.goalStorage = store.transform; store.totalItems = store.addItems;
+		hoard.collectCounter = hoard.gameObject.AddComponent<TextMesh>();
+		hoard.collects = new Collect[store.maxCarryItems];
+		for (int s = 0; s < 3; s++) { Assert.False(gm.isGameOver); hoard.collectNum = store.maxCarryItems; hoard.StartCoroutine(hoard.CollectGoal()); }
+		Assert.True(gm.isGameOver);
 	}
 
 	[Fact]

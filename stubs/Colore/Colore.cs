@@ -72,7 +72,7 @@ namespace Corale.Colore.Razer.Keyboard
 	// MacroN key, and OnGoal lights the ten keys left of D0 (the number row) as a countdown.
 	public enum Key
 	{
-		Escape, Macro1, D1, D2, D3, D4, D5, D6, D7, D8, D9, D0, Macro2, Q, W, T, P, Oem7, Macro3, A, S, D, F, G, H, Oem9, Oem10,
-		Macro4, Z, M, Oem11, Up, Macro5, Space, Left, Down, Right
+		Escape, Macro1, D1, D2, D3, D4, D5, D6, D7, D8, D9, D0, Macro2, Q, W, T, P, Macro3, A, S, D, F, G, H, Oem7,
+		Macro4, Z, M, Oem9, Oem10, Oem11, Up, Macro5, Space, Left, Down, Right
 	}
 }
