@@ -55,9 +55,11 @@ public static partial class Scenes
 		GameObject go = menu.gameObject;
 		Toggle[] toggles = { Tgl("Toggle Sound", go, menu.OnToggle), Tgl("Toggle Music", go, menu.OnToggle) };
 		// In the order of the stored language value (dict), as Open selects them; like a ToggleGroup, one turned on
-		// first turns the others off.
-		menu.languageToggles = new[] { "English", "Chinese", "Chinese Simplified", "Japanese", "Russian", "French", "Italian", "German", "Korean" }
+		// first turns the others off. Dutch and Spanish, which OnToggle does not offer, hold their places hidden.
+		menu.languageToggles = new[] { "English", "Chinese", "Chinese Simplified", "Japanese", "Russian", "French", "Italian", "Dutch", "Spanish", "German", "Korean" }
 			.Select(n => Tgl("Toggle " + n, go, null)).ToArray();
+		menu.languageToggles[(int)dict.nl].gameObject.SetActive(false);
+		menu.languageToggles[(int)dict.es].gameObject.SetActive(false);
 		foreach (Toggle toggle in menu.languageToggles)
 		{
 			toggle.onValueChanged.AddListener(on => { if (on) foreach (Toggle other in menu.languageToggles) if (other != toggle) other.isOn = false; });

@@ -9,6 +9,8 @@ using UnityEngine.UI;
 // The start: registers the scene set-ups, loads Start and runs frames. Each typed line is the player's input:
 //   <button name>[#n]     clicks that button (the n-th of a list's rows) or flips that toggle in the open menu
 //   key <name>            a key or named input button for one frame ("key escape", "key KB0_Attack")
+//   hold <name>           the same, held down across the following lines until "release <name>"
+//   axis <name> <value>   moves an input axis ("axis Joy0_Axis1 1": pad 1's stick right) until set back to 0
 //   pad <n> <button>      button <button> of joystick <n> for one frame (plug pads in with "pads <name>,...")
 //   type <text>           typed characters
 //   wait [seconds]        lets time run (1 s after every other line)
@@ -47,6 +49,12 @@ public static class Program
 			case "quit": Application.Quit(); return 0;
 			case "wait": return rest == "" ? 1f : float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
 			case "key": Input.Press(rest); return 1f;
+			case "hold": Input.Hold(rest); return 1f;
+			case "release": Input.Release(rest); return 1f;
+			case "axis":
+				string[] a = rest.Split(' ');
+				Input.SetAxis(a[0], float.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture));
+				return 1f;
 			case "type": Input.Type(rest); return 1f;
 			case "pads": Input.joystickNames = rest.Split(','); return 1f;
 			case "pad":
@@ -95,5 +103,7 @@ public static class Program
 		string playing = channel && channel.isPlaying ? channel.clip.name : "none";
 		if (playing != music) Console.WriteLine("music: " + playing);
 		music = playing;
+		if (channel && channel.oneShots.Count > 0) Console.WriteLine("sound: " + string.Join(", ", channel.oneShots.Select(c => c.name)));
+		if (channel) channel.oneShots.Clear();
 	}
 }

@@ -26,7 +26,16 @@ public static partial class Scenes
 	{
 		return "type " + GameData.gameType + ", mode " + GameData.gameMode + ", players " + GameData.charCount
 			+ " (" + string.Join(", ", GameData.charTypes ?? new string[0]) + "), screens " + GameData.screenCount
-			+ ", time limit " + GameData.timeLimit + ", StageSelect " + PlayerPrefs.GetInt("StageSelect");
+			+ ", time limit " + GameData.timeLimit + ", StageSelect " + PlayerPrefs.GetInt("StageSelect")
+			+ ", difficulty " + PlayerDataX.difficultyLevel + " (scale " + PlayerDataX.difficultyScale + ")"
+			+ ", profiles " + string.Join("; ", Enumerable.Range(0, GameData.charCount).Select(Profile))
+			+ ", lesson " + TutorialManager.playTutorial;
+	}
+
+	static string Profile(int slot)
+	{
+		string[] data = PlayerDataX.GetData(slot);
+		return data[(int)charIndex.Name] + " (clan " + data[(int)charIndex.Clan] + ", colour " + data[(int)charIndex.Tint] + ", accessory " + data[(int)charIndex.Accessory] + ")";
 	}
 
 	static GUIFade Fade(float alpha)
@@ -72,7 +81,7 @@ public static partial class Scenes
 		GameData gameData = Add<GameData>("GameData");
 		AudioPlayer audio = Add<AudioPlayer>("Audio");
 		audio.audioPrefabs = new[] { audio.gameObject.AddComponent<AudioSource>(), audio.gameObject.AddComponent<AudioSource>(), audio.gameObject.AddComponent<AudioSource>() };
-		audio.soundPrefabs = Clips("Sound", Enum.GetValues(typeof(soundIndex)).Length);
+		audio.soundPrefabs = Array.ConvertAll(Enum.GetNames(typeof(soundIndex)), n => new AudioClip { name = "Sound " + n });
 		audio.musicPrefabs = Clips("Music", 10);
 		audio.environmentPrefab = new AudioClip { name = "Environment" };
 		Add<AnalyticsX>("AnalyticsX");

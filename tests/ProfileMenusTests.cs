@@ -21,13 +21,16 @@ public class ProfileMenusTests : EngineTest
 		Assert.False(PlayerPrefs.HasKey("Profile3"));
 	}
 
-	// Jobs 19 and 33: sound and music off saved, French relabels the scene, screen settings, Reset Steam back to Start.
+	// Jobs 19 and 33: Dutch picked at the start stays when Settings opens, sound and music off saved, French relabels
+	// the scene, screen settings, Reset Steam back to Start.
 	[Fact]
 	public void SettingsSavedAndReset()
 	{
+		PlayerPrefs.SetInt("Language", (int)dict.nl);
 		Load("Main");
 		Frames(1);
 		Click("Btn Settings");
+		Assert.Equal((int)dict.nl, PlayerPrefs.GetInt("Language"));
 		Click("Toggle Sound");
 		Click("Toggle Music");
 		Assert.False(PlayerPrefsX.GetBool("AudioSoundOn") || PlayerPrefsX.GetBool("AudioMusicOn"));

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's rendering, camera, animation, audio, particle and physics components. They are
 // inert: they keep the values set on them and draw, sound, animate and simulate nothing. Animation holds a blank
-// state (length 0) for any clip name; an AudioSource plays only a looping clip (music) until stopped.
+// state (length 0) for any clip name; an AudioSource plays only a looping clip (music) until stopped, and keeps the one-shots played on it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -104,8 +104,10 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing && loop && clip != null; } }
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		// The one-shots played, kept until the host or a test takes them.
+		public readonly List<AudioClip> oneShots = new List<AudioClip>();
+		public void PlayOneShot(AudioClip clip) { oneShots.Add(clip); }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { oneShots.Add(clip); }
 	}
 
 	public sealed class ParticleSystem : Component

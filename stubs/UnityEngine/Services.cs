@@ -25,7 +25,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
-		static HashSet<string> pressed = new HashSet<string>(), releasing = new HashSet<string>();
+		static HashSet<string> pressed = new HashSet<string>(), releasing = new HashSet<string>(), holding = new HashSet<string>();
 		static Dictionary<string, float> axes = new Dictionary<string, float>();
 		static Dictionary<string, string[]> buttons;
 		static string typed = "", typing = "";
@@ -36,6 +36,9 @@ namespace UnityEngine
 		// A key ("a", "escape", "joystick 1 button 7") or a named button ("KB0_Attack") pressed for one frame,
 		// released on the frame after.
 		public static void Press(string name) { pressed.Add(name.ToLowerInvariant()); }
+		// The same, held down from the next frame until released.
+		public static void Hold(string name) { holding.Add(name.ToLowerInvariant()); Press(name); }
+		public static void Release(string name) { holding.Remove(name.ToLowerInvariant()); releasing.Add(name.ToLowerInvariant()); }
 		public static void SetAxis(string name, float value) { axes[name.ToLowerInvariant()] = value; }
 		public static void Type(string text) { typing += text; }
 
@@ -43,10 +46,10 @@ namespace UnityEngine
 		{
 			up = new HashSet<string>(releasing); held.ExceptWith(releasing);
 			down = new HashSet<string>(pressed); held.UnionWith(pressed);
-			releasing = pressed; pressed = new HashSet<string>();
+			releasing = pressed; releasing.ExceptWith(holding); pressed = new HashSet<string>();
 			typed = typing; typing = "";
 		}
-		internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); pressed.Clear(); releasing.Clear(); axes.Clear(); typed = typing = ""; }
+		internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); pressed.Clear(); releasing.Clear(); holding.Clear(); axes.Clear(); typed = typing = ""; }
 
 		static string[] Keys(string button)
 		{
@@ -56,7 +59,7 @@ namespace UnityEngine
 				foreach (string line in Resources.ReadSetting("Input"))
 				{
 					int i = line.IndexOf(':');
-					if (i > 0) buttons[line.Substring(0, i).Trim().ToLowerInvariant()] = line.Substring(i + 1).Split(',').Select(k => k.Trim().ToLowerInvariant()).ToArray();
+					if (i > 0) buttons[line.Substring(0, i).Trim().ToLowerInvariant()] = new[] { line.Substring(i + 1).Trim().ToLowerInvariant() };
 				}
 			}
 			string[] keys;
@@ -73,7 +76,13 @@ namespace UnityEngine
 		public static bool GetButtonDown(string buttonName) { return Keys(buttonName).Any(down.Contains); }
 		public static bool GetButtonUp(string buttonName) { return Keys(buttonName).Any(up.Contains); }
 		public static bool GetMouseButton(int button) { return held.Contains("mouse " + button); }
-		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName.ToLowerInvariant(), out v) ? v : 0f; }
+		// "Joy0_Axis2-" is the project's inverted axis: it reads "Joy0_Axis2" turned round.
+		public static float GetAxis(string axisName)
+		{
+			float v;
+			string n = axisName.ToLowerInvariant();
+			return axes.TryGetValue(n, out v) ? v : n.EndsWith("-") ? -GetAxis(n.TrimEnd('-')) : 0f;
+		}
 		public static string[] GetJoystickNames() { return joystickNames; }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static string inputString { get { return typed; } }
