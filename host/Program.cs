@@ -13,6 +13,10 @@ using UnityEngine.UI;
 //   axis <name> <value>   moves an input axis ("axis Joy0_Axis1 1": pad 1's stick right) until set back to 0
 //   pad <n> <button>      button <button> of joystick <n> for one frame (plug pads in with "pads <name>,...")
 //   type <text>           typed characters
+//   room <name>           another player opens a room of their own, named after them
+//   joins <name>          another player joins this client's room; "leaves <name>": they leave their room
+//   friend <name> [off]   a Steam friend, online unless "off"; "invite <name>": the friend's invite in the inbox
+//   server on|off         the Photon server up or down
 //   wait [seconds]        lets time run (1 s after every other line)
 //   quit
 public static class Program
@@ -57,6 +61,12 @@ public static class Program
 				return 1f;
 			case "type": Input.Type(rest); return 1f;
 			case "pads": Input.joystickNames = rest.Split(','); return 1f;
+			case "room": OtherPlayers.OpenRoom(rest); return 1f;
+			case "joins": OtherPlayers.Join(PhotonNetwork.room, rest); return 1f;
+			case "leaves": PhotonServer.Depart(rest); return 1f;
+			case "friend": OtherPlayers.Friend(rest.Replace(" off", ""), !rest.EndsWith(" off")); return 1f;
+			case "invite": OtherPlayers.Invite(rest); return 1f;
+			case "server": PhotonServer.Available = rest == "on"; return 1f;
 			case "pad":
 				string[] p = rest.Split(' ');
 				Input.Press("joystick " + p[0] + " button " + p[1]);
@@ -84,7 +94,7 @@ public static class Program
 		if (s is Toggle) return s.name + (((Toggle)s).isOn ? " (on)" : " (off)");
 		var same = Visible().Where(o => o.name == s.name).ToList();
 		ListRow row = s.transform.parent ? s.transform.parent.GetComponent<ListRow>() : null;
-		return same.Count < 2 ? s.name : s.name + "#" + (same.IndexOf(s) + 1) + (row && row.nameLabel ? " (" + row.nameLabel.text + ")" : "");
+		return (same.Count < 2 ? s.name : s.name + "#" + (same.IndexOf(s) + 1)) + (row && row.nameLabel ? " (" + row.nameLabel.text + ")" : "");
 	}
 
 	// Runs frames for the given game time, one frame every step of real time, and prints what opened.

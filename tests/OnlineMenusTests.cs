@@ -11,7 +11,11 @@ public class OnlineMenusTests : EngineTest, System.IDisposable
 
 	// The Photon stand-in's client outlives the engine reset: each test starts and ends offline.
 	public OnlineMenusTests() { Dispose(); }
-	public void Dispose() { if (PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated) PhotonNetwork.Disconnect(); }
+	public void Dispose()
+	{
+		PhotonServer.Depart("Eve");
+		if (PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated) PhotonNetwork.Disconnect();
+	}
 
 	// The backend stand-in on a port of this test's own; DatabaseX posts there.
 	static void Backend(int port)
@@ -74,10 +78,10 @@ public class OnlineMenusTests : EngineTest, System.IDisposable
 		Assert.Equal(6, PlayerPrefs.GetInt("PhotonRegion"));
 	}
 
-	// Room: alone, the start waits for players; once a second client holds a slot, the master's pick is sent by RPC
-	// and the game loads with the stage handed over.
+	// Room: alone, the start waits for players; a remote player who joins takes slot 1 and raises the total, one who
+	// leaves is cleared by the game's handler; the master's Random is drawn by RPC and the game loads with that stage.
 	[Fact]
-	public void OnlineRoomStartsThePickedStageOnceASecondPlayerIsIn()
+	public void OnlineRoomStartsARandomStageOnceARemotePlayerIsIn()
 	{
 		MainManager main = Main();
 		Click("Btn Play");
@@ -89,13 +93,17 @@ public class OnlineMenusTests : EngineTest, System.IDisposable
 		Seconds(1f);
 		OnlineStageMenu menu = Menu<OnlineStageMenu>(main, menuIndex.OnlineStage);
 		Assert.False(menu.startButton.interactable);
-		Assert.Equal(SteamFriends.GetPersonaName(), menu.playerAvatars[0].nameLabel.text);
-		PhotonNetwork.room.SetCustomProperties(new Hashtable { { "i1", "7" }, { "v1", "1" }, { "t", "2" } });
+		OtherPlayers.Join(PhotonNetwork.room, "Eve");
+		PhotonServer.Depart("Eve");
 		Seconds(1f);
-		int stage = Menu<StagesMenu>(main, menuIndex.OnlineStage).select;
-		Click("Btn Game");
+		Assert.Equal(new object[] { "-1", "1" }, new[] { PhotonNetwork.room.customProperties["i1"], PhotonNetwork.room.customProperties["t"] });
+		OtherPlayers.Join(PhotonNetwork.room, "Eve");
+		Seconds(1f);
+		Assert.Equal("Eve", menu.playerAvatars[1].nameLabel.text);
+		StagesMenu stages = Menu<StagesMenu>(main, menuIndex.OnlineStage);
+		Click("Btn Random");
 		Until(() => ActiveScene == "Tutorial");
-		Assert.Equal(stage, PlayerPrefs.GetInt("StageSelect"));
+		Assert.Equal(stages.select, PlayerPrefs.GetInt("StageSelect"));
 		Assert.Equal(gameType.Online, GameData.gameType);
 	}
 
@@ -135,6 +143,27 @@ public class OnlineMenusTests : EngineTest, System.IDisposable
 		Seconds(1f);
 		Assert.Equal((int)menuIndex.Comp, main.currentMenu);
 		Assert.False(comp.rankedMatchButton.interactable);
+	}
+
+	// The server down: the Comp menu offers Retry; once the server is back, Retry connects and the stats load again.
+	[Fact]
+	public void CompRetryConnectsOnceTheServerIsBack()
+	{
+		Backend(47815);
+		MainManager main = Main();
+		CompMenu comp = Menu<CompMenu>(main, menuIndex.Comp);
+		try
+		{
+			PhotonServer.Available = false;
+			Click("Btn Comp");
+			Until(() => comp.retryButton.gameObject.activeInHierarchy);
+			PhotonServer.Available = true;
+			Click("Btn Retry Connection");
+			Until(() => comp.rankedMatchButton.gameObject.activeInHierarchy && SteamX.weeklyLeaderboardNames != null);
+			Assert.True(PhotonNetwork.insideLobby);
+			Assert.False(comp.retryButton.gameObject.activeInHierarchy);
+		}
+		finally { PhotonServer.Available = true; }
 	}
 
 	[Fact]

@@ -242,10 +242,12 @@ public class SteamX : MonoBehaviour
 
 	/// <summary>
 	/// Reads the downloaded entries into the weekly arrays; the names are set last, since
-	/// CompMenu waits for them.
+	/// CompMenu waits for them. Nothing is read while no download has answered (a Retry's
+	/// UpdateStats may have reset the board under a running one).
 	/// </summary>
 	public static void GetDownloadedLeaderboardEntry ()
 	{
+		if (!CheckLeaderboardEntry()) return;
 		string[] names = new string[leaderboardEntryCount];
 		weeklyLeaderboardScores = new int[leaderboardEntryCount];
 		weeklyLeaderboardAvatars = new string[leaderboardEntryCount];

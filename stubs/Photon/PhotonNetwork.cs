@@ -1,7 +1,7 @@
-// Stand-in for PUN classic's PhotonNetwork, with an in-process server for one client: connect, lobby, rooms
-// (create, join, join-or-create, join random, leave), friends, instantiate and level loading. As in PUN the answers
-// come later: they are queued and a hidden PhotonHandler object delivers them in its Update, sending each callback
-// to every GameObject that has a MonoBehaviour.
+// Stand-in for PUN classic's PhotonNetwork, with an in-process server for this client and the other players that
+// PhotonServer brings: connect, lobby, rooms (create, join, join-or-create, join random, leave), friends, instantiate
+// and level loading. As in PUN the answers come later: they are queued and a hidden PhotonHandler object delivers
+// them in its Update, sending each callback to every GameObject that has a MonoBehaviour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +16,13 @@ public static class PhotonServer
 	public static bool Available = true;
 	// The names FindFriends finds online, each with the name of the room it is in ("" for none).
 	public static readonly Dictionary<string, string> OnlineFriends = new Dictionary<string, string>();
+
+	// Other players: one who opens a room of their own (its master), one who comes into a room (in this client's room
+	// the scene gets OnPhotonPlayerConnected) and one who goes (OnPhotonPlayerDisconnected). What their own game
+	// writes into the room's properties is the caller's to write.
+	public static Room Open(string roomName, RoomOptions options) { return PhotonNetwork.Open(new Room(roomName, options, null)); }
+	public static PhotonPlayer Arrive(Room room, string playerName) { return PhotonNetwork.Arrive(room, playerName); }
+	public static void Depart(string playerName) { PhotonNetwork.Depart(playerName); }
 }
 
 public static class PhotonNetwork
@@ -131,8 +138,9 @@ public static class PhotonNetwork
 		Later(() => Friends = friendsToFind.Select(n =>
 		{
 			string r;
-			bool online = PhotonServer.OnlineFriends.TryGetValue(n, out r) | Steamworks.SteamFriends.IsOnline(n);
-			return new FriendInfo { Name = n, IsOnline = online, Room = online ? r ?? "" : "" };
+			Room where = Where(n);
+			bool online = PhotonServer.OnlineFriends.TryGetValue(n, out r) | Steamworks.SteamFriends.IsOnline(n) | where != null;
+			return new FriendInfo { Name = n, IsOnline = online, Room = online ? r ?? (where != null ? where.name : "") : "" };
 		}).ToList());
 		return true;
 	}
@@ -158,6 +166,30 @@ public static class PhotonNetwork
 	public static void LoadLevel(string levelName) { SceneManager.LoadScene(levelName); }
 
 	static Room Find(string roomName) { return rooms.FirstOrDefault(r => r.name == roomName); }
+	static Room Where(string playerName) { return rooms.FirstOrDefault(r => r.players.Any(p => p != player && p.name == playerName)); }
+
+	internal static Room Open(Room r) { rooms.Add(r); return r; }
+
+	internal static PhotonPlayer Arrive(Room r, string playerName)
+	{
+		if (Full(r)) { Debug.LogWarning("Game full"); return null; }
+		var p = new PhotonPlayer(++r.lastId) { name = playerName };
+		r.players.Add(p);
+		if (r.playerCount == 1) r.masterId = p.ID;
+		if (r == room) Later(() => Broadcast("OnPhotonPlayerConnected", p));
+		return p;
+	}
+
+	internal static void Depart(string playerName)
+	{
+		Room r = Where(playerName);
+		if (r == null) return;
+		PhotonPlayer p = r.players.First(x => x != player && x.name == playerName);
+		r.players.Remove(p);
+		if (r.playerCount == 0) rooms.Remove(r);
+		else if (r.masterId == p.ID) r.masterId = r.players.Min(x => x.ID);
+		if (r == room) Later(() => Broadcast("OnPhotonPlayerDisconnected", p));
+	}
 	static bool Full(Room r) { return r.maxPlayers > 0 && r.playerCount >= r.maxPlayers; }
 
 	static bool Request(Action answer)

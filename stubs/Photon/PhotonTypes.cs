@@ -18,6 +18,7 @@ public class PhotonPlayer
 	public PhotonPlayer(int id) { ID = id; }
 	// The actor number in the room; -1 outside a room.
 	public int ID { get; internal set; }
+	public string name { get; internal set; }
 }
 
 public struct PhotonMessageInfo
