@@ -140,7 +140,7 @@ public static class PhotonNetwork
 			string r;
 			Room where = Where(n);
 			bool online = PhotonServer.OnlineFriends.TryGetValue(n, out r) | Steamworks.SteamFriends.IsOnline(n) | where != null;
-			return new FriendInfo { Name = n, IsOnline = online, Room = online ? r ?? (where != null ? where.name : "") : "" };
+			return new FriendInfo { Name = n, IsOnline = online, Room = r ?? (where != null ? where.name : "") };
 		}).ToList());
 		return true;
 	}

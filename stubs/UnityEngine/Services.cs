@@ -27,7 +27,7 @@ namespace UnityEngine
 		static HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
 		static HashSet<string> pressed = new HashSet<string>(), releasing = new HashSet<string>(), holding = new HashSet<string>();
 		static Dictionary<string, float> axes = new Dictionary<string, float>();
-		static Dictionary<string, string[]> buttons;
+		static Dictionary<string, string> buttons;
 		static string typed = "", typing = "";
 		public static string[] joystickNames = new string[0];
 		public static Vector3 mousePosition { get; set; }
@@ -55,16 +55,16 @@ namespace UnityEngine
 		{
 			if (buttons == null)
 			{
-				buttons = new Dictionary<string, string[]>();
+				buttons = new Dictionary<string, string>();
 				foreach (string line in Resources.ReadSetting("Input"))
 				{
 					int i = line.IndexOf(':');
-					if (i > 0) buttons[line.Substring(0, i).Trim().ToLowerInvariant()] = new[] { line.Substring(i + 1).Trim().ToLowerInvariant() };
+					if (i > 0) buttons[line.Substring(0, i).Trim().ToLowerInvariant()] = line.Substring(i + 1).Trim().ToLowerInvariant();
 				}
 			}
-			string[] keys;
+			string key;
 			string n = button.ToLowerInvariant();
-			return buttons.TryGetValue(n, out keys) ? keys.Concat(new[] { n }).ToArray() : new[] { n };
+			return buttons.TryGetValue(n, out key) ? new[] { key, n } : new[] { n };
 		}
 		static string KeyName(KeyCode key) { return key >= KeyCode.Alpha0 && key <= KeyCode.Alpha9 ? ((int)(key - KeyCode.Alpha0)).ToString() : key.ToString().ToLowerInvariant(); }
 
