@@ -40,6 +40,7 @@ public class StartTests : EngineTest
 		Seconds(2f);
 		MainManager main = Find<MainManager>();
 		Assert.Equal("Music 9", AudioPlayer.audioComponents[0].clip.name);
+		Assert.True(AudioPlayer.audioComponents[2].isPlaying, "first launch keeps the environment loop on");
 		Click("Btn Play");
 		Assert.Equal((int)menuIndex.Play, main.currentMenu);
 		Input.Press("escape");

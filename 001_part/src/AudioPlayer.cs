@@ -122,8 +122,8 @@ public class AudioPlayer : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// With a clip set, this starts the loop only when sound is on and it is idle; any other call
-	/// stops it.
+	/// With a clip set, this starts the loop only when sound is on and it is idle; with sound off
+	/// it stops it.
 	/// </summary>
 	public static void PlayEnvironment()
     {
@@ -136,7 +136,7 @@ public class AudioPlayer : MonoBehaviour {
                 audioComponents[2].clip = environmentClip;
                 audioComponents[2].Play();
             }
-            else audioComponents[2].Stop();
+            else if (!isSoundOn) audioComponents[2].Stop();
 		
     }
 	
