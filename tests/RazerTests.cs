@@ -17,4 +17,14 @@ public class RazerTests : EngineTest
 		Assert.Equal(new Color(0, 0, 0.1), keyboard[Key.G]);
 		Assert.Equal(Color.Black, keyboard[Key.Up]);
 	}
+
+	[Fact]
+	public void ASceneWithItsOwnRazerXKeepsThePlayersKeys()
+	{
+		new GameObject("RazerX").AddComponent<RazerX>();
+		RazerX.AssignControls(1, 0);
+		new GameObject("RazerX").AddComponent<RazerX>();
+		RazerX.TutorialControlColor(1, 0);
+		Assert.Equal(Color.Blue, Keyboard.Instance[Key.W]);
+	}
 }

@@ -25,6 +25,7 @@ public class RazerX : MonoBehaviour {
 		// Only the first instance survives across scenes. Later copies destroy themselves.
 		if (instance) {
             Destroy(gameObject);
+            return;
         }
         else {
             instance = this;
@@ -344,16 +345,16 @@ public class RazerX : MonoBehaviour {
 	private IEnumerator Ripple(Key inKey) {
 		Vector2 keyIndex = GetIndex(inKey);
 
-		StartCoroutine("RippleRow", inKey);
+		StartCoroutine("RippleRow", keyIndex);
 		for (int i = 0; i < keyMap.GetLength(0); i++) {
 			yield return new WaitForSeconds(speed * 2);
 
 			if ((int)keyIndex.x + i < keyMap.GetLength(0)) {
-				StartCoroutine("RippleRow", keyMap[(int)keyIndex.x + i, (int)keyIndex.y]);
+				StartCoroutine("RippleRow", new Vector2(keyIndex.x + i, keyIndex.y));
 			}
 
 			if ((int)keyIndex.x - i >= 0) {
-				StartCoroutine("RippleRow", keyMap[(int)keyIndex.x - i, (int)keyIndex.y]);
+				StartCoroutine("RippleRow", new Vector2(keyIndex.x - i, keyIndex.y));
 			}
 		}
 
@@ -366,8 +367,8 @@ public class RazerX : MonoBehaviour {
 	/// red, then black. The three previous-column slots start at 0, so column 0 of the row is
 	/// painted in the first steps.
 	/// </summary>
-	private IEnumerator RippleRow(Key inKey) {
-		Vector2 keyIndex = GetIndex(inKey);
+	private IEnumerator RippleRow(Vector2 inIndex) {
+		Vector2 keyIndex = inIndex;
 		int row = (int)keyIndex.x;
 		int col = (int)keyIndex.y;
 		int[] prevLefts = new int[3] {0, 0, 0};
