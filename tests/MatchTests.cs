@@ -47,7 +47,7 @@ public class MatchTests : EngineTest
 		TutorialManager.playTutorial = -1;
 		TutorialManager tutor = Off<TutorialManager>("Tutorial");
 		int Next() { tutor.LoadTutorial(); return tutor.tutorNum; }
-		Assert.Equal(new[] { 5, 5 }, new[] { Next(), Next() });
+		Assert.Equal(new[] { 0, 1, 5 }, new[] { Next(), Next(), Next() });
 		for (int i = 0; i < 6; i++) TutorialManager.Counter("Dismount", 5);
 		Assert.True(TutorialManager.IsDone("Dismount"));
 		Assert.Equal(3, Next());
@@ -169,7 +169,24 @@ public class MatchTests : EngineTest
 		Assert.Equal(new[] { 2, 3, 4 }, Levels(10, 0));
 		Assert.Equal(new[] { 6 }, Levels(40, 0));
 		Assert.Equal(new[] { 0, 1, 2 }, Levels(10, 1));
+		Assert.Equal(new[] { 0 }, Levels(0, 1));
 		GameManager.gameCount = GameManager.lossTally = 0;
+	}
+
+	[Fact]
+	public void RestartingABossRoundFromThePauseMenuKeepsOneBoss()
+	{
+		PlayerDataX.difficultyLevel = difficultyIndex.God;
+		GameData.charTypes = new[] { "Human" }; GameData.charCount = 1;
+		GameManager gm = Stats(Manager(1));
+		gm.globalCharTypes = GameData.charTypes; gm.globalCharCount = 1;
+		gm.mainCameraScript.newChallengerLabel = gm.mainCameraScript.titleGuiLabel;
+		Set(gm, "audioPlayer", Off<AudioPlayer>("Audio"));
+		Set(gm, "isHumanAvailable", true);
+		gm.GetBossStage();
+		gm.Restart();
+		PlayerDataX.difficultyLevel = difficultyIndex.Beginner;
+		Assert.Equal(new[] { "Human", "Boss" }, gm.globalCharTypes);
 	}
 
 	[Fact]

@@ -1465,6 +1465,7 @@ public class GameManager: MonoBehaviour {
 		// An online round cannot be restarted from the pause menu.
 		if (globalGameType != gameType.Online) {
 			if (mainCameraScript.menuStats.activeSelf) StartCoroutine(ClearGameStats());
+			RemoveBoss();
 			System.GC.Collect();
 
 			StartCoroutine(HidePauseMenu());
@@ -1576,6 +1577,7 @@ public class GameManager: MonoBehaviour {
 	public virtual IEnumerator ShowEndTitle(string inText) {
 		if (isDebbuging) Debug.Log(GetType() + ": ShowEndTitle "+inText);
 
+		mainCameraScript.bossWinLabel.text = inText;
 		mainCameraScript.bossWinLabelDark.text = inText;
 		mainCameraScript.bossWinLabel.gameObject.SetActive (true);
 		Vector3 labelPosition = mainCameraScript.bossWinLabel.transform.localPosition;

@@ -347,7 +347,7 @@ public class Player : MonoBehaviour
 		difficultyLevel = Mathf.Clamp(Random.Range(difficultyLevel, difficultyLevel+3), 0, 6); // increase ai odds
 		
 		if (GameManager.lossTally > 0)
-			difficultyLevel = Mathf.Clamp(difficultyLevel, 1, difficultyLevel - (GameManager.lossTally + 1)); // decrease ai odds when player lost
+			difficultyLevel = Mathf.Clamp(difficultyLevel - (GameManager.lossTally + 1), 0, 6); // decrease ai odds when player lost
 		if (isDebbuging)
 			Debug.Log(this.GetType()+": LoadDifficulty gameCount: "+GameManager.gameCount + " difficultyLevel: "+difficultyLevel + " steps: "+divideBy);
 		return difficultyLevel;
@@ -1029,7 +1029,7 @@ public class Player : MonoBehaviour
 				
 					case gameMode.Treasure:
 						if (collectNum < gameManagerScript.gameCollectManager.maxCarryItems
-							&& randomSelection < charAIs[6]*(1-(collectNum/gameManagerScript.gameCollectManager.maxCarryItems)))
+							&& randomSelection < charAIs[6]*(1-((float)collectNum/gameManagerScript.gameCollectManager.maxCarryItems)))
 						{
 							collectColliders = Physics.OverlapSphere(transform.position + jumpOffset, jump*5, collectLayer);
 							collectCollidersLength = collectColliders.Length;

@@ -138,6 +138,7 @@ public class TutorialManager : MonoBehaviour
 		}
 		tutorNum = PlayerPrefs.GetInt("TutorialNumber");
 		tutorNum++;
+		tutorNum = (int)Mathf.Repeat((float)tutorNum, (float)tutorialTotal);
 		// Past the first two lessons, the dismount lesson (5) and then the attack lesson (3)
 		// repeat until their Done keys exist.
 		if (tutorNum >= 2 && !PlayerPrefs.HasKey("DismountDone"))
@@ -148,7 +149,6 @@ public class TutorialManager : MonoBehaviour
 		{
 			tutorNum = 3;
 		}
-		tutorNum = (int)Mathf.Repeat((float)tutorNum, (float)tutorialTotal);
 		PlayerPrefs.SetInt("TutorialNumber", tutorNum);
 		// A requested replay only changes which lesson is shown; the rotation saved above still
 		// advances.
