@@ -160,10 +160,11 @@ public class CharAchievements : MonoBehaviour
 	{
 		string[] progressArray = GetCharProgress(inClan);
 		int computedLevel = 0;
-		// Counts entries above zero; an entry that is not a number makes int.Parse throw.
+		// Counts entries above zero; an empty (null) entry counts as none, and an entry that is
+		// not a number makes int.Parse throw.
 		foreach(string thing in progressArray)
 		{
-			if(int.Parse(thing) > 0)
+			if(thing != null && int.Parse(thing) > 0)
 			{
 				computedLevel++;
 			}
