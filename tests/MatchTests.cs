@@ -205,6 +205,59 @@ public class MatchTests : EngineTest
 		Assert.Equal(Enumerable.Repeat(100, 9), PlayerPrefsX.GetIntArray("CharAchievementCounters"));
 	}
 
+	static Player Animated(string name) { Player p = Player(name); (p.playerMeshScript = p.gameObject.AddComponent<PlayerMesh>()).charAnimation = p.gameObject.AddComponent<Animation>(); return p; }
+
+	// A player of the named clan with its skill loaded as Player.Load does; the skill prefab is art, so its SkillElement
+	// and collider are added here.
+	static PlayerSkill Skill(string clan)
+	{
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Skills/" + clan, typeof(GameObject));
+		if (!prefab.GetComponent<SkillElement>()) { prefab.AddComponent<SkillElement>(); new GameObject("Collider", typeof(SphereCollider)).transform.parent = prefab.transform; }
+		Player p = Animated(clan);
+		p.charClan = System.Array.IndexOf(GameData.stageNames, clan);
+		PlayerSkill skill = p.playerSkill = new GameObject("Skill").AddComponent<PlayerSkill>();
+		skill.playerScript = p;
+		skill.usedSkillsParent = new GameObject("Used Skills").transform;
+		(skill.skillBar = Off<GUIBar>("Skill Bar")).barIndicator = new GameObject("Indicator");
+		new GameObject("Prefab").transform.parent = (skill.skillCount = new GameObject("Skill Count").AddComponent<GUIStrikeCount>()).transform;
+		skill.LoadSkills();
+		return skill;
+	}
+
+	[Fact]
+	public void TheClocksOneHealIsLoadedAtSpawnAndCountedSpentOnceUsed()
+	{
+		PlayerSkill clock = Skill("Clock");
+		clock.Reset();
+		clock.Skill();
+		Frames(2);
+		Assert.Equal(clock.total, clock.currentNum);
+	}
+
+	[Fact]
+	public void ASecondSkillPressDuringTheAnimationLosesNoMine()
+	{
+		PlayerSkill candy = Skill("Candy");
+		candy.Reset();
+		candy.Skill(); candy.Skill(); Frames(2);
+		candy.Skill(); Frames(2);
+		candy.Skill(); Frames(2);
+		Assert.Equal(3, candy.skillElementScripts.Count(e => e.transform.parent != candy.transform));
+	}
+
+	[Fact]
+	public void APooledBlastStartsItsNextUseWithTheCollidersRadius()
+	{
+		SkillElement ice = Skill("Ice").skillElementScripts[0];
+		Set(ice, "isLoaded", true);
+		ice.animComponent = ice.gameObject.AddComponent<Animation>();
+		ice.gameObject.SetActive(true);
+		Seconds(4f);
+		Assert.False(ice.gameObject.activeSelf);
+		ice.gameObject.SetActive(true);
+		Assert.Equal(0.5f, ((SphereCollider)ice.GetComponentInChildren(typeof(SphereCollider))).radius);
+	}
+
 	[Fact]
 	public void CountdownLightsTheGoalHoldersColourAndAHitRipplesThenRestoresTheControls()
 	{

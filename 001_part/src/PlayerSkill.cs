@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 [System.Serializable]
 //Skillのクラス
@@ -164,7 +165,9 @@ public class PlayerSkill : MonoBehaviour
 			playerScript.playerMeshScript.charAnimation.Play(skills[13]);
 
 			//Animationが終わるまで待機-------------------------
-			yield return new WaitForSeconds(playerScript.playerMeshScript.charAnimation[skills[13]].length * float.Parse(skills[14]));
+			yield return new WaitForSeconds(playerScript.playerMeshScript.charAnimation[skills[13]].length * float.Parse(skills[14], CultureInfo.InvariantCulture));
+			// A second press during the wait finds the element already released by the first.
+			if(skillElementScripts[num].gameObject.transform.parent != transform) yield break;
 
 			//位置と角度を調整-------------------------------
 			skillElementScripts[num].gameObject.SetActive(true);
@@ -216,6 +219,12 @@ public class PlayerSkill : MonoBehaviour
 				case "LimitSpawn":
 				Reload();
 				break;
+
+				case "LimitAll":
+				// A negative currentNum means the stock was never loaded, so the first reset loads
+				// it; later resets leave the stock as it was used.
+				if(currentNum < 0) Reload();
+				break;
 			}
 		}
 
@@ -232,7 +241,7 @@ public class PlayerSkill : MonoBehaviour
 		while(chargeNum < targetChargeNum){
 			// Column 11 is the fill rate per second; e.g. a rate of 0.5 fills the bar from 0 to 1
 			// in about two seconds.
-			chargeNum = Mathf.MoveTowards(chargeNum, targetChargeNum, Time.deltaTime * float.Parse(skills[11]));
+			chargeNum = Mathf.MoveTowards(chargeNum, targetChargeNum, Time.deltaTime * float.Parse(skills[11], CultureInfo.InvariantCulture));
 			skillBar.UpdateBar(chargeNum);
 			yield return null;
 		}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 [System.Serializable]
 public class SkillElement : MonoBehaviour
@@ -7,6 +8,7 @@ public class SkillElement : MonoBehaviour
 	public PlayerSkill playerSkillScript;
 	private GameObject[] hitPlayers;
 	private SphereCollider colliderComponent;										// FOR EXPAND
+	private float colliderRadius;													// FOR EXPAND
 	public Animation animComponent;
 	private GameObject platform;                                                    // FOR HIDING MAP
 	private bool isLoaded = false;					// Misc
@@ -18,6 +20,7 @@ public class SkillElement : MonoBehaviour
 	public virtual void Awake () 
 	{
 		colliderComponent = (SphereCollider)GetComponentInChildren (typeof(SphereCollider));
+		colliderRadius = colliderComponent.radius;
 	}
 
 	public virtual void OnEnable ()
@@ -66,6 +69,7 @@ public class SkillElement : MonoBehaviour
 		
 		// Assign starting values
 		colliderComponent.transform.localScale = Vector3.zero;
+		colliderComponent.radius = colliderRadius;
 		// Every use starts with a zero-size, disabled collider so nothing is hit before the skill
 		// type's own timing enables it.
 		colliderComponent.transform.localPosition = Vector3.zero;
@@ -244,7 +248,7 @@ public class SkillElement : MonoBehaviour
 					case "Attack":
 					
 						// Not for TimeBomb only since the blast wave effect is there.. ATTACK is for TimeBomb
-						if(float.Parse(playerSkillScript.skills[7]) == 0 && !isExpanded)
+						if(float.Parse(playerSkillScript.skills[7], CultureInfo.InvariantCulture) == 0 && !isExpanded)
 						{
 							StopCoroutine(Expand ());
 							StartCoroutine (Expand ());
@@ -410,7 +414,7 @@ public class SkillElement : MonoBehaviour
 				animComponent.Play("Remove");
 				yield return new WaitForSeconds(animComponent["Remove"].length / 2);
 				// Zeroing the radius halfway through the Remove clip stops hits during the second
-				// half, and the radius stays zero on later uses of this pooled object.
+				// half; Activate restores it for the next use of this pooled object.
 				colliderComponent.radius = 0;
 				yield return new WaitForSeconds(animComponent["Remove"].length / 2);
 			}
@@ -420,12 +424,12 @@ public class SkillElement : MonoBehaviour
 			colliderComponent.transform.localScale = Vector3.zero;
 			// With no Animation, skills[7] is the grow time in seconds and skills[9] the final
 			// scale; a zero duration skips the loop and makes the sphere keep scale zero.
-			float duration = float.Parse(playerSkillScript.skills[7]);
+			float duration = float.Parse(playerSkillScript.skills[7], CultureInfo.InvariantCulture);
 			timeout = Time.time + duration;
 			Vector3 startPos = colliderComponent.transform.localPosition;
 			startPos.y = 0;
 			colliderComponent.transform.localPosition = startPos;
-			float targetScale = float.Parse(playerSkillScript.skills[9]);
+			float targetScale = float.Parse(playerSkillScript.skills[9], CultureInfo.InvariantCulture);
 			while (Time.time < timeout)
 			{
 				float scale = Mathf.SmoothStep(0, targetScale, (Time.time - startTime) / duration);
