@@ -258,6 +258,65 @@ public class MatchTests : EngineTest
 		Assert.Equal(0.5f, ((SphereCollider)ice.GetComponentInChildren(typeof(SphereCollider))).radius);
 	}
 
+	// The goal's cannon as GameManager.Load makes it: ShootCtrl's Awake and Start build its bullets from its prefabs (art, so
+	// built here with what the code reads), then the rider on slot 0 mounts.
+	static ShootCtrl Cannon(Player rider)
+	{
+		Off<GameData>("GameData").LoadArmsData();
+		Transform prefabs = Off<Transform>("Prefabs");
+		GameObject bullet = new GameObject("ShootBullet"), target = new GameObject("ShootTarget"), fx = new GameObject("FX");
+		bullet.transform.parent = target.transform.parent = prefabs;
+		new GameObject("Ring").transform.parent = target.transform;
+		fx.transform.parent = bullet.transform;
+		new GameObject("Glow").transform.parent = fx.transform;
+		ShootBullet shot = bullet.AddComponent<ShootBullet>();
+		shot.audioComponent = bullet.AddComponent<AudioSource>();
+		shot.capsuleCollideComponent = bullet.AddComponent<CapsuleCollider>();
+		shot.audioClipTrails = shot.audioClipExplodes = new AudioClip[12];
+		shot.shotTrailComponents = shot.shotExplodeComponents = Enumerable.Repeat(fx.AddComponent<Effects>(), 12).ToArray();
+		ShootCtrl ctrl = Off<ShootCtrl>("Shoot_Ctrl");
+		ctrl.gameObject.AddComponent<PhotonView>();
+		new GameObject("Target Ctrl").transform.parent = ctrl.transform;
+		ctrl.shotObjectPrefab = bullet; ctrl.shotTargetPrefab = target; ctrl.shotTotal = 1;
+		GameManager gm = ctrl.gameManagerScript = Off<GameManager>("Stage");
+		gm.playerScripts = new[] { rider };
+		gm.playerCameraScripts = new PlayerCamera[0];
+		ctrl.gameObject.SetActive(true);
+		Frames(1);
+		ctrl.LoadAmmo(0);
+		return ctrl;
+	}
+
+	[Fact]
+	public void AmmoForAnEmptySlotClearsTheCannon()
+	{
+		ShootCtrl ctrl = Cannon(null);
+		Assert.False(ctrl.targetCtrls[0].activeSelf);
+	}
+
+	[Fact]
+	public void TheCannonReadsTheWeaponsDecimalsInAnyLocale()
+	{
+		ShootCtrl ctrl = Cannon(Animated("Rider"));
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try { ctrl.Shooting(new Vector3(0, 0, 60)); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(0.5f, ctrl.shotBulletScripts[0].capsuleCollideComponent.radius);
+	}
+
+	[Fact]
+	public void GameOverReturnsABulletInFlightOnce()
+	{
+		ShootCtrl ctrl = Cannon(Animated("Rider"));
+		ctrl.Shooting(new Vector3(0, 0, 60));
+		Seconds(0.5f);
+		ctrl.gameManagerScript.GameFinished();
+		Seconds(6f);
+		Assert.False(ctrl.shotBulletScripts[0].isExploded);
+		Assert.Equal(1, ctrl.shotsAvailable);
+	}
+
 	[Fact]
 	public void CountdownLightsTheGoalHoldersColourAndAHitRipplesThenRestoresTheControls()
 	{

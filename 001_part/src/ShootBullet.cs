@@ -1,4 +1,5 @@
 using Boo.Lang.Runtime;
+using System.Globalization;
 using UnityEngine;
 using UnityScript.Lang;
 
@@ -134,11 +135,12 @@ public class ShootBullet : MonoBehaviour
 			audioComponent.Play();
 		}
 		// Weapon fields are taken by position: 1 is damage, 2 is speed, 3 is caliber and 4 is
-		// blast. float.Parse uses the current culture, and a bad field throws.
-		shotCaliber = float.Parse(weaponData[3]);
-		shotSpeed = (int)float.Parse(weaponData[2]);
-		shotBlast = float.Parse(weaponData[4]);
-		shotDamage = (int)float.Parse(weaponData[1]);
+		// blast. They are read with the invariant culture, as GameData writes them, and a bad
+		// field throws.
+		shotCaliber = float.Parse(weaponData[3], CultureInfo.InvariantCulture);
+		shotSpeed = (int)float.Parse(weaponData[2], CultureInfo.InvariantCulture);
+		shotBlast = float.Parse(weaponData[4], CultureInfo.InvariantCulture);
+		shotDamage = (int)float.Parse(weaponData[1], CultureInfo.InvariantCulture);
 		shotTarget = inTarget;
 		goatShooter = inPlayer;
 		goatName = ((UnityEngine.Object)((Component)inPlayer).gameObject).name;
@@ -161,9 +163,10 @@ public class ShootBullet : MonoBehaviour
 		shootCtrlScript.shotTargetObjs[shotNum].transform.localScale = new Vector3(num, num, num);
 		float num2 = Vector3.Distance(((Component)this).transform.position, inTarget);
 		shotStartTime = Time.time;
-		// The loop ends on arrival, after shotTimeOut seconds, or when Explode has already set
-		// isExploded. In that last case the closing check skips a second explosion.
-		while (((Component)this).transform.position != shotTarget && !(Time.time >= shotStartTime + (float)shotTimeOut) && !isExploded)
+		// The loop ends on arrival, after shotTimeOut seconds, when Explode has already set
+		// isExploded, or when ShotReset has cleared isLaunched. In the last two cases the closing
+		// check skips the explosion.
+		while (((Component)this).transform.position != shotTarget && !(Time.time >= shotStartTime + (float)shotTimeOut) && !isExploded && isLaunched)
 		{
 			// Only the most recently launched bullet of this ShootCtrl steers the turret and the
 			// shooter, so older shots still in flight do not pull the aim back.
@@ -203,7 +206,7 @@ public class ShootBullet : MonoBehaviour
 			yield return (object)null;
 		}
 		shootCtrlScript.shotTargetObjs[shotNum].SetActive(false);
-		if (!isExploded)
+		if (!isExploded && isLaunched)
 		{
 			StartCoroutine(Explode());
 		}
@@ -211,6 +214,7 @@ public class ShootBullet : MonoBehaviour
 
 	public virtual System.Collections.IEnumerator Explode()
 	{
+		int launchID = uniqueShotID;
 		// The blast is fixed where the shot is now, which may be short of the target after a
 		// timeout or an early Explode.
 		shotTarget = ((Component)this).transform.position;
@@ -237,9 +241,12 @@ public class ShootBullet : MonoBehaviour
 		}
 		colliderReset();
 		// Waits a short time after the blast before the reset hands the shot back to ShootCtrl for
-		// reloading.
+		// reloading, unless the shot was reset (and maybe launched again) in the meantime.
 		yield return (object)new WaitForSeconds(0.25f);
-		ShotReset();
+		if (isLaunched && launchID == uniqueShotID)
+		{
+			ShotReset();
+		}
 	}
 
 	public virtual void allShotTrailsOff()

@@ -133,7 +133,7 @@ public class ShootCtrl : MonoBehaviour
 			PlayerCamera playerCamera = array[i];
 			playerCamera.parentPointer.SetActive(true);
 		}
-		if ((bool)goatOnTop.playerCameraScript)
+		if ((bool)goatOnTop && (bool)goatOnTop.playerCameraScript)
 		{
 			goatOnTop.playerCameraScript.parentPointer.SetActive(false);
 		}
