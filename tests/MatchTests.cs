@@ -222,6 +222,118 @@ public class MatchTests : EngineTest
 		Assert.Equal(Enumerable.Repeat(100, 9), PlayerPrefsX.GetIntArray("CharAchievementCounters"));
 	}
 
+	static Player Animated(string name) { Player p = Player(name); (p.playerMeshScript = p.gameObject.AddComponent<PlayerMesh>()).charAnimation = p.gameObject.AddComponent<Animation>(); return p; }
+
+	// A player of the named clan with its skill loaded as Player.Load does; the skill prefab is art, so its SkillElement
+	// and collider are added here.
+	static PlayerSkill Skill(string clan)
+	{
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Skills/" + clan, typeof(GameObject));
+		if (!prefab.GetComponent<SkillElement>()) { prefab.AddComponent<SkillElement>(); new GameObject("Collider", typeof(SphereCollider)).transform.parent = prefab.transform; }
+		Player p = Animated(clan);
+		p.charClan = System.Array.IndexOf(GameData.stageNames, clan);
+		PlayerSkill skill = p.playerSkill = new GameObject("Skill").AddComponent<PlayerSkill>();
+		skill.playerScript = p;
+		skill.usedSkillsParent = new GameObject("Used Skills").transform;
+		(skill.skillBar = Off<GUIBar>("Skill Bar")).barIndicator = new GameObject("Indicator");
+		new GameObject("Prefab").transform.parent = (skill.skillCount = new GameObject("Skill Count").AddComponent<GUIStrikeCount>()).transform;
+		skill.LoadSkills();
+		return skill;
+	}
+
+	[Fact]
+	public void TheClocksOneHealIsLoadedAtSpawnAndCountedSpentOnceUsed()
+	{
+		PlayerSkill clock = Skill("Clock");
+		clock.Reset();
+		clock.Skill();
+		Frames(2);
+		Assert.Equal(clock.total, clock.currentNum);
+	}
+
+	[Fact]
+	public void ASecondSkillPressDuringTheAnimationLosesNoMine()
+	{
+		PlayerSkill candy = Skill("Candy");
+		candy.Reset();
+		candy.Skill(); candy.Skill(); Frames(2);
+		candy.Skill(); Frames(2);
+		candy.Skill(); Frames(2);
+		Assert.Equal(3, candy.skillElementScripts.Count(e => e.transform.parent != candy.transform));
+	}
+
+	[Fact]
+	public void APooledBlastStartsItsNextUseWithTheCollidersRadius()
+	{
+		SkillElement ice = Skill("Ice").skillElementScripts[0];
+		Set(ice, "isLoaded", true);
+		ice.animComponent = ice.gameObject.AddComponent<Animation>();
+		ice.gameObject.SetActive(true);
+		Seconds(4f);
+		Assert.False(ice.gameObject.activeSelf);
+		ice.gameObject.SetActive(true);
+		Assert.Equal(0.5f, ((SphereCollider)ice.GetComponentInChildren(typeof(SphereCollider))).radius);
+	}
+
+	// The goal's cannon as GameManager.Load makes it: ShootCtrl's Awake and Start build its bullets from its prefabs (art, so
+	// built here with what the code reads), then the rider on slot 0 mounts.
+	static ShootCtrl Cannon(Player rider)
+	{
+		Off<GameData>("GameData").LoadArmsData();
+		Transform prefabs = Off<Transform>("Prefabs");
+		GameObject bullet = new GameObject("ShootBullet"), target = new GameObject("ShootTarget"), fx = new GameObject("FX");
+		bullet.transform.parent = target.transform.parent = prefabs;
+		new GameObject("Ring").transform.parent = target.transform;
+		fx.transform.parent = bullet.transform;
+		new GameObject("Glow").transform.parent = fx.transform;
+		ShootBullet shot = bullet.AddComponent<ShootBullet>();
+		shot.audioComponent = bullet.AddComponent<AudioSource>();
+		shot.capsuleCollideComponent = bullet.AddComponent<CapsuleCollider>();
+		shot.audioClipTrails = shot.audioClipExplodes = new AudioClip[12];
+		shot.shotTrailComponents = shot.shotExplodeComponents = Enumerable.Repeat(fx.AddComponent<Effects>(), 12).ToArray();
+		ShootCtrl ctrl = Off<ShootCtrl>("Shoot_Ctrl");
+		ctrl.gameObject.AddComponent<PhotonView>();
+		new GameObject("Target Ctrl").transform.parent = ctrl.transform;
+		ctrl.shotObjectPrefab = bullet; ctrl.shotTargetPrefab = target; ctrl.shotTotal = 1;
+		GameManager gm = ctrl.gameManagerScript = Off<GameManager>("Stage");
+		gm.playerScripts = new[] { rider };
+		gm.playerCameraScripts = new PlayerCamera[0];
+		ctrl.gameObject.SetActive(true);
+		Frames(1);
+		ctrl.LoadAmmo(0);
+		return ctrl;
+	}
+
+	[Fact]
+	public void AmmoForAnEmptySlotClearsTheCannon()
+	{
+		ShootCtrl ctrl = Cannon(null);
+		Assert.False(ctrl.targetCtrls[0].activeSelf);
+	}
+
+	[Fact]
+	public void TheCannonReadsTheWeaponsDecimalsInAnyLocale()
+	{
+		ShootCtrl ctrl = Cannon(Animated("Rider"));
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try { ctrl.Shooting(new Vector3(0, 0, 60)); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(0.5f, ctrl.shotBulletScripts[0].capsuleCollideComponent.radius);
+	}
+
+	[Fact]
+	public void GameOverReturnsABulletInFlightOnce()
+	{
+		ShootCtrl ctrl = Cannon(Animated("Rider"));
+		ctrl.Shooting(new Vector3(0, 0, 60));
+		Seconds(0.5f);
+		ctrl.gameManagerScript.GameFinished();
+		Seconds(6f);
+		Assert.False(ctrl.shotBulletScripts[0].isExploded);
+		Assert.Equal(1, ctrl.shotsAvailable);
+	}
+
 	[Fact]
 	public void CountdownLightsTheGoalHoldersColourAndAHitRipplesThenRestoresTheControls()
 	{
