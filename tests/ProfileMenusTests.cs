@@ -21,6 +21,19 @@ public class ProfileMenusTests : EngineTest
 		Assert.False(PlayerPrefs.HasKey("Profile3"));
 	}
 
+	// Job 18: the default profiles added at the first open make the next profile step rebuild the carousel; it holds
+	// the three profiles and no row of the old ring.
+	[Fact]
+	public void ProfileCarouselRebuildKeepsOnlyTheProfiles()
+	{
+		Load("Main");
+		Frames(1);
+		Click("Btn Custom");
+		Click("Btn Next Profile");
+		GUICarousel profiles = Find<CustomMenu>().charEditorScript.carouselScripts[2];
+		Assert.Equal(new[] { "Charlie", "Gus", "Indie" }, profiles.guiLabels.Select(l => l ? l.text : "destroyed"));
+	}
+
 	// Jobs 19 and 33: Dutch picked at the start stays when Settings opens, sound and music off saved, French relabels
 	// the scene, screen settings, Reset Steam back to Start.
 	[Fact]

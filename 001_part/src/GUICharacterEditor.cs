@@ -112,7 +112,7 @@ public class GUICharacterEditor : MonoBehaviour
 		// not show a selection index that may no longer be valid.
 		if(profileCount != profileTotal)
 		{
-			ReloadProfiles();
+			StartCoroutine(ReloadProfiles());
 			return false;
 		}
 		else return true;
@@ -162,7 +162,7 @@ public class GUICharacterEditor : MonoBehaviour
 			PlayerPrefs.DeleteKey("Profile" + profileCount);
 			profileCount ++;
 		}
-		ReloadProfiles();
+		StartCoroutine(ReloadProfiles());
 	}
 	public System.Collections.IEnumerator DeleteProfile(int inNum)
 	{
@@ -196,10 +196,10 @@ public class GUICharacterEditor : MonoBehaviour
 		if(isDebugging) Debug.Log(GetType() + ": TotalProfiles " + profileCount);
 		return profileCount;
 	}
-	public void ReloadProfiles()
+	public System.Collections.IEnumerator ReloadProfiles()
 	{
 		if(isDebugging) Debug.Log(GetType() + ": ReloadProfiles");
-		StartCoroutine(carouselScripts[2].RemoveAll());
+		yield return StartCoroutine(carouselScripts[2].RemoveAll());
 		PopulateProfiles();
 	}
 	public void ShowProfile(int inNum)
