@@ -224,4 +224,114 @@ public class MatchTests : EngineTest
 		Assert.Equal(Color.Red, keyboard[Key.W]);
 		Assert.Equal(Color.Red, keyboard[Key.G]);
 	}
+
+	// A stage's number display: a chain of digit atlases under its first child, the number shown at Start.
+	static GUINumbers Numbers(float number, int digits)
+	{
+		GUINumbers numbers = Off<GUINumbers>("Numbers");
+		numbers.number = number;
+		Transform parent = numbers.transform;
+		for (int i = 0; i < digits; i++)
+		{
+			GameObject digit = new GameObject("Digit " + i);
+			digit.transform.SetParent(parent);
+			digit.transform.localPosition = new Vector3(i, 0, 0);
+			digit.AddComponent<MeshFilter>(); digit.AddComponent<GUIAtlas>();
+			parent = digit.transform;
+		}
+		numbers.gameObject.SetActive(true);
+		Frames(1);
+		return numbers;
+	}
+
+	[Fact]
+	public void NumberDisplayPlacesEachDigit()
+	{
+		GUIAtlas[] digits = Numbers(42, 2).GetComponentsInChildren<GUIAtlas>();
+		Assert.Equal(new[] { 0f, 0.5f }, digits.Select(d => d.transform.localPosition.x));
+	}
+
+	[Fact]
+	public void NumberDisplayWithOneDigitShowsIt()
+	{
+		Assert.Equal(7, Numbers(7, 1).GetComponentsInChildren<GUIAtlas>()[0].currentIndex);
+	}
+
+	// A hit effect: its first child carries the particles and the animation that on() plays.
+	static Effects Effect(bool playOnAwake)
+	{
+		Effects fx = Off<Effects>("FX Hit");
+		fx.isPlayOnAwake = playOnAwake;
+		GameObject spark = new GameObject("Spark");
+		spark.transform.SetParent(fx.transform);
+		spark.AddComponent<ParticleSystem>();
+		spark.AddComponent<Animation>().clip = new AnimationClip { name = "Spark" };
+		fx.gameObject.SetActive(true);
+		Frames(1);
+		return fx;
+	}
+
+	[Fact]
+	public void PlayOnAwakeEffectPlaysWhenFirstShown()
+	{
+		Assert.True(Effect(true).transform.GetChild(0).gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void EffectPlayedAfterStopRunsItsAnimation()
+	{
+		Effects fx = Effect(false);
+		fx.StartCoroutine(fx.on());
+		Assert.Equal(1f, fx.GetComponentsInChildren<Animation>()[0]["Spark"].speed);
+	}
+
+	// The results screen's buttons: an atlas and a label whose renderer is looked up.
+	static GUIButton ResultsButton(bool useTextColor)
+	{
+		GUIButton button = Off<GUIButton>("Btn Next");
+		button.guiAtlas = button.gameObject.AddComponent<GUIAtlas>();
+		button.gameObject.AddComponent<MeshFilter>();
+		button.normalIndex = 1; button.onNormalIndex = 2;
+		button.label = new GameObject("Text").AddComponent<TextMesh>();
+		button.label.gameObject.AddComponent<MeshRenderer>();
+		button.label.transform.SetParent(button.transform);
+		button.useTextColor = useTextColor; button.onColor = new UnityEngine.Color(1, 0, 0, 1);
+		button.gameObject.SetActive(true);
+		return button;
+	}
+
+	[Fact]
+	public void ResultsButtonWithAnAssignedLabelTakesItsColourWhenEnabled()
+	{
+		GUIButton button = ResultsButton(true);
+		button.OnButtonEnabled(true);
+		Assert.Equal(new UnityEngine.Color(1, 0, 0, 1), button.label.GetComponent<MeshRenderer>().material.color);
+	}
+
+	[Fact]
+	public void ButtonOnThenDisabledAndEnabledShowsOn()
+	{
+		GUIButton button = ResultsButton(false);
+		button.OnTouchLoad(true);
+		button.OnButtonEnabled(false);
+		button.OnButtonEnabled(true);
+		Assert.True(button.on);
+		Assert.Equal(button.onNormalIndex, button.guiAtlas.currentIndex);
+	}
+
+	// A player camera whose highlight list is set before any platform update: the platforms fade in when it renders.
+	[Fact]
+	public void HighlightCameraLightsItsPlatformsBeforeAnyUpdate()
+	{
+		GameObject platform = new GameObject("Platform");
+		platform.AddComponent<MeshRenderer>();
+		GameObject glow = new GameObject("Highlight");
+		glow.transform.SetParent(platform.transform);
+		HighlightCamera highlight = Off<HighlightCamera>("Player Camera");
+		highlight.updatePlatforms = new[] { glow.AddComponent<HighlightPlatform>() };
+		highlight.gameObject.SetActive(true);
+		Frames(1);
+		highlight.OnPreRender();
+		Assert.True(platform.GetComponent<MeshRenderer>().material.GetFloat("_Blend") > 0);
+	}
 }

@@ -66,6 +66,8 @@ public void Start () {
 	siblingParticleEmitterSettings = SaveEmitterSettings(siblingParticleEmitters);
 	
 	off();
+	// The first OnEnable ran before the arrays above were filled, so play-on-awake plays from here.
+	if (isPlayOnAwake) StartCoroutine(on());
 }
 
 /// <summary>
@@ -130,6 +132,7 @@ public IEnumerator on ()
 		{
 			selfAnimations[i].gameObject.SetActive(true);
 			selfAnimations[i][selfAnimations[i].clip.name].time = 0;
+			selfAnimations[i][selfAnimations[i].clip.name].speed = 1;
 			selfAnimations[i].Play(selfAnimations[i].clip.name);
 		}
 	

@@ -32,14 +32,12 @@ public class GUIButton : MonoBehaviour
 
     public virtual void LoadLabel()
     {
-        // Only looks up the label when none is assigned and there are children; with useTextColor
-        // set and no child TextMesh, label stays null and the renderer lookup fails.
+        // Only looks up the label when none is assigned and there are children, then its renderer
+        // when useTextColor is set; with no label found, the colour updates fail.
         if (!label && transform.childCount > 0)
-        {
             label = (TextMesh)GetComponentInChildren(typeof(TextMesh));
-            if(!labelMeshRenderer && useTextColor)
-                labelMeshRenderer = (MeshRenderer)label.gameObject.GetComponent(typeof(MeshRenderer));
-        }
+        if(label && !labelMeshRenderer && useTextColor)
+            labelMeshRenderer = (MeshRenderer)label.gameObject.GetComponent(typeof(MeshRenderer));
     }
 
     public virtual void OnTriggerEnter(Collider other)
@@ -95,12 +93,12 @@ public class GUIButton : MonoBehaviour
         }
         else
         {
-            updateTexture(btnState.Off);
+            updateTexture(on ? btnState.On : btnState.Off);
             if(useTextColor)
             {
                 LoadLabel();
-                // Runs after updateTexture(Off) has set offColor, so an enabled button ends with
-                // onColor on its label.
+                // Runs after updateTexture has set the state's colour, so an enabled button ends
+                // with onColor on its label.
                 labelMeshRenderer.material.color = onColor;
             }
         }

@@ -23,7 +23,7 @@ public class GUINumbers : MonoBehaviour
 		// digit's x offset.
 		var children = ToolsX.BonesToArray(transform.GetChild(0).gameObject);
 		guiAtlas = GUIAtlas.ArrayToAtlas(children);
-		if(guiAtlas[1]) numDist = Mathf.Abs(guiAtlas[1].transform.localPosition.x);
+		if(guiAtlas.Length > 1 && guiAtlas[1]) numDist = Mathf.Abs(guiAtlas[1].transform.localPosition.x);
 		maxDigits = (children).Length;
 
 		numPos = new float[(int)maxDigits];
@@ -58,7 +58,7 @@ public class GUINumbers : MonoBehaviour
 		for(var i = 0; i < maxDigits; i++) {
 			if(i < digits) {
 				var pos = numPos[i];
-				guiAtlas[0].transform.localPosition = new Vector3(pos, guiAtlas[0].transform.localPosition.y, guiAtlas[0].transform.localPosition.z);
+				guiAtlas[i].transform.localPosition = new Vector3(pos, guiAtlas[i].transform.localPosition.y, guiAtlas[i].transform.localPosition.z);
 				guiAtlas[i].gameObject.SetActive(true);
 				guiAtlas[i].LoadAtlas(ToolsX.DigitAtIndex(otherNum, i));
 			}

@@ -10,7 +10,7 @@ public class HighlightCamera : MonoBehaviour
 	HighlightPlatform allPlatform;
 	float fadeIn = 0.0f;
 	float fadeOut = 0.0f;
-	HighlightPlatform[] prevPlatforms;
+	HighlightPlatform[] prevPlatforms = new HighlightPlatform[0];
 	HighlightPlatform prevPlatform;
 	
 	// Use this for initialization
