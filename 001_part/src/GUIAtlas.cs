@@ -90,11 +90,11 @@ public IEnumerator Play()
 
 	while(isPlaying)
 	{
-		index++;
+		index = currentIndex + 1;
 		index %= playLength;
 		LoadAtlas(index);
 		yield return new WaitForSeconds(1f/playSpeed);
-		if (!isLoop) if (index == playLength-1) break;
+		if (!isLoop) if (currentIndex == playLength-1) break;
 	}
 }
 ////////////////////////////

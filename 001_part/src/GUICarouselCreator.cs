@@ -236,9 +236,8 @@ public class GUICarouselCreator : MonoBehaviour
         bonusLabel.text = string.Empty;
         isStarted = false;
         isFinished = false;
-        // This hides the parent object. The caller must make it active again before the coroutine
-        // started next can run frames.
-        transform.parent.gameObject.SetActive(false);
+        // This shows the parent object, so the spin coroutine started next can run frames.
+        transform.parent.gameObject.SetActive(true);
     }
 
     public virtual System.Collections.IEnumerator RandomRotate(int other)

@@ -20,6 +20,7 @@ public class GUIDottedLine : MonoBehaviour
 
 	void Start()
 	{
+		dotObjects = new GameObject[dotLength];
 		for(int i=0; i<dotLength; i++)
 		{
 			dotObjects[i] = (GameObject)Instantiate(dotPrefab, transform.position, transform.rotation); 

@@ -226,7 +226,7 @@ public class GUIListManager : MonoBehaviour
 				noticePanel.gameObject.SetActive(false);
 			}
 			
-			if(prevCompletedTasks[a]) {
+			if(prevCompletedTasks[a] || completedTasks[a]) {
 				rows[a].descLabel.text = LanguageX.GetText("Text Complete");
 				rows[a].Complete(true);
 			}

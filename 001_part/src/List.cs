@@ -206,8 +206,8 @@ public class List : MonoBehaviour
 				if (i < inNames.Length)
 				{
 					listRow[i].gameObject.SetActive(true);
-					// Ends at N-1 rows high.
-					SetListHeight(rowPrefab.rectTrans.rect.height * (i));
+					// Ends at N rows high.
+					SetListHeight(rowPrefab.rectTrans.rect.height * (i+1));
 					
 					ResetRowOffsets(listRow[i]);
 					
