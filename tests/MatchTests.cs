@@ -224,4 +224,23 @@ public class MatchTests : EngineTest
 		Assert.Equal(Color.Red, keyboard[Key.W]);
 		Assert.Equal(Color.Red, keyboard[Key.G]);
 	}
+
+	// An online stage whose manager is still loading: a second Load meanwhile (the crane's StartPlay, an emu's Action) adds no second network view.
+	[Fact]
+	public void AHazardLoadedTwiceWhileTheManagerLoadsGetsOneNetworkView()
+	{
+		GameManager gm = Manager(1);
+		gm.globalStageSelect = -1;
+		Frames(1);
+		gm.isLoaded = false; gm.globalGameType = gameType.Online;
+		Crane crane = Off<Crane>("Crane");
+		Emu emu = Off<Emu>("Emu");
+		emu.transform.parent = new GameObject("Emu Platform").transform;
+		crane.gameObject.SetActive(true); emu.gameObject.SetActive(true);
+		Frames(2);
+		emu.StartCoroutine(emu.Action(null));
+		gm.isLoaded = true;
+		Frames(2);
+		Assert.Equal(new[] { 1, 1 }, new Component[] { crane, emu }.Select(c => c.GetComponents(typeof(PhotonView)).Length));
+	}
 }

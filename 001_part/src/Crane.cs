@@ -21,8 +21,8 @@ public class Crane:MonoBehaviour
 	bool isLoaded;
 	public int id;
 	/// <summary>
-	/// Safe to start more than once: later calls return at once after the first finishes. Waits for
-	/// GameManager before adding the PhotonView.
+	/// Safe to start more than once: later calls return at once after the first finishes, and one
+	/// started while another waits adds no second PhotonView. Waits for GameManager before adding it.
 	/// </summary>
 	public IEnumerator Load ()
 	{
@@ -32,7 +32,7 @@ public class Crane:MonoBehaviour
 			while (!gameManager.isLoaded) {
 				yield return null;
 			}
-			if (gameManager.globalGameType == gameType.Online) {
+			if (!isLoaded && gameManager.globalGameType == gameType.Online) {
 				photonView = gameObject.AddComponent(typeof(PhotonView)) as PhotonView;
 				// View ids are 600 plus id, so every networked hazard needs a distinct id.
 				photonView.viewID = 600 + id;

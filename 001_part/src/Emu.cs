@@ -44,7 +44,8 @@ public class Emu : UnityEngine.MonoBehaviour
 
 	/// <summary>
 	/// Safe to call repeatedly; Action and Launch await it so RPCs that arrive before Start
-	/// finishes still find the animation, manager and reset height.
+	/// finishes still find the animation, manager and reset height; a call made while another waits
+	/// adds no second PhotonView.
 	/// </summary>
 	public virtual IEnumerator Load()
 	{
@@ -57,7 +58,7 @@ public class Emu : UnityEngine.MonoBehaviour
 			{
 				yield return null;
 			}
-			if (gameManager.globalGameType == gameType.Online)
+			if (!isLoaded && gameManager.globalGameType == gameType.Online)
 			{
 				photonView = (PhotonView)base.gameObject.AddComponent(typeof(PhotonView));
 				// Emus use view IDs from 600 up, so id must be unique per level and must not
