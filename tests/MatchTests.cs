@@ -243,4 +243,27 @@ public class MatchTests : EngineTest
 		Frames(2);
 		Assert.Equal(new[] { 1, 1 }, new Component[] { crane, emu }.Select(c => c.GetComponents(typeof(PhotonView)).Length));
 	}
+
+	// The stage's physics would find the platform under the player; the engine stand-in's finds none.
+	class Rider : Player { public override void StopPlayer() { isMoving = false; } }
+
+	// A player landing exactly on the centre of a crane's platform still readies the crane, which sets off down.
+	[Fact]
+	public void APlayerCentredOnACranePlatformReadiesTheCrane()
+	{
+		Rider rider = Off<Rider>("Rider");
+		GameManager gm = Manager(1, rider);
+		gm.globalStageSelect = -1;
+		MovingPlatform pad = Off<MovingPlatform>("Platform");
+		Crane crane = Off<Crane>("Crane");
+		crane.gameObject.AddComponent<Animation>();
+		crane.colliders = new BoxCollider[0];
+		crane.movingPlatformScript = pad;
+		crane.animState = craneIndex.UpStop;
+		pad.controller = crane.gameObject;
+		pad.gameObject.SetActive(true); crane.gameObject.SetActive(true);
+		pad.StartCoroutine(pad.OnPlatform(0));
+		Frames(5);
+		Assert.Equal(craneIndex.Down, crane.animState);
+	}
 }

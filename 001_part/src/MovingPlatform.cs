@@ -94,9 +94,9 @@ public class MovingPlatform : MonoBehaviour
 			while ( (playerScript && ( (playerScript.isAlive && !(playerScript.isMoving) ) && playerScript.transform.parent == (Transform)transform )) )
 			{
 				playerScript.transform.localPosition = Vector3.MoveTowards( playerScript.transform.localPosition, Vector3.zero, ((float)((Time.deltaTime) * 15)) );
-				// Ready fires on every frame the player is still off centre, not once, and the
-				// platform is disabled while carrying.
-				if ( playerScript.transform.localPosition != Vector3.zero )
+				// Ready fires once, when the player is centred, and the platform is disabled while
+				// carrying.
+				if ( !(isReady) && playerScript.transform.localPosition == Vector3.zero )
 				{
 					controller.SendMessage( "Ready", SendMessageOptions.DontRequireReceiver );
 					isReady = true;
