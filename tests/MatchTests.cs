@@ -266,4 +266,21 @@ public class MatchTests : EngineTest
 		Frames(5);
 		Assert.Equal(craneIndex.Down, crane.animState);
 	}
+
+	// Head and back accessories numbered 01 and 02: all four are attached, so showing 1 hides both 02s.
+	[Fact]
+	public void AccessoriesSharingANumberLeaveTheNextNumberAttached()
+	{
+		PlayerMesh mesh = Off<PlayerMesh>("Mesh");
+		GameObject body = new GameObject("Char"), head = new GameObject("Ctrl_Head"), back = new GameObject("Ctrl_Back");
+		head.transform.parent = back.transform.parent = body.transform;
+		GameObject[] items = { new GameObject("Skill Head 01"), new GameObject("Skill Head 02"), new GameObject("Skill Back 01"), new GameObject("Skill Back 02") };
+		items[0].transform.parent = items[1].transform.parent = head.transform;
+		items[2].transform.parent = items[3].transform.parent = back.transform;
+		Set(mesh, "charObjs", new[] { body });
+		Set(mesh, "charAccessories", new GameObject[1, 20]);
+		mesh.CreateAccessory(0, 0);
+		mesh.UpdateAccessory(1);
+		Assert.Equal(new[] { true, false, true, false }, items.Select(o => o.activeSelf));
+	}
 }

@@ -204,24 +204,24 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 			{
 				if (((UnityEngine.Object) accessoryObjs[j]).name.Contains(i.ToString("00")))
 				{
+					int slot = i;
 					if (((UnityEngine.Object) accessoryObjs[j]).name.Contains("Back"))
 					{
-						if ((bool)(UnityEngine.Object) this.charAccessories[inChar, i])
+						while ((bool)(UnityEngine.Object) this.charAccessories[inChar, slot])
 						{
-							// A second accessory with the same number takes the next slot, and the
-							// loop then continues from that slot.
-							i++;
+							// A second accessory with the same number takes the next free slot.
+							slot++;
 						}
-						this.charAccessories[inChar, i] = accessoryObjs[j];
+						this.charAccessories[inChar, slot] = accessoryObjs[j];
 						accessoryObjs[j].transform.parent = ctrls[2].transform;
 					}
 					else if (((UnityEngine.Object) accessoryObjs[j]).name.Contains("Head"))
 					{
-						if ((bool)(UnityEngine.Object) this.charAccessories[inChar, i])
+						while ((bool)(UnityEngine.Object) this.charAccessories[inChar, slot])
 						{
-							i++;
+							slot++;
 						}
-						this.charAccessories[inChar, i] = accessoryObjs[j];
+						this.charAccessories[inChar, slot] = accessoryObjs[j];
 						accessoryObjs[j].transform.parent = ctrls[1].transform;
 					}
 					// Back items attach to ctrls[2], head items to ctrls[1]; both snap to the
