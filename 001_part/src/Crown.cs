@@ -49,7 +49,8 @@ public void enabledCollider( Collider inAvoid )
 	collidePrev = inAvoid;
 	
 	// Clear out previousCollider
-	StartCoroutine(resetCollider(2));
+	StopCoroutine("resetCollider");
+	StartCoroutine("resetCollider", 2);
 	
 	// Enable
 	boxComponent.enabled = true;
@@ -72,7 +73,8 @@ public void OnTriggerEnter( Collider inCollider )
 		{
 			collidePrev = inCollider;
 			// Clear out previousCollider
-			StartCoroutine(resetCollider(2));
+			StopCoroutine("resetCollider");
+			StartCoroutine("resetCollider", 2);
 			// Don't enter in Online gametype
 			if (gameManagerScript.globalGameType == gameType.Online) return;
 			

@@ -160,6 +160,7 @@ public class Specials : MonoBehaviour
 
 		// Stop any coroutines that can affect new animations
 		StopCoroutine("getPlatform");
+		StopCoroutine("showRabbit");
 		StopCoroutine("hideRabbit");
 
 		// Remove special tag to prevent any action
