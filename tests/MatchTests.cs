@@ -463,4 +463,63 @@ public class MatchTests : EngineTest
 		highlight.OnPreRender();
 		Assert.True(platform.GetComponent<MeshRenderer>().material.GetFloat("_Blend") > 0);
 	}
+
+	// An online stage whose manager is still loading: a second Load meanwhile (the crane's StartPlay, an emu's Action) adds no second network view.
+	[Fact]
+	public void AHazardLoadedTwiceWhileTheManagerLoadsGetsOneNetworkView()
+	{
+		GameManager gm = Manager(1);
+		gm.globalStageSelect = -1;
+		Frames(1);
+		gm.isLoaded = false; gm.globalGameType = gameType.Online;
+		Crane crane = Off<Crane>("Crane");
+		Emu emu = Off<Emu>("Emu");
+		emu.transform.parent = new GameObject("Emu Platform").transform;
+		crane.gameObject.SetActive(true); emu.gameObject.SetActive(true);
+		Frames(2);
+		emu.StartCoroutine(emu.Action(null));
+		gm.isLoaded = true;
+		Frames(2);
+		Assert.Equal(new[] { 1, 1 }, new Component[] { crane, emu }.Select(c => c.GetComponents(typeof(PhotonView)).Length));
+	}
+
+	// The stage's physics would find the platform under the player; the engine stand-in's finds none.
+	class Rider : Player { public override void StopPlayer() { isMoving = false; } }
+
+	// A player landing exactly on the centre of a crane's platform still readies the crane, which sets off down.
+	[Fact]
+	public void APlayerCentredOnACranePlatformReadiesTheCrane()
+	{
+		Rider rider = Off<Rider>("Rider");
+		GameManager gm = Manager(1, rider);
+		gm.globalStageSelect = -1;
+		MovingPlatform pad = Off<MovingPlatform>("Platform");
+		Crane crane = Off<Crane>("Crane");
+		crane.gameObject.AddComponent<Animation>();
+		crane.colliders = new BoxCollider[0];
+		crane.movingPlatformScript = pad;
+		crane.animState = craneIndex.UpStop;
+		pad.controller = crane.gameObject;
+		pad.gameObject.SetActive(true); crane.gameObject.SetActive(true);
+		pad.StartCoroutine(pad.OnPlatform(0));
+		Frames(5);
+		Assert.Equal(craneIndex.Down, crane.animState);
+	}
+
+	// Head and back accessories numbered 01 and 02: all four are attached, so showing 1 hides both 02s.
+	[Fact]
+	public void AccessoriesSharingANumberLeaveTheNextNumberAttached()
+	{
+		PlayerMesh mesh = Off<PlayerMesh>("Mesh");
+		GameObject body = new GameObject("Char"), head = new GameObject("Ctrl_Head"), back = new GameObject("Ctrl_Back");
+		head.transform.parent = back.transform.parent = body.transform;
+		GameObject[] items = { new GameObject("Skill Head 01"), new GameObject("Skill Head 02"), new GameObject("Skill Back 01"), new GameObject("Skill Back 02") };
+		items[0].transform.parent = items[1].transform.parent = head.transform;
+		items[2].transform.parent = items[3].transform.parent = back.transform;
+		Set(mesh, "charObjs", new[] { body });
+		Set(mesh, "charAccessories", new GameObject[1, 20]);
+		mesh.CreateAccessory(0, 0);
+		mesh.UpdateAccessory(1);
+		Assert.Equal(new[] { true, false, true, false }, items.Select(o => o.activeSelf));
+	}
 }
