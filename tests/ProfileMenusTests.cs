@@ -69,4 +69,73 @@ public class ProfileMenusTests : EngineTest
 		}
 		finally { Input.joystickNames = new string[0]; GamepadX.ResetControllers(); GamepadMapping.isDetecting = false; }
 	}
+
+	// Job 20: a toggle picked while another waits takes the wait over; the press binds only the picked one.
+	[Fact]
+	public void PickedToggleTakesTheWaitOver()
+	{
+		Input.joystickNames = new[] { "Test Pad" };
+		GamepadX.joystickCount = 0;
+		try
+		{
+			Load("Main");
+			Frames(1);
+			Click("Btn Settings");
+			Click("Btn Settings Gamepad Config All");
+			Input.Press("joystick 1 button 0");
+			Seconds(1);
+			Click("Toggle Settings Gamepad Up");
+			Input.Press("joystick 1 button 5");
+			Seconds(1);
+			Assert.Equal("5", GamepadX.joystickButtons[0, (int)buttonIndex.DPadUp]);
+			Assert.Equal("0", GamepadX.joystickButtons[0, (int)buttonIndex.Bottom]);
+		}
+		finally { Input.joystickNames = new string[0]; GamepadX.ResetControllers(); GamepadMapping.isDetecting = false; }
+	}
+
+	// Job 20: the second pad's stick bound for all pads of the model replaces that pad's own map at the next start.
+	[Fact]
+	public void ConfigAllAxisOutranksThePadsOwnMap()
+	{
+		Input.joystickNames = new[] { "Test Pad", "Test Pad" };
+		GamepadX.joystickCount = 0;
+		PlayerPrefs.SetString("GamepadSetting_1_Test Pad", "0,,,,,,,,,,,,,,,,,,,,,,,,");
+		try
+		{
+			Load("Main");
+			Frames(1);
+			Click("Btn Settings");
+			Click("Btn Settings Gamepad Config All");
+			Input.Press("joystick 1 button 0");
+			Seconds(1);
+			Click("Toggle Settings Gamepad Up");
+			Input.SetAxis("Joy1_Axis2", -1);
+			Seconds(1);
+			Input.SetAxis("Joy1_Axis2", 0);
+			GamepadX.joystickCount = 0;
+			Load("Main");
+			Frames(1);
+			Assert.Equal("Axis2-", GamepadX.joystickButtons[1, (int)buttonIndex.LeftAnalogY]);
+		}
+		finally { Input.joystickNames = new string[0]; GamepadX.ResetControllers(); GamepadMapping.isDetecting = false; }
+	}
+
+	// Job 20: five joystick entries (pads that were unplugged keep theirs) load, and Config All captures.
+	[Fact]
+	public void FiveJoystickEntriesLoadAndCapture()
+	{
+		Input.joystickNames = new[] { "Test Pad", "", "", "", "" };
+		GamepadX.joystickCount = 0;
+		try
+		{
+			Load("Main");
+			Frames(1);
+			Click("Btn Settings");
+			Click("Btn Settings Gamepad Config All");
+			Input.Press("joystick 1 button 0");
+			Seconds(1);
+			Assert.Equal("0", PlayerPrefs.GetString("GamepadSetting_Test Pad").Split(',')[0]);
+		}
+		finally { Input.joystickNames = new string[0]; GamepadX.ResetControllers(); GamepadMapping.isDetecting = false; }
+	}
 }

@@ -164,9 +164,11 @@ public class GamepadMapping : MonoBehaviour
     public virtual new IEnumerator GamepadSetToggle(buttonIndex inButton, Toggle inToggle)
     {
         startSetButtonTime = 0;
+        isDetecting = false;
         // Waiting one frame lets an earlier call's wait loop see isDetecting and exit before this
-        // call raises the flag again.
+        // call raises the flag again. A toggle being turned off only ends that wait.
         yield return null;
+        if (!inToggle.isOn) yield break;
         isDetecting = true;
         // Switching to another toggle first resets the previous one. With no pad known, it is just
         // turned off. Otherwise all marks are redrawn from that pad's saved settings.
@@ -217,9 +219,9 @@ public class GamepadMapping : MonoBehaviour
         }
         isDetecting = false;
         // The half-second pause comes before moving to the next unset toggle, so the same press is
-        // not taken as the next binding.
+        // not taken as the next binding. A call that a newer toggle took over moves on to nothing.
         yield return new WaitForSeconds(0.5f);
-        AutoSelect();
+        if (prevGamePadToggle == inToggle) AutoSelect();
     }
 
     /// <summary>

@@ -247,7 +247,7 @@ public class GamepadX : MonoBehaviour
 			
 			int keys = System.Enum.GetValues(typeof(buttonIndex)).Length;
 			joystickButtons = System.Array.CreateInstance(typeof(string), new int[2] {joystickCount, keys } ) as string[,];
-			for (int id=0; id<joystickCount; ++id)
+			for (int id=0; id<joystickCount && id<maxControllers; ++id)
 			{
 				string[] buttonArray = LoadButtons(id);
 				// A saved map whose entry count differs from the number of buttonIndex values is
@@ -337,8 +337,10 @@ public class GamepadX : MonoBehaviour
 				if (Mathf.Abs(Input.GetAxis("Joy" + id + "_Axis" + i) - joystickInitAxis[id,i]) > 0.5f )
 				{
 					if (inAll)
+					{
 						returnValue = joystickNames[id];
-					else
+						PlayerPrefs.DeleteKey("GamepadSetting_" + id + "_" + returnValue);
+					}	else
 						returnValue = id.ToString() + "_" + joystickNames[id];
 
 					// Deal With Up Down Left Right Buttons
