@@ -369,7 +369,7 @@ public class CharacterSelect : MonoBehaviour
 					{
 						selectTimes[playerNum] = Time.time;
 						
-						PlayerUnconfirm(playerNum);
+						PlayerUnconfirm(playerNum, controlNum);
 					}
 				}
 				
@@ -527,7 +527,7 @@ public class CharacterSelect : MonoBehaviour
 		// button icon.
 		if (charTypes[inPlayer] != "Human")
 		{
-			PlayerSelect(inPlayer);
+			PlayerSelect(inPlayer, inControl);
 			
 			carouselSelects[inPlayer] = 2;
 			controllersIndex[inPlayer] = inControl;
@@ -590,13 +590,13 @@ public class CharacterSelect : MonoBehaviour
 	/// Players the select.
 	/// </summary>
 	/// <param name="inPlayer">In player.</param>
-	public virtual void PlayerSelect(int inPlayer)
+	/// <param name="inControl">In control.</param>
+	public virtual void PlayerSelect(int inPlayer, int inControl)
 	{
 		if (isDebbuging) Debug.Log(GetType() + ": PlayerSelect: inPlayer " + inPlayer);
 		
-		// This check indexes controllerTypes by player number, not by control number. The slot
-		// becomes human only when that entry has a device type.
-		if (GamepadX.controllerTypes[inPlayer] >= 0) 
+		// The slot becomes human only when the joining controller has a device type.
+		if (GamepadX.controllerTypes[inControl] >= 0) 
 		{
 			charTypes[inPlayer] = "Human";
 			
@@ -668,16 +668,16 @@ public class CharacterSelect : MonoBehaviour
 	/// Players the unconfirm.
 	/// </summary>
 	/// <param name="inPlayer">In player.</param>
-	public virtual void PlayerUnconfirm(int inPlayer) 
+	/// <param name="inControl">In control.</param>
+	public virtual void PlayerUnconfirm(int inPlayer, int inControl) 
 	{
 		if (isDebbuging) Debug.Log(GetType() + ": PlayerUnconfirm: inPlayer " + inPlayer);
 		
 		if (readyPlayers[inPlayer]) 
 		{
 			readyPlayers[inPlayer] = false;
-			// When a player cancels, the hint is rebuilt using the player number as the control
-			// index.
-			UpdateNextButton(inPlayer, inPlayer);
+			// When a player cancels, the hint is rebuilt for the controller that cancelled.
+			UpdateNextButton(inPlayer, inControl);
 			
 			charEditorScripts[inPlayer].labelPressTo.text = LanguageX.GetText("Text Press To Continue");
 			
