@@ -85,8 +85,8 @@ public class StartManager : MonoBehaviour
 
 	public virtual void UserInput()
 	{
-		// The Start button, the Esc button, or holding Escape all go back.
-		if (GamepadX.GetAllButtonUp(buttonIndex.Start) || Input.GetButtonUp("Esc") || Input.GetKey(KeyCode.Escape))
+		// The Start button, the Esc button, or releasing Escape all go back.
+		if (GamepadX.GetAllButtonUp(buttonIndex.Start) || Input.GetButtonUp("Esc") || Input.GetKeyUp(KeyCode.Escape))
 		{
 			Back();
 		}

@@ -72,6 +72,7 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return GetKey(KeyName(key)); }
 		public static bool GetKeyDown(string name) { return down.Contains(name.ToLowerInvariant()); }
 		public static bool GetKeyUp(string name) { return up.Contains(name.ToLowerInvariant()); }
+		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(KeyName(key)); }
 		public static bool GetButton(string buttonName) { return Keys(buttonName).Any(held.Contains); }
 		public static bool GetButtonDown(string buttonName) { return Keys(buttonName).Any(down.Contains); }
 		public static bool GetButtonUp(string buttonName) { return Keys(buttonName).Any(up.Contains); }
