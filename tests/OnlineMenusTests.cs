@@ -14,6 +14,7 @@ public class OnlineMenusTests : EngineTest, System.IDisposable
 	public void Dispose()
 	{
 		PhotonServer.Depart("Eve");
+		PhotonServer.Depart("ZED");
 		if (PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated) PhotonNetwork.Disconnect();
 	}
 
@@ -105,6 +106,22 @@ public class OnlineMenusTests : EngineTest, System.IDisposable
 		Until(() => ActiveScene == "Tutorial");
 		Assert.Equal(stages.select, PlayerPrefs.GetInt("StageSelect"));
 		Assert.Equal(gameType.Online, GameData.gameType);
+	}
+
+	// Find Game: the typed name is matched to a room named in other casing, and that room is joined.
+	[Fact]
+	public void FindGameJoinsTheRoomWhoseNameDiffersInCasing()
+	{
+		MainManager main = Main();
+		Click("Btn Play");
+		Click("Btn Online");
+		Click("Btn Next");
+		Until(() => PhotonNetwork.insideLobby);
+		OtherPlayers.OpenRoom("ZED");
+		Click("Btn Find Game");
+		foreach (string key in new[] { "Key Z", "Key E", "Key D", "Btn Submit" }) Click(key);
+		Until(() => main.currentMenu == (int)menuIndex.OnlineStage);
+		Assert.Equal("ZED", PhotonNetwork.room.name);
 	}
 
 	[Fact]

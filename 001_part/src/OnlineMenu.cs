@@ -145,9 +145,10 @@ public class OnlineMenu : MonoBehaviour {
 				int roomPlayerCount = 0;
 				foreach(RoomInfo info in roomInfo) {
 					// Room names are compared case-insensitively, so the normalised input still
-					// matches rooms whose names use other casing.
+					// matches rooms whose names use other casing; the room's own name is joined.
 					if(info.name.ToLower() == roomName.ToLower()) {
 						roomFound = true;
+						roomName = info.name;
 						roomPlayerCount = info.playerCount;
 						break;
 					}
