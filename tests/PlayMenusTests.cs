@@ -66,6 +66,19 @@ public class PlayMenusTests : EngineTest
 		Assert.Equal(new[] { 0, 0, 0, 0, 0 }, PlayerPrefsX.GetIntArray("PlayerWins"));
 	}
 
+	// The stick moved during the second between the start and the load leaves the confirmed stage.
+	[Fact]
+	public void StickDuringTheStartWaitKeepsTheConfirmedStage()
+	{
+		Open("Btn Play", "Btn Local", "Btn Capture", "Btn Advanced", "Btn Next");
+		Input.Hold("d");
+		Click("Btn Game");
+		Input.Release("d");
+		Seconds(1f);
+		Assert.Equal("Tutorial", ActiveScene);
+		Assert.Equal(0, PlayerPrefs.GetInt("StageSelect"));
+	}
+
 	[Fact]
 	public void PracticeCharacterNextThenShotDrillIsHandedToTheSceneLoad()
 	{

@@ -117,6 +117,7 @@ public class StagesMenu : MonoBehaviour
 		animComponent.Play("ShowSideMenu");
 		isSelected = false;
 		isClosed = false;
+		prevButton = null;
 		StageAchievements.Load();
 		for (int i = 0; i < stageLength; i++)
 		{
@@ -195,6 +196,7 @@ public class StagesMenu : MonoBehaviour
 		// prevButton.
 		if (prevButton != inButton && mainManager.isInputEnabled)
 		{
+			prevButton = inButton;
 			yield return StartCoroutine(Close());
 			prevButton = null;
 			string text;
@@ -308,8 +310,9 @@ public class StagesMenu : MonoBehaviour
 			float x;
 			x = allDirection.x;
 			// Only one step is allowed per 0.2 s window. inputTime is shared by all controllers,
-			// so two pads cannot double-step within that window.
-			if (!(Time.time <= inputTime + inputSpeed))
+			// so two pads cannot double-step within that window. Once Next has confirmed a stage,
+			// input is off and the stage stays.
+			if (mainManager.isInputEnabled && !(Time.time <= inputTime + inputSpeed))
 			{
 				if (x > 0.5f)
 				{
