@@ -1,5 +1,7 @@
 using Hashtable = ExitGames.Client.Photon.Hashtable;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -224,6 +226,40 @@ public class OnlineMenusTests : EngineTest, System.IDisposable
 		PhotonX.instance.StartCoroutine(PhotonX.Leave());
 		Assert.Equal(new object[] { "-1", "-1", "7", "1" }, new[] { props["i0"], props["v0"], props["i1"], props["t"] });
 		Assert.Equal(-1, PhotonX.viewID);
+	}
+
+	// A match's speed published by an owner on a comma-decimal locale reads the same on a client with another locale.
+	[Fact]
+	public void OnlineSpeedReadsTheSameOnAClientWithAnotherLocale()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			PhotonX.Connect();
+			Until(() => PhotonNetwork.insideLobby);
+			PhotonNetwork.CreateRoom("Speed", new RoomOptions { MaxPlayers = 4 }, null);
+			Until(() => PhotonNetwork.inRoom);
+			GameObject go = new GameObject("Goat");
+			go.SetActive(false);
+			OnlinePlayerSync sync = go.AddComponent<OnlinePlayerSync>();
+			sync.player = go.AddComponent<Player>();
+			sync.player.rigidComponent = go.AddComponent<Rigidbody>();
+			sync.player.fxSpeed = new GameObject("Fx Speed");
+			sync.player.playerSkill = go.AddComponent<PlayerSkill>();
+			sync.photonView = go.AddComponent<PhotonView>();
+			sync.playerID = 0;
+			typeof(OnlinePlayerSync).GetField("hTable", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sync, new Hashtable());
+			sync.player.speed = 7.5f;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			sync.Update();
+			// The owner hands the room over, so this client now reads that player's speed as any other client.
+			PhotonNetwork.SetMasterClient(PhotonServer.Arrive(PhotonNetwork.room, "Eve"));
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			sync.player.speed = 7f;
+			sync.Update();
+			Assert.Equal(7.5f, sync.player.speed);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]

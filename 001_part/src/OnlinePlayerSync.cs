@@ -192,7 +192,7 @@ public class OnlinePlayerSync : MonoBehaviour
 
  		if (photonView.isMine) {
  			hTable = new ExitGames.Client.Photon.Hashtable ();
- 			hTable.Add (PhotonX.Speed + playerID, player.speed.ToString ());
+ 			hTable.Add (PhotonX.Speed + playerID, player.speed.ToString (System.Globalization.CultureInfo.InvariantCulture));
  			hTable.Add (PhotonX.FxSpeed + playerID, ToolsX.BoolToString (player.fxSpeed.activeSelf));
  			hTable.Add (PhotonX.KillSpree + playerID, player.killingSpree.ToString ());
  			hTable.Add (PhotonX.GoalCount + playerID, player.goalCount.ToString ());
@@ -292,7 +292,7 @@ public class OnlinePlayerSync : MonoBehaviour
  			stream.Serialize (ref serialHitPlayerlResult);
  			stream.Serialize (ref serialGoalTime);
  			
- 			SyncMove (serialCurrentPos, serialTargetPos, (float)info.timestamp);
+ 			SyncMove (serialCurrentPos, serialTargetPos, info.timestamp);
  			SyncHit (serialHitPlayerlNum, serialHitPlayerlResult);
  			
  			deltaTime = gameManager.GameTime () - lastUpdateTime;
@@ -306,7 +306,7 @@ public class OnlinePlayerSync : MonoBehaviour
  		return items != null && inIndex >= 0 && inIndex < items.Count;
  	}
 
- 	public virtual void SyncMove (int inPos, int inTarget, float inTime)
+ 	public virtual void SyncMove (int inPos, int inTarget, double inTime)
  	{
  		if (inTarget != player.targetIndex && IsInRange (gameManager.allPlatforms, inTarget)) {
  			if (player.CheckJumpPlatform (transform.position, gameManager.allPlatforms [inTarget].position, true, 2.0f) && !player.isPlatformSelected) {
@@ -327,7 +327,7 @@ public class OnlinePlayerSync : MonoBehaviour
 			float dist2 = dist / newETA;
 			float syncSpeed = dist2 / player.speed;
 
-			player.jumpTime = inTime - gameManager.startTime;
+			player.jumpTime = (float)(inTime - gameManager.startTime);
 
 			player.onlineSyncSpeed = Mathf.Clamp (syncSpeed, 1.0f, 2.0f);
  
@@ -426,7 +426,7 @@ public class OnlinePlayerSync : MonoBehaviour
 
  			if (prevSpeed != player.speed) {
  				prevSpeed = player.speed;
- 				hTable [PhotonX.Speed + playerID] = player.speed.ToString ();
+ 				hTable [PhotonX.Speed + playerID] = player.speed.ToString (System.Globalization.CultureInfo.InvariantCulture);
  				updateProperties = true;
  			}
 
@@ -512,7 +512,7 @@ public class OnlinePlayerSync : MonoBehaviour
  			
  			if (PhotonNetwork.room.customProperties.ContainsKey(PhotonX.Speed + playerID) && (!RuntimeServices.EqualityOperator(syncSpeed, PhotonNetwork.room.customProperties[PhotonX.Speed + playerID]))) {
 				syncSpeed = PhotonNetwork.room.customProperties[PhotonX.Speed + playerID];
-				player.speed = float.Parse(syncSpeed.ToString ());
+				player.speed = float.Parse(syncSpeed.ToString (), System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			if (PhotonNetwork.room.customProperties.ContainsKey(PhotonX.FxSpeed + playerID) && (!RuntimeServices.EqualityOperator(syncFxSpeed, PhotonNetwork.room.customProperties[PhotonX.FxSpeed + playerID]))) {
