@@ -179,13 +179,15 @@ public class OnlineStageMenu : MonoBehaviour
     {
         if (isDebbuging) Debug.Log(this.GetType() + ": RandomStart: inLevel " + inLevel);
 
-        // Runs on every client, so each one plays the same draw animation before starting.
+        // Runs on every client, so each one plays the same draw animation before starting; the
+        // master alone then starts the game for all.
         stagesMenu.select = inLevel;
         StartCoroutine(stagesMenu.NextSelect(0));
 
         yield return StartCoroutine(stagesMenu.RandomSelect(inLevel));
 
-        photonView.RPC("StartGame", PhotonTargets.All, stagesMenu.select);
+        if (PhotonNetwork.isMasterClient)
+            photonView.RPC("StartGame", PhotonTargets.All, stagesMenu.select);
     }
 
     [PunRPC]
