@@ -43,7 +43,8 @@ public class CompMenu : MonoBehaviour
 	
 	/// <summary>
 	/// Also run by the retry button, so everything here must be safe to repeat: it leaves any open
-	/// room and resets the match settings to a four-slot online King game with one human.
+	/// room, resets the match settings to a four-slot online King game with one human, and stops
+	/// a running UpdateStats before starting it again.
 	/// </summary>
 	public virtual void  Connect ()
 	{
@@ -58,6 +59,7 @@ public class CompMenu : MonoBehaviour
 		string[] tempCharTypes = {"Human","None","None","None"};
 		GameData.charTypes = tempCharTypes;
 		TalleyX.ResetWinsTalley();
+		StopCoroutine("UpdateStats");
 		StartCoroutine("UpdateStats");
 	}
 	
@@ -187,7 +189,7 @@ public class CompMenu : MonoBehaviour
 			string[] splitWinners = getWinners[i].Split(":"[0]);
 			// Each entry is "rank:name:avatar:score"; entries with fewer fields leave their slot
 			// at 0 or null.
-			if (Extensions.get_length(splitWinners) > 2)
+			if (Extensions.get_length(splitWinners) > 3)
 			{
 				topRank[i] = int.Parse(splitWinners[0]);
 				topName[i] = splitWinners[1];

@@ -76,11 +76,11 @@ public class LeaderboardX : MonoBehaviour
 			
 			LoadPlayerMesh (charPlayerMeshs [i], charData);
 			// The score is floored to a whole number; its digit count is kept, and only the first
-			// 10 digits are parsed so larger scores stay within int range.
-			charData [10] = Mathf.FloorToInt (float.Parse (charData [10])).ToString ();
+			// 9 digits are parsed so larger scores stay within int range.
+			charData [10] = Mathf.Floor (float.Parse (charData [10])).ToString ("F0");
 			challengersScoresExp [i] = charData [10].Length;
-			if (challengersScoresExp [i] > 10) {
-				challengersScores [i] = int.Parse (charData [10].Substring (0, 10));
+			if (challengersScoresExp [i] > 9) {
+				challengersScores [i] = int.Parse (charData [10].Substring (0, 9));
 			} else {
 				challengersScores [i] = int.Parse (charData [10]);
 			}
