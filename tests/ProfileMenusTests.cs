@@ -60,11 +60,10 @@ public class ProfileMenusTests : EngineTest
 		Assert.False(PlayerPrefs.HasKey("Language"));
 	}
 
-	// Job 20: a plugged pad's button and axis are captured into its GamepadSetting, and Clear deletes it.
-	[Fact]
-	public void GamepadButtonsAndAxesCapturedThenCleared()
+	// Job 20: the pads plugged in and Settings' Config All open, then the test's own steps; the pads are unplugged after.
+	static void ConfigAll(string[] pads, System.Action steps)
 	{
-		Input.joystickNames = new[] { "Test Pad" };
+		Input.joystickNames = pads;
 		GamepadX.joystickCount = 0;
 		try
 		{
@@ -72,6 +71,17 @@ public class ProfileMenusTests : EngineTest
 			Frames(1);
 			Click("Btn Settings");
 			Click("Btn Settings Gamepad Config All");
+			steps();
+		}
+		finally { Input.joystickNames = new string[0]; GamepadX.ResetControllers(); GamepadMapping.isDetecting = false; }
+	}
+
+	// Job 20: a plugged pad's button and axis are captured into its GamepadSetting, and Clear deletes it.
+	[Fact]
+	public void GamepadButtonsAndAxesCapturedThenCleared()
+	{
+		ConfigAll(new[] { "Test Pad" }, () =>
+		{
 			for (int b = 0; b < 7; b++) { Input.Press("joystick 1 button " + b); Seconds(1); }
 			Input.SetAxis("Joy0_Axis2", -1);
 			Seconds(1);
@@ -79,22 +89,15 @@ public class ProfileMenusTests : EngineTest
 			Assert.Equal(new[] { "0", "1", "2", "3", "4", "5", "6", "Axis2-" }, new[] { 0, 1, 2, 3, 4, 7, 9, 12 }.Select(i => setting[i]));
 			Click("Btn Settings Gamepad Clear");
 			Assert.False(PlayerPrefs.HasKey("GamepadSetting_Test Pad"));
-		}
-		finally { Input.joystickNames = new string[0]; GamepadX.ResetControllers(); GamepadMapping.isDetecting = false; }
+		});
 	}
 
 	// Job 20: a toggle picked while another waits takes the wait over; the press binds only the picked one.
 	[Fact]
 	public void PickedToggleTakesTheWaitOver()
 	{
-		Input.joystickNames = new[] { "Test Pad" };
-		GamepadX.joystickCount = 0;
-		try
+		ConfigAll(new[] { "Test Pad" }, () =>
 		{
-			Load("Main");
-			Frames(1);
-			Click("Btn Settings");
-			Click("Btn Settings Gamepad Config All");
 			Input.Press("joystick 1 button 0");
 			Seconds(1);
 			Click("Toggle Settings Gamepad Up");
@@ -102,23 +105,16 @@ public class ProfileMenusTests : EngineTest
 			Seconds(1);
 			Assert.Equal("5", GamepadX.joystickButtons[0, (int)buttonIndex.DPadUp]);
 			Assert.Equal("0", GamepadX.joystickButtons[0, (int)buttonIndex.Bottom]);
-		}
-		finally { Input.joystickNames = new string[0]; GamepadX.ResetControllers(); GamepadMapping.isDetecting = false; }
+		});
 	}
 
 	// Job 20: the second pad's stick bound for all pads of the model replaces that pad's own map at the next start.
 	[Fact]
 	public void ConfigAllAxisOutranksThePadsOwnMap()
 	{
-		Input.joystickNames = new[] { "Test Pad", "Test Pad" };
-		GamepadX.joystickCount = 0;
 		PlayerPrefs.SetString("GamepadSetting_1_Test Pad", "0,,,,,,,,,,,,,,,,,,,,,,,,");
-		try
+		ConfigAll(new[] { "Test Pad", "Test Pad" }, () =>
 		{
-			Load("Main");
-			Frames(1);
-			Click("Btn Settings");
-			Click("Btn Settings Gamepad Config All");
 			Input.Press("joystick 1 button 0");
 			Seconds(1);
 			Click("Toggle Settings Gamepad Up");
@@ -129,26 +125,18 @@ public class ProfileMenusTests : EngineTest
 			Load("Main");
 			Frames(1);
 			Assert.Equal("Axis2-", GamepadX.joystickButtons[1, (int)buttonIndex.LeftAnalogY]);
-		}
-		finally { Input.joystickNames = new string[0]; GamepadX.ResetControllers(); GamepadMapping.isDetecting = false; }
+		});
 	}
 
 	// Job 20: five joystick entries (pads that were unplugged keep theirs) load, and Config All captures.
 	[Fact]
 	public void FiveJoystickEntriesLoadAndCapture()
 	{
-		Input.joystickNames = new[] { "Test Pad", "", "", "", "" };
-		GamepadX.joystickCount = 0;
-		try
+		ConfigAll(new[] { "Test Pad", "", "", "", "" }, () =>
 		{
-			Load("Main");
-			Frames(1);
-			Click("Btn Settings");
-			Click("Btn Settings Gamepad Config All");
 			Input.Press("joystick 1 button 0");
 			Seconds(1);
 			Assert.Equal("0", PlayerPrefs.GetString("GamepadSetting_Test Pad").Split(',')[0]);
-		}
-		finally { Input.joystickNames = new string[0]; GamepadX.ResetControllers(); GamepadMapping.isDetecting = false; }
+		});
 	}
 }
