@@ -228,9 +228,10 @@ public class OnlineMenusTests : EngineTest, System.IDisposable
 		Assert.Equal(-1, PhotonX.viewID);
 	}
 
-	// A match's speed published by an owner on a comma-decimal locale reads the same on a client with another locale.
+	// A match's speed and start time published by an owner on a comma-decimal locale read the same on a client with
+	// another locale.
 	[Fact]
-	public void OnlineSpeedReadsTheSameOnAClientWithAnotherLocale()
+	public void OnlineSpeedAndStartTimeReadTheSameOnAClientWithAnotherLocale()
 	{
 		CultureInfo culture = CultureInfo.CurrentCulture;
 		try
@@ -250,14 +251,20 @@ public class OnlineMenusTests : EngineTest, System.IDisposable
 			sync.playerID = 0;
 			typeof(OnlinePlayerSync).GetField("hTable", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sync, new Hashtable());
 			sync.player.speed = 7.5f;
+			GameManager gm = go.AddComponent<GameManager>();
+			gm.globalGameType = gameType.Online;
+			typeof(GameManager).GetField("photonView", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gm, sync.photonView);
 			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 			sync.Update();
+			gm.StartCoroutine(gm.SyncStartTime(12.5));
 			// The owner hands the room over, so this client now reads that player's speed as any other client.
 			PhotonNetwork.SetMasterClient(PhotonServer.Arrive(PhotonNetwork.room, "Eve"));
 			CultureInfo.CurrentCulture = new CultureInfo("en-US");
 			sync.player.speed = 7f;
 			sync.Update();
+			gm.StartCoroutine(gm.SyncStartTime(0));
 			Assert.Equal(7.5f, sync.player.speed);
+			Assert.Equal(12.5, gm.startTime);
 		}
 		finally { CultureInfo.CurrentCulture = culture; }
 	}

@@ -34,7 +34,7 @@ public class GameManager: MonoBehaviour {
 
 	// State
 	[Header("State")]
-	public float startTime;
+	public double startTime;
 	private float startCountDown = 3;
 	private float startCameraDelay = 1;
 	public float gameOverTime;
@@ -910,17 +910,17 @@ public class GameManager: MonoBehaviour {
 	/// The view owner publishes the start time as a room property. Other clients poll until it
 	/// appears and adopt it, replacing their local value.
 	/// </summary>
-	public virtual IEnumerator SyncStartTime(float inTime) {
+	public virtual IEnumerator SyncStartTime(double inTime) {
 		if (globalGameType == gameType.Online) {
 			if (photonView.isMine) {
 				ExitGames.Client.Photon.Hashtable hTable = new ExitGames.Client.Photon.Hashtable();
-				hTable.Add (PhotonX.StartTime, inTime.ToString ());
+				hTable.Add (PhotonX.StartTime, inTime.ToString (System.Globalization.CultureInfo.InvariantCulture));
 				PhotonNetwork.room.SetCustomProperties (hTable, null, true);
 			}
 			else {
 				while (!PhotonNetwork.room.customProperties.ContainsKey (PhotonX.StartTime)) 
 					yield return null;
-				startTime = float.Parse(PhotonNetwork.room.customProperties [PhotonX.StartTime].ToString());
+				startTime = double.Parse(PhotonNetwork.room.customProperties [PhotonX.StartTime].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 	}
@@ -928,15 +928,15 @@ public class GameManager: MonoBehaviour {
 	/// <summary>
 	/// Online games use the Photon server clock so all clients share one time base for startTime.
 	/// </summary>
-	public virtual float CurrentTime() {
-		var time = Time.time;
+	public virtual double CurrentTime() {
+		double time = Time.time;
 		if (globalGameType == gameType.Online) 
-			time = (float)PhotonNetwork.time;
+			time = PhotonNetwork.time;
 		return time;
 	}
 
 	public virtual float GameTime() {
-		return CurrentTime() - startTime;
+		return (float)(CurrentTime() - startTime);
 	}
 
 	/// <summary>
