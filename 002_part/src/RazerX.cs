@@ -119,9 +119,9 @@ public class RazerX : MonoBehaviour {
 		if (isEnabled && playerKeyboards[inPlayer] >= 0) {
 			// Active keys use the player colour scaled by 1.5. Inactive keys take 0.1 of that, or
 			// 0.15 of the player colour.
-			Color color = new Color(((float)playerColors[inPlayer].R / 255.0f) * 1.5f, ((float)playerColors[inPlayer].G / 255.0f) * 1.5f, ((float)playerColors[inPlayer].B / 255.0f) * 1.5f);
+			Color color = new Color((playerColors[inPlayer].R / 255.0f) * 1.5f, (playerColors[inPlayer].G / 255.0f) * 1.5f, (playerColors[inPlayer].B / 255.0f) * 1.5f);
 			if (!inActive) {
-				color = new Color(((float)color.R / 255.0f) * 0.1f, ((float)color.G / 255.0f) * 0.1f, ((float)color.B / 255.0f) * 0.1f);
+				color = new Color((color.R / 255.0f) * 0.1f, (color.G / 255.0f) * 0.1f, (color.B / 255.0f) * 0.1f);
 			}
 			switch (playerKeyboards[inPlayer]) 
 			{
@@ -270,20 +270,20 @@ public class RazerX : MonoBehaviour {
 
 		int i = 0;
 		int macro = 1;
-		int row2 = 0;
-		int col2 = 3;
+		int keyRow = 0;
+		int keyCol = 3;
 		foreach (Key key in System.Enum.GetValues(typeof(Key))) {
 			if ("Macro" + macro == key.ToString()) {
 				macro++;
-				row2++;
-				if (row2 < 5) {
-					col2 = 3;
+				keyRow++;
+				if (keyRow < 5) {
+					keyCol = 3;
 				} else {
-					col2 = 1;
+					keyCol = 1;
 				}
 			}
-			keyMap[row2, col2] = key;
-			col2++;
+			keyMap[keyRow, keyCol] = key;
+			keyCol++;
 			if (i == 122) {
 				break;
 			}
@@ -368,11 +368,10 @@ public class RazerX : MonoBehaviour {
 	/// painted in the first steps.
 	/// </summary>
 	private IEnumerator RippleRow(Vector2 inIndex) {
-		Vector2 keyIndex = inIndex;
-		int row = (int)keyIndex.x;
-		int col = (int)keyIndex.y;
+		int row = (int)inIndex.x;
+		int col = (int)inIndex.y;
 		int[] prevLefts = new int[3] {0, 0, 0};
-		int[] prevRights = new int[3] {0, 0, 0};;
+		int[] prevRights = new int[3] {0, 0, 0};
 
 		for (int i = 0; i < keyMap.GetLength(1); i++) {
 			// Left side clamps to 0, so once past the edge the head stays on column 0.
