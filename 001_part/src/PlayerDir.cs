@@ -39,12 +39,12 @@ public class PlayerDir : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerStay(UnityEngine.Collider other)
 	{
-		((PlayerDir) this).Trigger(((UnityEngine.Component) other).gameObject);
+		this.Trigger(other.gameObject);
 	}
 
 	public virtual void OnTriggerEnter(UnityEngine.Collider other)
 	{
-		((PlayerDir) this).Trigger(((UnityEngine.Component) other).gameObject);
+		this.Trigger(other.gameObject);
 	}
 
 	public virtual void Trigger(UnityEngine.GameObject inObj)
@@ -69,23 +69,22 @@ public class PlayerDir : UnityEngine.MonoBehaviour
 			// Full-strength collider size and center are captured once; Move scales both by stick
 			// strength from these values.
 			this.maxCenter = this.selfCollider.center;
-			UnityEngine.BoxCollider selfCollider = this.selfCollider;
-			UnityEngine.Vector3 maxSize = this.maxSize = selfCollider.size;
-			this.maxArrowY = ((UnityEngine.Component) this.dirArrows[1]).transform.localPosition.y;
-			this.dirArrowsParent = ((UnityEngine.Component) ((UnityEngine.Component) this.dirArrows[0]).transform.parent).gameObject;
+			this.maxSize = this.selfCollider.size;
+			this.maxArrowY = this.dirArrows[1].transform.localPosition.y;
+			this.dirArrowsParent = this.dirArrows[0].transform.parent.gameObject;
 			// Unparenting keeps the arrows from inheriting the player's rotation; Move repositions
 			// and rotates them each call.
-			this.dirArrowsParent.transform.parent = ((UnityEngine.Transform) null);
+			this.dirArrowsParent.transform.parent = null;
 			// Only arrows left on the default layer are moved onto the camera's layer.
 			if (this.dirArrowsParent.layer == 0)
 			{
-				ToolsX.SetLayerRecursively(this.dirArrowsParent, ((UnityEngine.Component) inCamera).gameObject.layer);
+				ToolsX.SetLayerRecursively(this.dirArrowsParent, inCamera.gameObject.layer);
 			}
-			this.cameraLookAt = ((UnityEngine.Component) inCamera).transform;
+			this.cameraLookAt = inCamera.transform;
 		}
 		else
 		{
-			((UnityEngine.Collider) this.selfCollider).enabled = false;
+			this.selfCollider.enabled = false;
 		}
 	}
 
@@ -94,17 +93,17 @@ public class PlayerDir : UnityEngine.MonoBehaviour
 		this.dir = inDir;
 		this.strength = UnityEngine.Mathf.Abs(inDir.magnitude);
 		// Inputs of magnitude 0.15 or less count as no aim and hide the arrows and collider.
-		if (!(this.strength <= 0.15f) && !this.playerScript.isOnGoal && !this.playerScript.isBlocking && (bool)(UnityEngine.Object) this.playerScript.playerCtrlScript && this.playerScript.playerCtrlScript.isCtrlEnabled)
+		if (!(this.strength <= 0.15f) && !this.playerScript.isOnGoal && !this.playerScript.isBlocking && (bool) this.playerScript.playerCtrlScript && this.playerScript.playerCtrlScript.isCtrlEnabled)
 		{
-			((UnityEngine.Component) this).transform.LookAt(this.cameraLookAt);
+			this.transform.LookAt(this.cameraLookAt);
 			this.dirArrowsParent.SetActive(true);
-			this.dirArrowsParent.transform.position = ((UnityEngine.Component) this).transform.position;
+			this.dirArrowsParent.transform.position = this.transform.position;
 			this.dirArrowsParent.transform.LookAt(this.cameraLookAt);
 			// Degrees from +y toward +x: input (1, 0) gives 90, (0, 1) gives 0.
 			this.angle = UnityEngine.Mathf.Atan2(inDir.x, inDir.y) * 57.29578f;
-			UnityEngine.Vector3 localEulerAngles = ((UnityEngine.Component) this).transform.localEulerAngles;
+			UnityEngine.Vector3 localEulerAngles = this.transform.localEulerAngles;
 			localEulerAngles.z = this.angle;
-			((UnityEngine.Component) this).transform.localEulerAngles = localEulerAngles;
+			this.transform.localEulerAngles = localEulerAngles;
 			UnityEngine.Vector3 arrowEulerAngles = this.dirArrowsParent.transform.localEulerAngles;
 			arrowEulerAngles.z = this.angle;
 			this.dirArrowsParent.transform.localEulerAngles = arrowEulerAngles;
@@ -119,37 +118,37 @@ public class PlayerDir : UnityEngine.MonoBehaviour
 			this.targetStrength = UnityEngine.Mathf.Lerp(this.targetStrength, this.strength, UnityEngine.Time.deltaTime * 20);
 			this.selfCollider.size = this.targetStrength * this.maxSize;
 			this.selfCollider.center = this.targetStrength * this.maxCenter;
-			UnityEngine.Vector3 arrowPosition = ((UnityEngine.Component) this.dirArrows[1]).transform.localPosition;
+			UnityEngine.Vector3 arrowPosition = this.dirArrows[1].transform.localPosition;
 			arrowPosition.y = ToolsX.ExpDecayNum(this.strength, 4, this.maxArrowY, -this.maxArrowY) * this.maxArrowY - 0.15f;
-			((UnityEngine.Component) this.dirArrows[1]).transform.localPosition = arrowPosition;
-			if ((bool)(UnityEngine.Object) this.target)
+			this.dirArrows[1].transform.localPosition = arrowPosition;
+			if ((bool) this.target)
 			{
-				this.dist = UnityEngine.Vector3.Distance(((UnityEngine.Component) this.playerScript).transform.position + this.playerScript.jumpOffset, this.target.transform.position);
+				this.dist = UnityEngine.Vector3.Distance(this.playerScript.transform.position + this.playerScript.jumpOffset, this.target.transform.position);
 			}
 			// At full strength with no target in jump range (or only a higher one beyond the extra
 			// reach), both arrows are hidden.
-			if (!(this.strength < 0.98f) && !this.playerScript.isMoving && (!(bool)(UnityEngine.Object) this.target || (!(this.dist <= this.playerScript.jump) && (this.dist > this.playerScript.jump + this.playerScript.jumpOffset.y * 2 || ((UnityEngine.Component) this.playerScript).transform.position.y <= this.target.transform.position.y))))
+			if (!(this.strength < 0.98f) && !this.playerScript.isMoving && (!(bool) this.target || (!(this.dist <= this.playerScript.jump) && (this.dist > this.playerScript.jump + this.playerScript.jumpOffset.y * 2 || this.playerScript.transform.position.y <= this.target.transform.position.y))))
 			{
 				this.dirArrows[0].Off();
 				this.dirArrows[1].Off();
 			}
 			if (!this.playerScript.isMoving)
 			{
-				((UnityEngine.Collider) this.selfCollider).enabled = true;
+				this.selfCollider.enabled = true;
 				return;
 			}
-			((UnityEngine.Collider) this.selfCollider).enabled = false;
+			this.selfCollider.enabled = false;
 			// Clearing the target while moving keeps a stale platform from setting the distance on
 			// the next aim.
 			this.target = null;
 		}
 		else
 		{
-			if ((bool)(UnityEngine.Object) this.dirArrowsParent)
+			if ((bool) this.dirArrowsParent)
 			{
 				this.dirArrowsParent.SetActive(false);
 			}
-			((UnityEngine.Collider) this.selfCollider).enabled = false;
+			this.selfCollider.enabled = false;
 			this.target = null;
 		}
 	}

@@ -11,12 +11,12 @@ public class PlayerDirDetector : UnityEngine.MonoBehaviour
 
 	public virtual void OnTriggerStay(UnityEngine.Collider other)
 	{
-		((PlayerDirDetector) this).Trigger(((UnityEngine.Component) other).gameObject);
+		this.Trigger(other.gameObject);
 	}
 
 	public virtual void OnTriggerEnter(UnityEngine.Collider other)
 	{
-		((PlayerDirDetector) this).Trigger(((UnityEngine.Component) other).gameObject);
+		this.Trigger(other.gameObject);
 	}
 
 	/// <summary>
@@ -26,7 +26,7 @@ public class PlayerDirDetector : UnityEngine.MonoBehaviour
 	{
 		if (inObj.layer == UnityEngine.LayerMask.NameToLayer("Platform") && this.playerScript.currentPlatform != inObj.transform.position)
 		{
-			if (this.playerScript.CheckJumpPlatform(((UnityEngine.Component) this.playerScript).transform.position, inObj.transform.position, true, 1.0F))
+			if (this.playerScript.CheckJumpPlatform(this.playerScript.transform.position, inObj.transform.position, true, 1.0F))
 			{
 				this.dirArrows[0].On();
 				this.dirArrows[1].On();
@@ -45,7 +45,7 @@ public class PlayerDirDetector : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerExit(UnityEngine.Collider other)
 	{
-		if (((UnityEngine.Component) other).gameObject.layer == UnityEngine.LayerMask.NameToLayer("Platform") && this.playerScript.currentPlatform != ((UnityEngine.Component) other).gameObject.transform.position)
+		if (other.gameObject.layer == UnityEngine.LayerMask.NameToLayer("Platform") && this.playerScript.currentPlatform != other.gameObject.transform.position)
 		{
 			this.dirArrows[0].Off();
 			this.dirArrows[1].Off();

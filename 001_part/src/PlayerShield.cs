@@ -41,10 +41,10 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 		{
 			if (this.playerScript.isBlocking && !this.playerScript.isOnGoal && !this.playerScript.isMoving && this.isBlockReady)
 			{
-				((UnityEngine.Component) this.shieldBar).gameObject.SetActive(false);
-				((UnityEngine.Renderer) this.shieldMeshRenderer).enabled = true;
+				this.shieldBar.gameObject.SetActive(false);
+				this.shieldMeshRenderer.enabled = true;
 				this.playerScript.playerAttack.AttackOff();
-				if ((bool)(UnityEngine.Object) this.playerScript.playerCameraScript)
+				if ((bool) this.playerScript.playerCameraScript)
 				{
 					this.playerScript.playerCameraScript.isUsedTutorials[3] = true;
 				}
@@ -59,65 +59,65 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 					this.playerScript.shield = 2;
 					// Charging ends once the shield reaches height 0.12 and charStats[3]/10
 					// seconds have passed.
-					if (((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y != 0.12f || !(UnityEngine.Time.time >= this.blockStartTime + this.playerScript.charStats[3] / 10.0F))
+					if (this.shieldMeshRenderer.transform.localPosition.y != 0.12f || !(UnityEngine.Time.time >= this.blockStartTime + this.playerScript.charStats[3] / 10.0F))
 					{
-						if (((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y < 0 || !(((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y <= 0.12f))
+						if (this.shieldMeshRenderer.transform.localPosition.y < 0 || !(this.shieldMeshRenderer.transform.localPosition.y <= 0.12f))
 						{
-							((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = UnityEngine.Vector3.zero;
+							this.shieldMeshRenderer.transform.localPosition = UnityEngine.Vector3.zero;
 						}
-						((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = UnityEngine.Vector3.MoveTowards(((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition, new UnityEngine.Vector3(0, 0.12f, 0), UnityEngine.Time.deltaTime * 1.5f);
+						this.shieldMeshRenderer.transform.localPosition = UnityEngine.Vector3.MoveTowards(this.shieldMeshRenderer.transform.localPosition, new UnityEngine.Vector3(0, 0.12f, 0), UnityEngine.Time.deltaTime * 1.5f);
 						// Scale follows height: at 0.12 the scale is 1.8.
-						this.shieldScale = ((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y * 15;
-						((UnityEngine.Component) this.shieldMeshRenderer).transform.localScale = new UnityEngine.Vector3(this.shieldScale, this.shieldScale, this.shieldScale);
+						this.shieldScale = this.shieldMeshRenderer.transform.localPosition.y * 15;
+						this.shieldMeshRenderer.transform.localScale = new UnityEngine.Vector3(this.shieldScale, this.shieldScale, this.shieldScale);
 						this.shieldBar.UpdateBar(0.0F);
 						this.playerScript.PlayAudio(12, 0.25F);
-						((UnityEngine.Renderer) this.shieldMeshRenderer).material = this.shieldMaterials[1];
+						this.shieldMeshRenderer.material = this.shieldMaterials[1];
 					}
 					else
 					{
 						this.isBlockStartUp = false;
 						this.playerScript.shield = 1;
-						((UnityEngine.Renderer) this.shieldMeshRenderer).material = this.shieldMaterials[0];
+						this.shieldMeshRenderer.material = this.shieldMaterials[0];
 					}
 				}
 				else
 				{
-					if (((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y != 0.1f)
+					if (this.shieldMeshRenderer.transform.localPosition.y != 0.1f)
 					{
-						((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = UnityEngine.Vector3.MoveTowards(((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition, new UnityEngine.Vector3(0, 0.1f, 0), UnityEngine.Time.deltaTime * 0.1f);
+						this.shieldMeshRenderer.transform.localPosition = UnityEngine.Vector3.MoveTowards(this.shieldMeshRenderer.transform.localPosition, new UnityEngine.Vector3(0, 0.1f, 0), UnityEngine.Time.deltaTime * 0.1f);
 						// Idle size is 0.1 * 14 = 1.4.
-						this.shieldScale = ((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y * 14;
-						((UnityEngine.Component) this.shieldMeshRenderer).transform.localScale = new UnityEngine.Vector3(this.shieldScale, this.shieldScale, this.shieldScale);
+						this.shieldScale = this.shieldMeshRenderer.transform.localPosition.y * 14;
+						this.shieldMeshRenderer.transform.localScale = new UnityEngine.Vector3(this.shieldScale, this.shieldScale, this.shieldScale);
 					}
 					// When the shield value runs out while held, it breaks.
 					if (this.playerScript.shield <= 0)
 					{
-						((PlayerShield) this).ShieldBurst();
+						this.ShieldBurst();
 					}
 				}
 				this.isBlockStartDown = true;
 			}
 			else
 			{
-				((UnityEngine.Component) this.shieldBar).gameObject.SetActive(true);
+				this.shieldBar.gameObject.SetActive(true);
 				if (this.isBlockStartDown)
 				{
 					// Releasing drops the shield value to zero at once; the mesh then sinks back
 					// to height 0.
 					this.playerScript.shield = 0;
-					if (((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y != 0)
+					if (this.shieldMeshRenderer.transform.localPosition.y != 0)
 					{
-						if (((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y < 0 || !(((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y <= 0.12f))
+						if (this.shieldMeshRenderer.transform.localPosition.y < 0 || !(this.shieldMeshRenderer.transform.localPosition.y <= 0.12f))
 						{
-							((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = new UnityEngine.Vector3(0, 0.1f, 0);
+							this.shieldMeshRenderer.transform.localPosition = new UnityEngine.Vector3(0, 0.1f, 0);
 						}
-						((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = UnityEngine.Vector3.MoveTowards(((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition, UnityEngine.Vector3.zero, UnityEngine.Time.deltaTime * 0.7f);
-						this.shieldScale = ((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition.y * 14;
-						((UnityEngine.Component) this.shieldMeshRenderer).transform.localScale = new UnityEngine.Vector3(this.shieldScale, this.shieldScale, this.shieldScale);
+						this.shieldMeshRenderer.transform.localPosition = UnityEngine.Vector3.MoveTowards(this.shieldMeshRenderer.transform.localPosition, UnityEngine.Vector3.zero, UnityEngine.Time.deltaTime * 0.7f);
+						this.shieldScale = this.shieldMeshRenderer.transform.localPosition.y * 14;
+						this.shieldMeshRenderer.transform.localScale = new UnityEngine.Vector3(this.shieldScale, this.shieldScale, this.shieldScale);
 					}
 					else
 					{
-						((UnityEngine.Renderer) this.shieldMeshRenderer).enabled = false;
+						this.shieldMeshRenderer.enabled = false;
 						this.isBlockStartDown = false;
 						// Marks when the shield is fully down; the bar refill counts from here.
 						this.blockOffTime = UnityEngine.Time.time;
@@ -127,14 +127,13 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 				else if (!(UnityEngine.Time.time >= this.blockOffTime + 0.4f))
 				{
 					// Bar goes 0 to 1 over 0.4 s; 0.2 s after lowering it shows 0.5.
-					float inBar = (UnityEngine.Time.time - this.blockOffTime) / 0.4f;
-					this.shieldBar.UpdateBar(inBar);
+					this.shieldBar.UpdateBar((UnityEngine.Time.time - this.blockOffTime) / 0.4f);
 				}
 				else
 				{
-					UnityEngine.Vector3 localPosition = ((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition;
+					UnityEngine.Vector3 localPosition = this.shieldMeshRenderer.transform.localPosition;
 					localPosition.y = 0;
-					((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = localPosition;
+					this.shieldMeshRenderer.transform.localPosition = localPosition;
 					// Only after refill can blocking restart with a new charge phase.
 					this.isBlockStartUp = true;
 					this.isBlockReady = true;
@@ -143,36 +142,36 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 		}
 		if (this.playerScript.isOnGoal || this.isBlockBurst)
 		{
-			((UnityEngine.Component) this.shieldBar).gameObject.SetActive(false);
+			this.shieldBar.gameObject.SetActive(false);
 		}
 		// A dead player holding a shield always has it burst.
 		if (!this.playerScript.isAlive && this.playerScript.shield > 0)
 		{
 			this.playerScript.shield = 0;
-			((PlayerShield) this).ShieldBurst();
+			this.ShieldBurst();
 		}
 	}
 
 	public virtual void ShieldBurst()
 	{
-		if ((bool)(UnityEngine.Object) this.playerScript.playerCameraScript)
+		if ((bool) this.playerScript.playerCameraScript)
 		{
 			this.playerScript.playerCameraScript.imgBlock.Off();
-			((UnityEngine.Component) this.playerScript.playerCameraScript.imgTutorials[3]).gameObject.SetActive(false);
+			this.playerScript.playerCameraScript.imgTutorials[3].gameObject.SetActive(false);
 			RazerX.ActiveControlColor(this.playerScript.playerCameraScript.screenNum, 3, false);
 			this.playerScript.playerCameraScript.animTutorials[3].Rewind();
 			this.playerScript.playerCameraScript.animTutorials[3].Stop();
 		}
-		((UnityEngine.Component) this.fxShieldHit).gameObject.SetActive(true);
+		this.fxShieldHit.gameObject.SetActive(true);
 		this.StartCoroutine_Auto(this.fxShieldHit.on());
-		((UnityEngine.Renderer) this.shieldMeshRenderer).enabled = false;
-		UnityEngine.Vector3 localPosition = ((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition;
+		this.shieldMeshRenderer.enabled = false;
+		UnityEngine.Vector3 localPosition = this.shieldMeshRenderer.transform.localPosition;
 		localPosition.y = 0;
-		((UnityEngine.Component) this.shieldMeshRenderer).transform.localPosition = localPosition;
-		((UnityEngine.Component) this.shieldMeshRenderer).transform.localScale = new UnityEngine.Vector3(0.0F, 0.0F, 0.0F);
+		this.shieldMeshRenderer.transform.localPosition = localPosition;
+		this.shieldMeshRenderer.transform.localScale = new UnityEngine.Vector3(0.0F, 0.0F, 0.0F);
 		this.playerScript.PlayAudio(6, 1.0F);
-		((UnityEngine.Component) this.shieldBar).gameObject.SetActive(false);
-		((UnityEngine.Renderer) this.shieldMeshRenderer).enabled = false;
+		this.shieldBar.gameObject.SetActive(false);
+		this.shieldMeshRenderer.enabled = false;
 		// While burst, ShieldUpdate skips blocking until BlockRestore clears this.
 		this.isBlockBurst = true;
 	}
@@ -180,7 +179,7 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 	public virtual void LoadBlock()
 	{
 		this.shieldBar.UpdateBar(1.0F);
-		((PlayerShield) this).BlockRestore();
+		this.BlockRestore();
 	}
 
 	public virtual void BlockRestore()
@@ -195,10 +194,10 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 		this.isBlockBurst = false;
 		this.isBlockStartUp = true;
 		this.isBlockReady = true;
-		if ((bool)(UnityEngine.Object) this.playerScript.playerCameraScript)
+		if ((bool) this.playerScript.playerCameraScript)
 		{
 			this.playerScript.playerCameraScript.imgBlock.On();
-			((UnityEngine.Component) this.playerScript.playerCameraScript.imgTutorials[3]).gameObject.SetActive(true);
+			this.playerScript.playerCameraScript.imgTutorials[3].gameObject.SetActive(true);
 			RazerX.ActiveControlColor(this.playerScript.playerCameraScript.screenNum, 3, true);
 			// The tutorial prompt keeps flashing until the player has used block once.
 			if (!this.playerScript.playerCameraScript.isUsedTutorials[3])
