@@ -430,7 +430,7 @@ public class Player : MonoBehaviour
 			if (playerCameraScript)
 				playerCameraScript.UpdateColors(gameManagerScript.mainCameraScript.teamColors[inScreenNum]);
 			// Screens pair up into teams: screens 0 and 1 are team 0, 2 and 3 are team 1.
-			teamNum = (int)(inScreenNum/2);
+			teamNum = inScreenNum/2;
 		}
 		playerAttack.LoadTrail(inScreenNum);
 	}
@@ -473,9 +473,9 @@ public class Player : MonoBehaviour
 			{
 				// Practice shoot lets a single human pick any controller slot, overriding the
 				// screen-based joystick id.
-				int playerNum = PlayerPrefs.GetInt("SinglePlayerControl");
-				playerCtrlScript.joystickID = playerNum;
-				playerCameraScript.LoadTutorial(playerNum);
+				int controllerNum = PlayerPrefs.GetInt("SinglePlayerControl");
+				playerCtrlScript.joystickID = controllerNum;
+				playerCameraScript.LoadTutorial(controllerNum);
 			}
 		}
 	}
@@ -891,17 +891,17 @@ public class Player : MonoBehaviour
 			// Players
 			if (playerColliders.Length > 0 && randomAvoid < charAIs[5])
 			{
-				foreach (Collider playerScript in playerColliders)
+				foreach (Collider otherCollider in playerColliders)
 				{
 					playerCheck = false;
-					Player playerColliderScript = (Player)playerScript.gameObject.GetComponent(typeof(Player));
+					Player playerColliderScript = (Player)otherCollider.gameObject.GetComponent(typeof(Player));
 					if (playerColliderScript)
 					{
 						if (playerColliderScript.shield > 0
 						    && playerColliderScript != this
 						    && playerShield.isBlockBurst 
 						    && playerColliderScript.isOnGoal == false
-						    && Vector3.Distance(platform.transform.position, playerScript.transform.position) < 0.5f)
+						    && Vector3.Distance(platform.transform.position, otherCollider.transform.position) < 0.5f)
 						{
 							platformCheck = true;
 							playerCheck = true;
@@ -909,7 +909,7 @@ public class Player : MonoBehaviour
 						}
 					}
 					if (!playerCheck)
-						selectPlayers.Add(playerScript);
+						selectPlayers.Add(otherCollider);
 				}
 			}
 			
@@ -1367,7 +1367,7 @@ public class Player : MonoBehaviour
 		{
 			// isDrop blocks a second drop while this one is running; picking up an item clears it.
 			isDrop = true;
-			int platformNum = 0;
+			int lastIndex = 0;
 			
 			// Pick Spots
 			for (int i = 0; i < collects.Length; i++)
@@ -1382,13 +1382,13 @@ public class Player : MonoBehaviour
 						StartCoroutine(collects[i].MoveToTarget(dropSpot));
 						// Remembers the last moved item; its arrival is taken as the end of the
 						// whole drop.
-						platformNum = i; // pick last for note below
+						lastIndex = i; // pick last for note below
 					}
 				}
 			}
 			
 			// Wait for last item to finish
-			while (collects[platformNum] && collects[platformNum].isMoving)
+			while (collects[lastIndex] && collects[lastIndex].isMoving)
 			{
 				yield return null;
 			}
@@ -1892,7 +1892,7 @@ public class Player : MonoBehaviour
 		if (inTarget)
 		{
 			// Barriers are only targetable while an attack is active.
-			if (!string.Equals(inTarget.gameObject.tag, "Barrier") || (bool)playerAttack.isActive)
+			if (!string.Equals(inTarget.gameObject.tag, "Barrier") || playerAttack.isActive)
 			{
 				if (goatMarkerLookout && !goatMarkerLookout.activeSelf)
 					goatMarkerLookout.SetActive(true);
@@ -2598,14 +2598,14 @@ public class Player : MonoBehaviour
 	public virtual IEnumerator DelayedInvinciblity(float inTime)
 	{
 		Vincible(false);
-		float endInvincibility = Time.time;
-		while (Time.time < endInvincibility + inTime)
+		float startTime = Time.time;
+		while (Time.time < startTime + inTime)
 		{
 			// invinsiblity mesh blink
 			yield return new WaitForSeconds(0.075f); // On Time
 			playerMeshScript.ShowMesh(false);
 			// Blink gaps shorten as invincibility runs out.
-			yield return new WaitForSeconds(((endInvincibility + inTime)-Time.time)/50+0.02f); //Off Time
+			yield return new WaitForSeconds(((startTime + inTime)-Time.time)/50+0.02f); //Off Time
 			playerMeshScript.ShowMesh(true);
 		}
 		playerMeshScript.ShowMesh(true);
