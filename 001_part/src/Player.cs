@@ -513,12 +513,12 @@ public class Player : MonoBehaviour
 			playerMeshScript.UpdateType(inEvolve);
 			if (inEvolve == 0)
 			{
-				PlayAudio(4, 0.6f);
+				PlayAudio((int)audioGoatIndex.Spawn, 0.6f);
 				jump = jumpReset;
 			}
 			else
 			{
-				PlayAudio(8, 0.6f);
+				PlayAudio((int)audioGoatIndex.LevelUp, 0.6f);
 				// Each evolution shortens the AI reload delay by 0.4 s; it is not restored on
 				// devolving.
 				npcReloadSpeed -= 0.4f;
@@ -866,7 +866,7 @@ public class Player : MonoBehaviour
 		{
 			platformCheck = false;
 			// Specials
-			if (specialColliders.Length > 0 && randomAvoid < charAIs[4])
+			if (specialColliders.Length > 0 && randomAvoid < charAIs[(int)aiIndex.AvoidTrap])
 			{
 				foreach (Collider special in specialColliders)
 				{
@@ -889,7 +889,7 @@ public class Player : MonoBehaviour
 			}
 			
 			// Players
-			if (playerColliders.Length > 0 && randomAvoid < charAIs[5])
+			if (playerColliders.Length > 0 && randomAvoid < charAIs[(int)aiIndex.AvoidShield])
 			{
 				foreach (Collider otherCollider in playerColliders)
 				{
@@ -973,7 +973,7 @@ public class Player : MonoBehaviour
 				aiActionPlatformTime = Time.time + Random.Range(0.5f, 2f);
 				// A new random action decision is made every 0.5–2 s while the action is
 				// available.
-				aiIsAction = Random.value < charAIs[3];
+				aiIsAction = Random.value < charAIs[(int)aiIndex.ActionSelect];
 				Action(aiIsAction);
 			}
 		}
@@ -1014,7 +1014,7 @@ public class Player : MonoBehaviour
 			// last scan.
 			if (bombColliders.Length > 0
 			    && !playerShield.isBlockBurst
-			    && Random.value < charAIs[11])
+			    && Random.value < charAIs[(int)aiIndex.ShieldAttacks])
 			{
 					delayStart = Time.fixedTime+Random.Range(0.3f, 0.75f);
 					isBlocking = true;
@@ -1029,7 +1029,7 @@ public class Player : MonoBehaviour
 				
 					case gameMode.Treasure:
 						if (collectNum < gameManagerScript.gameCollectManager.maxCarryItems
-							&& randomSelection < charAIs[6]*(1-((float)collectNum/gameManagerScript.gameCollectManager.maxCarryItems)))
+							&& randomSelection < charAIs[(int)aiIndex.ObjectiveSelect]*(1-((float)collectNum/gameManagerScript.gameCollectManager.maxCarryItems)))
 						{
 							collectColliders = Physics.OverlapSphere(transform.position + jumpOffset, jump*5, collectLayer);
 							collectCollidersLength = collectColliders.Length;
@@ -1060,13 +1060,13 @@ public class Player : MonoBehaviour
 							else
 							// Special Platform
 							if (specialColliders.Length > 0
-								&& randomSelection < charAIs[2] 
+								&& randomSelection < charAIs[(int)aiIndex.SpecialSelect] 
 								&& triggerComponents[0].enabled)
 								FindNearestPlatform(specialColliders[Random.Range(0, specialColliders.Length)], platformColliders);
 							else
 							// Player
 							if (playerColliders.Length > 0
-								&& randomSelection < charAIs[1])
+								&& randomSelection < charAIs[(int)aiIndex.PlayerAttacks])
 							{
 								Collider playerCollider = playerColliders[Random.Range(0, playerColliders.Length)];
 								float playerDistance = Vector3.Distance(playerCollider.transform.position, transform.position);
@@ -1074,7 +1074,7 @@ public class Player : MonoBehaviour
 								// Block
 								if (!playerShield.isBlockBurst
 									&& playerDistance < jump*1.5f
-									&& Random.value < charAIs[11])
+									&& Random.value < charAIs[(int)aiIndex.ShieldAttacks])
 								{
 									delayStart = Time.fixedTime + Random.Range(0.3f, 2);
 									isBlocking = true;
@@ -1082,7 +1082,7 @@ public class Player : MonoBehaviour
 								else
 								// Attack
 								if (attackState == 0
-									&& Random.value < charAIs[12])
+									&& Random.value < charAIs[(int)aiIndex.ChargeAttacks])
 								{
 									aiIsAttack = true;
 									Attack(true);
@@ -1094,7 +1094,7 @@ public class Player : MonoBehaviour
 								if(playerSkill.total >= playerSkill.currentNum
 									 && !CheckOnTopPlatform()
 									 && Time.fixedTime > delaySkill
-									 && Random.value < charAIs[13]
+									 && Random.value < charAIs[(int)aiIndex.SkillAttacks]
 									 && playerColliders.Length > 1)
 								{
 									// Press then release in the same frame fires the skill once.
@@ -1106,25 +1106,25 @@ public class Player : MonoBehaviour
 								else
 								// Upward
 								{
-									FindUpwardPlatform(charAIs[0]);
+									FindUpwardPlatform(charAIs[(int)aiIndex.UpSelect]);
 								}
 							}
 							else
 							// Upward
 							{
-								FindUpwardPlatform(charAIs[0]);
+								FindUpwardPlatform(charAIs[(int)aiIndex.UpSelect]);
 							}
 						}
 						else
 						// Upward
 						{
-							FindUpwardPlatform(charAIs[15]);
+							FindUpwardPlatform(charAIs[(int)aiIndex.EndPanic]);
 						}
 					}
 					else
 					// Upward
 					{
-						FindUpwardPlatform(charAIs[15]);
+						FindUpwardPlatform(charAIs[(int)aiIndex.EndPanic]);
 					}
 				}
 			}
@@ -1153,12 +1153,12 @@ public class Player : MonoBehaviour
 			{
 				Player targetScript = (Player)playerColliders[0].gameObject.GetComponent(typeof(Player));
 				// Only the first nearby player's shield is checked.
-				isPlayerShield = (targetScript.shield > 0 && Random.value < charAIs[5]) ? true : false;
+				isPlayerShield = (targetScript.shield > 0 && Random.value < charAIs[(int)aiIndex.AvoidShield]) ? true : false;
 			}
 			
 			// Fab Four King Players
 			if (playerColliders.Length > 0
-			    && Random.value < charAIs[10]
+			    && Random.value < charAIs[(int)aiIndex.DismountAttacks]
 			    && !isPlayerShield
 			    && gameManagerScript.globalGameType == gameType.Local)
 			{
@@ -1172,9 +1172,9 @@ public class Player : MonoBehaviour
 			else if (gameManagerScript.shootCtrlScript.shotsAvailable > 0)
 			{
 				// Dismount randomly to be not so boring
-				if (Random.value < charAIs[9]
+				if (Random.value < charAIs[(int)aiIndex.DismountSelect]
 				    || (gameManagerScript.globalGameMode == gameMode.Treasure
-				        && Random.value < charAIs[6]))
+				        && Random.value < charAIs[(int)aiIndex.ObjectiveSelect]))
 				{
 					// Find Platform
 					SetMoveTarget(gameManagerScript.topPlatforms[Random.Range(0, gameManagerScript.topPlatforms.Length)]);
@@ -1183,7 +1183,7 @@ public class Player : MonoBehaviour
 					LeaveGoalPlatform();
 				}
 				else
-					FindHeighestTarget(charAIs[7], charAIs[8]+npcReloadSpeed);
+					FindHeighestTarget(charAIs[(int)aiIndex.HighestAttacks], charAIs[(int)aiIndex.ReloadTime]+npcReloadSpeed);
 			}
 			// Disable Shot Reload when done
 			else
@@ -1210,7 +1210,7 @@ public class Player : MonoBehaviour
 				// One decision per fall: a random 0.2–0.7 s delay and a single roll against
 				// charAIs[14].
 				aiRecoveryTime = Time.time + Random.Range(0.2f, 0.7f);
-				aiIsRecovery = Random.value < charAIs[14];
+				aiIsRecovery = Random.value < charAIs[(int)aiIndex.Recoveries];
 			}
 			
 			if (aiIsRecovery)
@@ -1313,7 +1313,7 @@ public class Player : MonoBehaviour
 			collectNum += 1;
 			collectCounter.text = collectNum.ToString();
 			isDrop = false;
-			PlayAudio(5, 0.6f);
+			PlayAudio((int)audioGoatIndex.Score, 0.6f);
 		}
 	}
 
@@ -1344,7 +1344,7 @@ public class Player : MonoBehaviour
 					yield return new WaitForSeconds(0.1f);
 					if (playerCameraScript)
 					{
-						PlayAudio(5, 0.6f); //Extra coin sound
+						PlayAudio((int)audioGoatIndex.Score, 0.6f); //Extra coin sound
 						playerCameraScript.TimerUpdate(collectTotal+i, 0);
 					}
 				}
@@ -1476,10 +1476,10 @@ public class Player : MonoBehaviour
 				{
 					// In shield practice the boss reloads slower as its timer grows: 15 s held
 					// adds 1 s to the reload bound.
-					charAIs[8] = goalNum / 15f;
+					charAIs[(int)aiIndex.ReloadTime] = goalNum / 15f;
 					npcReloadSpeed = 1f;
-					charAIs[10] = 0;
-					charAIs[9] = 0;
+					charAIs[(int)aiIndex.DismountAttacks] = 0;
+					charAIs[(int)aiIndex.DismountSelect] = 0;
 				}
 			}
 			
@@ -1724,9 +1724,9 @@ public class Player : MonoBehaviour
 
 	public virtual void LoadSpeed()
 	{
-		speed = charStats[2];
-		defaultSpeed = charStats[2];
-		speedBoost = charStats[2];
+		speed = charStats[(int)statsIndex.Speed];
+		defaultSpeed = charStats[(int)statsIndex.Speed];
+		speedBoost = charStats[(int)statsIndex.Speed];
 	}
 
 	public virtual void SpeedBoost(float inSpeed)
@@ -2128,9 +2128,9 @@ public class Player : MonoBehaviour
 		isActionAvailable = inBool;
 		
 		if (playerCameraScript
-		    && playerCameraScript.imgTutorials[4].gameObject.activeSelf != inBool)
+		    && playerCameraScript.imgTutorials[(int)imgTutorialIndex.Action].gameObject.activeSelf != inBool)
 		{
-			playerCameraScript.imgTutorials[4].gameObject.SetActive(inBool);
+			playerCameraScript.imgTutorials[(int)imgTutorialIndex.Action].gameObject.SetActive(inBool);
 			RazerX.ActiveControlColor(playerCameraScript.screenNum, 4, inBool);
 		}
 	}
@@ -2557,7 +2557,7 @@ public class Player : MonoBehaviour
 		SlowDownReset();
 		StuckReset();
 		
-		PlayAudio(4, 0.5f);
+		PlayAudio((int)audioGoatIndex.Spawn, 0.5f);
 	}
 
 	public virtual void Revive()
@@ -2567,7 +2567,7 @@ public class Player : MonoBehaviour
 		if (playerCameraScript)
 		{
 			playerCameraScript.UpdateTutorial(1);
-			playerCameraScript.imgTutorials[4].gameObject.SetActive(false);
+			playerCameraScript.imgTutorials[(int)imgTutorialIndex.Action].gameObject.SetActive(false);
 			RazerX.ActiveControlColor(playerCameraScript.screenNum, 4, false);
 			playerCameraScript.recoverNumber.gameObject.SetActive(false);
 		}
@@ -2862,8 +2862,8 @@ public class Player : MonoBehaviour
 			// Platform Hit
 			if (isHuman && !isOverride)
 			{
-				PlayAudio(7, 1.0f);
-				charRecs[3]++;
+				PlayAudio((int)audioGoatIndex.Hit, 1.0f);
+				charRecs[(int)recIndex.PlayerHits]++;
 				
 				// Hit Opponent First
 				if(currentPlatform == gameManagerScript.goalPlatform.position)
@@ -2883,7 +2883,7 @@ public class Player : MonoBehaviour
 				StartCoroutine(fxHitComponent.on());
 				gameManagerScript.playerScripts[otherPlayerNum].fxDamage.SetActive(true);
 				gameManagerScript.playerScripts[otherPlayerNum].isAttacked = true;
-				PlayAudio(9, 1);
+				PlayAudio((int)audioGoatIndex.HitAttack, 1);
 				KillsCount(2);
 				if (playerAttack.isActive)
 				{

@@ -77,7 +77,7 @@ public class PlayerAttack : MonoBehaviour
                     isAttackReleased = true;
 
                 // count number of attack power ups
-                if (isAttackPoweringUp && Time.time > powerUpTime + (1 - (playerScript.charStats[1]/10f)))
+                if (isAttackPoweringUp && Time.time > powerUpTime + (1 - (playerScript.charStats[(int)statsIndex.Charge]/10f)))
                 {
                     powerUpTime = Time.time;
                     powerUpCount++;
@@ -89,7 +89,7 @@ public class PlayerAttack : MonoBehaviour
                         fxAttackPowerUp.SetActive(false);
                         fxAttackPowerUp.SetActive(true);
                         // Pitch rises with each tick: 0.8, 1.0, 1.2 for the first three.
-                        playerScript.PlayAudio(13, (0.2f * powerUpCount) + 0.6f);
+                        playerScript.PlayAudio((int)audioGoatIndex.ChargeUp, (0.2f * powerUpCount) + 0.6f);
                     }
                     if (powerUpCount >= 3)
                         fxAttackPowered.SetActive(true);
@@ -100,10 +100,10 @@ public class PlayerAttack : MonoBehaviour
                 {
                     playerScript.FindFurthestPlatform(powerUpPlatformCurrent, powerUpPlatformPrevious);
                     isAttackDoubleStep = false;
-                    playerScript.PlayAudio(11, 1);
+                    playerScript.PlayAudio((int)audioGoatIndex.AttackRelease, 1);
                     TutorialManager.Counter("Attack", 5);
                     if(playerScript.playerCameraScript)
-                        playerScript.playerCameraScript.isUsedTutorials[0] = true;
+                        playerScript.playerCameraScript.isUsedTutorials[(int)imgTutorialIndex.Attack] = true;
                 }
                 else
                 {

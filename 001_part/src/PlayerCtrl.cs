@@ -80,23 +80,23 @@ public class PlayerCtrl : MonoBehaviour
 		// Inputs of 0.05 or less count as a centred stick and leave the aim unchanged.
 		if(!(Mathf.Abs(inDir.magnitude) <= 0.05f))
 		{
-			gameManagerScript.shootCtrlScript.targetCtrls[0].SetActive(true);
+			gameManagerScript.shootCtrlScript.targetCtrls[(int)targetCtrlsIndex.Rotate].SetActive(true);
 			// Stick x turns the aim at up to 250 degrees per second; stick y raises it at up to 25
 			// units per second, kept within the camera orbit limits.
-			gameManagerScript.shootCtrlScript.targetCtrls[0].transform.Rotate(Vector3.up*-inDir.x*250*Time.deltaTime);
-			gameManagerScript.shootCtrlScript.targetCtrls[1].transform.Translate(Vector3.up*inDir.y*25*Time.deltaTime);
-			Vector3 targetPosition = gameManagerScript.shootCtrlScript.targetCtrls[1].transform.position;
+			gameManagerScript.shootCtrlScript.targetCtrls[(int)targetCtrlsIndex.Rotate].transform.Rotate(Vector3.up*-inDir.x*250*Time.deltaTime);
+			gameManagerScript.shootCtrlScript.targetCtrls[(int)targetCtrlsIndex.Pan].transform.Translate(Vector3.up*inDir.y*25*Time.deltaTime);
+			Vector3 targetPosition = gameManagerScript.shootCtrlScript.targetCtrls[(int)targetCtrlsIndex.Pan].transform.position;
 			targetPosition.y = Mathf.Clamp(targetPosition.y, playerScript.playerCameraScript.cameraOrbit.lowerLimit, playerScript.playerCameraScript.cameraOrbit.upperLimit);
-			gameManagerScript.shootCtrlScript.targetCtrls[1].transform.position = targetPosition;
-			gameManagerScript.shootCtrlScript.targetCtrls[3].layer = playerCameraComponent.gameObject.layer;
+			gameManagerScript.shootCtrlScript.targetCtrls[(int)targetCtrlsIndex.Pan].transform.position = targetPosition;
+			gameManagerScript.shootCtrlScript.targetCtrls[(int)targetCtrlsIndex.Point].layer = playerCameraComponent.gameObject.layer;
 		}
 		// The marker faces the camera every frame, even with no input.
-		gameManagerScript.shootCtrlScript.targetCtrls[2].transform.LookAt(playerCameraComponent.transform);
+		gameManagerScript.shootCtrlScript.targetCtrls[(int)targetCtrlsIndex.Look].transform.LookAt(playerCameraComponent.transform);
 	}
 
 	public virtual void Shoot()
 	{
-		Ray ray = playerCameraComponent.ScreenPointToRay(playerCameraComponent.WorldToScreenPoint(gameManagerScript.shootCtrlScript.targetCtrls[1].transform.position));
+		Ray ray = playerCameraComponent.ScreenPointToRay(playerCameraComponent.WorldToScreenPoint(gameManagerScript.shootCtrlScript.targetCtrls[(int)targetCtrlsIndex.Pan].transform.position));
 		if(isShootEnabled && isCtrlEnabled)
 		{
 			RaycastHit hit;
@@ -107,12 +107,12 @@ public class PlayerCtrl : MonoBehaviour
 				{
 					gameManagerScript.shootCtrlScript.Shoot(hit.point);
 					if(playerScript.playerCameraScript)
-						playerScript.playerCameraScript.isUsedTutorials[1] = true;
+						playerScript.playerCameraScript.isUsedTutorials[(int)imgTutorialIndex.Shoot] = true;
 					// char stat update
-					playerScript.charRecs[12] += 1;
+					playerScript.charRecs[(int)recIndex.ShootDetects] += 1;
 					// Records a second stat only for hits on objects at height -4 or above.
 					if(hit.transform.position.y >= -4)
-						playerScript.charRecs[13] += 1;
+						playerScript.charRecs[(int)recIndex.HighHits] += 1;
 				}
 			}
 		}
@@ -141,7 +141,7 @@ public class PlayerCtrl : MonoBehaviour
 		// tutorial update
 		TutorialManager.Counter("Dismount", 5);
 		if(playerScript.playerCameraScript)
-			playerScript.playerCameraScript.isUsedTutorials[2] = true;
-		playerScript.charRecs[15] += 1;
+			playerScript.playerCameraScript.isUsedTutorials[(int)imgTutorialIndex.Dismount] = true;
+		playerScript.charRecs[(int)recIndex.Dismount] += 1;
 	}
 }

@@ -46,7 +46,7 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 				this.playerScript.playerAttack.AttackOff();
 				if ((bool) this.playerScript.playerCameraScript)
 				{
-					this.playerScript.playerCameraScript.isUsedTutorials[3] = true;
+					this.playerScript.playerCameraScript.isUsedTutorials[(int)imgTutorialIndex.Shield] = true;
 				}
 				if (this.isBlockStartUp)
 				{
@@ -59,7 +59,7 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 					this.playerScript.shield = 2;
 					// Charging ends once the shield reaches height 0.12 and charStats[3]/10
 					// seconds have passed.
-					if (this.shieldMeshRenderer.transform.localPosition.y != 0.12f || !(UnityEngine.Time.time >= this.blockStartTime + this.playerScript.charStats[3] / 10.0F))
+					if (this.shieldMeshRenderer.transform.localPosition.y != 0.12f || !(UnityEngine.Time.time >= this.blockStartTime + this.playerScript.charStats[(int)statsIndex.Shield] / 10.0F))
 					{
 						if (this.shieldMeshRenderer.transform.localPosition.y < 0 || !(this.shieldMeshRenderer.transform.localPosition.y <= 0.12f))
 						{
@@ -70,7 +70,7 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 						this.shieldScale = this.shieldMeshRenderer.transform.localPosition.y * 15;
 						this.shieldMeshRenderer.transform.localScale = new UnityEngine.Vector3(this.shieldScale, this.shieldScale, this.shieldScale);
 						this.shieldBar.UpdateBar(0.0F);
-						this.playerScript.PlayAudio(12, 0.25F);
+						this.playerScript.PlayAudio((int)audioGoatIndex.ShieldUp, 0.25F);
 						this.shieldMeshRenderer.material = this.shieldMaterials[1];
 					}
 					else
@@ -157,10 +157,10 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 		if ((bool) this.playerScript.playerCameraScript)
 		{
 			this.playerScript.playerCameraScript.imgBlock.Off();
-			this.playerScript.playerCameraScript.imgTutorials[3].gameObject.SetActive(false);
+			this.playerScript.playerCameraScript.imgTutorials[(int)imgTutorialIndex.Shield].gameObject.SetActive(false);
 			RazerX.ActiveControlColor(this.playerScript.playerCameraScript.screenNum, 3, false);
-			this.playerScript.playerCameraScript.animTutorials[3].Rewind();
-			this.playerScript.playerCameraScript.animTutorials[3].Stop();
+			this.playerScript.playerCameraScript.animTutorials[(int)imgTutorialIndex.Shield].Rewind();
+			this.playerScript.playerCameraScript.animTutorials[(int)imgTutorialIndex.Shield].Stop();
 		}
 		this.fxShieldHit.gameObject.SetActive(true);
 		this.StartCoroutine_Auto(this.fxShieldHit.on());
@@ -169,7 +169,7 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 		localPosition.y = 0;
 		this.shieldMeshRenderer.transform.localPosition = localPosition;
 		this.shieldMeshRenderer.transform.localScale = new UnityEngine.Vector3(0.0F, 0.0F, 0.0F);
-		this.playerScript.PlayAudio(6, 1.0F);
+		this.playerScript.PlayAudio((int)audioGoatIndex.ShieldDown, 1.0F);
 		this.shieldBar.gameObject.SetActive(false);
 		this.shieldMeshRenderer.enabled = false;
 		// While burst, ShieldUpdate skips blocking until BlockRestore clears this.
@@ -197,17 +197,17 @@ public class PlayerShield : UnityEngine.MonoBehaviour
 		if ((bool) this.playerScript.playerCameraScript)
 		{
 			this.playerScript.playerCameraScript.imgBlock.On();
-			this.playerScript.playerCameraScript.imgTutorials[3].gameObject.SetActive(true);
+			this.playerScript.playerCameraScript.imgTutorials[(int)imgTutorialIndex.Shield].gameObject.SetActive(true);
 			RazerX.ActiveControlColor(this.playerScript.playerCameraScript.screenNum, 3, true);
 			// The tutorial prompt keeps flashing until the player has used block once.
-			if (!this.playerScript.playerCameraScript.isUsedTutorials[3])
+			if (!this.playerScript.playerCameraScript.isUsedTutorials[(int)imgTutorialIndex.Shield])
 			{
-				this.playerScript.playerCameraScript.animTutorials[3].Play("ButtonAlert");
+				this.playerScript.playerCameraScript.animTutorials[(int)imgTutorialIndex.Shield].Play("ButtonAlert");
 			}
 			else
 			{
-				this.playerScript.playerCameraScript.animTutorials[3].Rewind();
-				this.playerScript.playerCameraScript.animTutorials[3].Stop();
+				this.playerScript.playerCameraScript.animTutorials[(int)imgTutorialIndex.Shield].Rewind();
+				this.playerScript.playerCameraScript.animTutorials[(int)imgTutorialIndex.Shield].Stop();
 			}
 		}
 	}
