@@ -59,8 +59,7 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual System.Collections.IEnumerator Load()
 	{
-		meshStartIndex loadMeshOnStart;
-		switch (loadMeshOnStart = this.loadMeshOnStart)
+		switch (this.loadMeshOnStart)
 		{
 			case meshStartIndex.All:
 			{
@@ -96,21 +95,19 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 			}
 			default:
 			{
-				Player playerScript = (Player) ((UnityEngine.Component) this).GetComponentInParent(typeof(Player));
-				if ((bool)(UnityEngine.Object) playerScript)
+				Player playerScript = (Player) this.GetComponentInParent(typeof(Player));
+				if (playerScript)
 				{
 					// In-game the player's clan loads all its evolution levels, and each mesh goes
 					// on its screen's "PlayerMesh" layer for split-screen.
 					this.LoadCharacters(playerScript.charClan, PlayerMesh.evoLength);
 					this.UpdateTint(playerScript.charTint);
 					this.UpdateAccessory(playerScript.charAccessory);
-					int saveJ = 0;
-					UnityEngine.GameObject[] array = this.charObjs;
-					for (int length = array.Length; saveJ < length; saveJ++)
+					for (int i = 0; i < this.charObjs.Length; i++)
 					{
-						if ((bool)(UnityEngine.Object) playerScript.playerCameraScript)
+						if (playerScript.playerCameraScript)
 						{
-							ToolsX.SetLayerRecursively(array[saveJ], UnityEngine.LayerMask.NameToLayer(Boo.Lang.Runtime.RuntimeServices.op_Addition("PlayerMesh", playerScript.playerCameraScript.screenNum)));
+							ToolsX.SetLayerRecursively(this.charObjs[i], UnityEngine.LayerMask.NameToLayer("PlayerMesh" + playerScript.playerCameraScript.screenNum));
 						}
 					}
 					playerScript.LoadLayers();
@@ -124,7 +121,7 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 	{
 		// Path is "Prefabs/Characters/Char" + two-digit character + "_Level" + level, e.g.
 		// "Prefabs/Characters/Char03_Level1".
-		return (UnityEngine.GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Prefabs/Characters/Char", inChar.ToString("00")), "_Level"), inLevel), typeof(UnityEngine.GameObject)), ((UnityEngine.Component) this).transform.position, ((UnityEngine.Component) this).transform.rotation);
+		return (UnityEngine.GameObject) UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Characters/Char" + inChar.ToString("00") + "_Level" + inLevel, typeof(UnityEngine.GameObject)), this.transform.position, this.transform.rotation);
 	}
 
 	public virtual void LoadCharacters(int inNum, int inLength)
@@ -135,22 +132,9 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 			this.typeLength = inLength;
 			this.charObjs = new UnityEngine.GameObject[inLength];
 			this.charAnims = new UnityEngine.Animation[inLength];
-			this.charAccessories = ((UnityEngine.GameObject[,]) System.Array.CreateInstance(typeof(UnityEngine.GameObject), new int[2]
-			{
-				inLength,
-				this.maxMesh
-			}));
-			this.childRenderers = ((UnityEngine.Renderer[,]) System.Array.CreateInstance(typeof(UnityEngine.Renderer), new int[2]
-			{
-				inLength,
-				this.maxMesh
-			}));
-			this.defaultMaterials = ((UnityEngine.Material[,,]) System.Array.CreateInstance(typeof(UnityEngine.Material), new int[3]
-			{
-				inLength,
-				this.maxMesh,
-				this.maxMaterials
-			}));
+			this.charAccessories = new UnityEngine.GameObject[inLength, this.maxMesh];
+			this.childRenderers = new UnityEngine.Renderer[inLength, this.maxMesh];
+			this.defaultMaterials = new UnityEngine.Material[inLength, this.maxMesh, this.maxMaterials];
 			this.disabledMaterial = (((UnityEngine.Material) UnityEngine.Resources.Load("Prefabs/Characters/Materials/CharAll_Black", typeof(UnityEngine.Material))));
 			for (int i = 0; i < inLength; i++)
 			{
@@ -166,14 +150,14 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 					this.charObjs[i] = this.CreateCharacter(i, inNum);
 					this.CreateAccessory(i, 0);
 				}
-				this.charObjs[i].transform.parent = ((UnityEngine.Component) this).transform;
+				this.charObjs[i].transform.parent = this.transform;
 				this.charAnims[i] = ((UnityEngine.Animation) this.charObjs[i].GetComponent(typeof(UnityEngine.Animation)));
 				UnityEngine.Renderer[] componentsInChildren = this.charObjs[i].GetComponentsInChildren<UnityEngine.Renderer>(true);
-				for (int j = 0; j < UnityScript.Lang.Extensions.get_length((System.Array) componentsInChildren); j++)
+				for (int j = 0; j < componentsInChildren.Length; j++)
 				{
 					// Renderer and material slots beyond 20 or 2 would overflow the fixed tables.
 					this.childRenderers[i, j] = componentsInChildren[j];
-					for (int k = 0; k < UnityScript.Lang.Extensions.get_length((System.Array) componentsInChildren[j].materials); k++)
+					for (int k = 0; k < componentsInChildren[j].materials.Length; k++)
 					{
 						// Saved originals let UpdateTint put them back after DisableTint swaps in
 						// the black material.
@@ -188,8 +172,8 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 	public virtual void CreateAccessory(int inChar, int inLevel)
 	{
 		int packNum = 0;
-		UnityEngine.GameObject accessoryPack = (UnityEngine.GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Prefabs/Skills/Models/CharAccessory_Level", inLevel), "_Pack"), packNum.ToString("00")), typeof(UnityEngine.GameObject)), ((UnityEngine.Component) this).transform.position, ((UnityEngine.Component) this).transform.rotation);
-		accessoryPack.transform.parent = ((UnityEngine.Component) this).transform;
+		UnityEngine.GameObject accessoryPack = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Skills/Models/CharAccessory_Level" + inLevel + "_Pack" + packNum.ToString("00"), typeof(UnityEngine.GameObject)), this.transform.position, this.transform.rotation);
+		accessoryPack.transform.parent = this.transform;
 		UnityEngine.GameObject[] ctrls = ToolsX.FindEnumsInRecursiveChildren(this.charObjs[inChar], typeof(ctrlsIndex));
 		UnityEngine.GameObject[] packObjs = ToolsX.ChildrenToArray(accessoryPack);
 		UnityEngine.GameObject[] backSkills = ToolsX.FindNamesInRecursiveChildren(ctrls[2], "Skill", true);
@@ -200,14 +184,14 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 		// numbered i.
 		for (int i = 0; i < this.maxMesh; i++)
 		{
-			for (int j = 0; j < UnityScript.Lang.Extensions.get_length((System.Array) accessoryObjs); j++)
+			for (int j = 0; j < accessoryObjs.Length; j++)
 			{
-				if (((UnityEngine.Object) accessoryObjs[j]).name.Contains(i.ToString("00")))
+				if (accessoryObjs[j].name.Contains(i.ToString("00")))
 				{
 					int slot = i;
-					if (((UnityEngine.Object) accessoryObjs[j]).name.Contains("Back"))
+					if (accessoryObjs[j].name.Contains("Back"))
 					{
-						while ((bool)(UnityEngine.Object) this.charAccessories[inChar, slot])
+						while (this.charAccessories[inChar, slot])
 						{
 							// A second accessory with the same number takes the next free slot.
 							slot++;
@@ -215,9 +199,9 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 						this.charAccessories[inChar, slot] = accessoryObjs[j];
 						accessoryObjs[j].transform.parent = ctrls[2].transform;
 					}
-					else if (((UnityEngine.Object) accessoryObjs[j]).name.Contains("Head"))
+					else if (accessoryObjs[j].name.Contains("Head"))
 					{
-						while ((bool)(UnityEngine.Object) this.charAccessories[inChar, slot])
+						while (this.charAccessories[inChar, slot])
 						{
 							slot++;
 						}
@@ -240,7 +224,7 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 	{
 		for (int i = 0; i < this.maxMesh; i++)
 		{
-			if ((bool)(UnityEngine.Object) this.childRenderers[this.charNum, i])
+			if (this.childRenderers[this.charNum, i])
 			{
 				this.childRenderers[this.charNum, i].enabled = inBool;
 			}
@@ -251,9 +235,9 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 	{
 		for (int i = 0; i < this.maxMesh; i++)
 		{
-			if ((bool)(UnityEngine.Object) this.childRenderers[this.charNum, i])
+			if (this.childRenderers[this.charNum, i])
 			{
-				((UnityEngine.Component) this.childRenderers[this.charNum, i]).gameObject.SetActive(inBool);
+				this.childRenderers[this.charNum, i].gameObject.SetActive(inBool);
 			}
 		}
 	}
@@ -262,7 +246,7 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 	{
 		// Out-of-range types are ignored; in range, the new mesh gets the current tint and
 		// accessory again.
-		if (inNum < UnityScript.Lang.Extensions.get_length((System.Array) this.charObjs))
+		if (inNum < this.charObjs.Length)
 		{
 			ToolsX.SingleObjectToggle(this.charObjs[inNum], this.charObjs, true);
 			this.charAnimation = this.charAnims[inNum];
@@ -279,10 +263,10 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 		this.currentTint = UnityEngine.Color.black;
 		for (int i = 0; i < this.maxMesh; i++)
 		{
-			if ((bool)(UnityEngine.Object) this.childRenderers[this.charNum, i])
+			if (this.childRenderers[this.charNum, i])
 			{
 				UnityEngine.Material[] materials = this.childRenderers[this.charNum, i].materials;
-				for (int j = 0; j < UnityScript.Lang.Extensions.get_length((System.Array) this.childRenderers[this.charNum, i].materials); j++)
+				for (int j = 0; j < this.childRenderers[this.charNum, i].materials.Length; j++)
 				{
 					materials[j] = this.disabledMaterial;
 				}
@@ -297,10 +281,10 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 		this.currentTint = inTint;
 		for (int i = 0; i < this.maxMesh; i++)
 		{
-			if ((bool)(UnityEngine.Object) this.childRenderers[this.charNum, i])
+			if (this.childRenderers[this.charNum, i])
 			{
 				UnityEngine.Material[] materials = this.childRenderers[this.charNum, i].materials;
-				for (int j = 0; j < UnityScript.Lang.Extensions.get_length((System.Array) this.childRenderers[this.charNum, i].materials); j++)
+				for (int j = 0; j < this.childRenderers[this.charNum, i].materials.Length; j++)
 				{
 					// Restores the saved material if DisableTint replaced it before setting the
 					// tint.
@@ -318,15 +302,15 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 	public virtual void UpdateAccessory(int inAccessory)
 	{
 		this.currentAccessory = inAccessory;
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array) this.charObjs); i++)
+		for (int i = 0; i < this.charObjs.Length; i++)
 		{
 			for (int j = 0; j < this.maxMesh; j++)
 			{
-				if ((bool)(UnityEngine.Object) this.charAccessories[i, j])
+				if (this.charAccessories[i, j])
 				{
 					// Only accessories of the shown character whose name has the two-digit number
 					// are visible; zero or negative hides all.
-					this.charAccessories[i, j].SetActive(inAccessory > 0 && this.charNum == i && ((UnityEngine.Object) this.charAccessories[i, j]).name.Contains(inAccessory.ToString("00")));
+					this.charAccessories[i, j].SetActive(inAccessory > 0 && this.charNum == i && this.charAccessories[i, j].name.Contains(inAccessory.ToString("00")));
 				}
 			}
 		}
