@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -193,18 +192,18 @@ public class GameData : MonoBehaviour
 		// Each entry is the weapon name followed by four comma-separated numbers. Names must be
 		// set first, and the name field keeps the two arrays aligned by index.
 		GameData.rawWeaponData = new string[GameData.weaponsLength];
-		GameData.rawWeaponData[0] = (((string)GameData.weaponNames[0])) + (",1,24,0.5,1.0");
-		GameData.rawWeaponData[1] = (((string)GameData.weaponNames[1])) + (",1,26,0.4,1.0");
-		GameData.rawWeaponData[2] = (((string)GameData.weaponNames[2])) + (",1,24,0.6,1.2");
-		GameData.rawWeaponData[3] = (((string)GameData.weaponNames[3])) + (",1,20,0.7,1.7");
-		GameData.rawWeaponData[4] = (((string)GameData.weaponNames[4])) + (",1,22,0.3,0.8");
-		GameData.rawWeaponData[5] = (((string)GameData.weaponNames[5])) + (",1,23,0.7,1.3");
-		GameData.rawWeaponData[6] = (((string)GameData.weaponNames[6])) + (",1,23,0.5,1.2");
-		GameData.rawWeaponData[7] = (((string)GameData.weaponNames[7])) + (",1,20,0.7,1.6");
-		GameData.rawWeaponData[8] = (((string)GameData.weaponNames[8])) + (",1,22,0.3,0.8");
-		GameData.rawWeaponData[9] = (((string)GameData.weaponNames[9])) + (",1,26,0.3,0.8");
-		GameData.rawWeaponData[10] = (((string)GameData.weaponNames[10])) + (",1,18,0.9,2.3");
-		GameData.rawWeaponData[11] = (((string)GameData.weaponNames[11])) + (",1,18,1.0,2.3");
+		GameData.rawWeaponData[0] = GameData.weaponNames[0] + ",1,24,0.5,1.0";
+		GameData.rawWeaponData[1] = GameData.weaponNames[1] + ",1,26,0.4,1.0";
+		GameData.rawWeaponData[2] = GameData.weaponNames[2] + ",1,24,0.6,1.2";
+		GameData.rawWeaponData[3] = GameData.weaponNames[3] + ",1,20,0.7,1.7";
+		GameData.rawWeaponData[4] = GameData.weaponNames[4] + ",1,22,0.3,0.8";
+		GameData.rawWeaponData[5] = GameData.weaponNames[5] + ",1,23,0.7,1.3";
+		GameData.rawWeaponData[6] = GameData.weaponNames[6] + ",1,23,0.5,1.2";
+		GameData.rawWeaponData[7] = GameData.weaponNames[7] + ",1,20,0.7,1.6";
+		GameData.rawWeaponData[8] = GameData.weaponNames[8] + ",1,22,0.3,0.8";
+		GameData.rawWeaponData[9] = GameData.weaponNames[9] + ",1,26,0.3,0.8";
+		GameData.rawWeaponData[10] = GameData.weaponNames[10] + ",1,18,0.9,2.3";
+		GameData.rawWeaponData[11] = GameData.weaponNames[11] + ",1,18,1.0,2.3";
 	}
 	
 	public virtual void Main ()
