@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -36,8 +35,7 @@ public class GameCollectManager : MonoBehaviour
 	public virtual void CreateStorage ()
 	{
 		// An empty object whose child count is read as the number of items stored at the goal.
-		GameObject obj = new GameObject();
-		this.goalStorage = obj.transform;
+		this.goalStorage = new GameObject().transform;
 		// Placed 12 units above the goal platform.
 		this.goalStorage.position = (this.gameManagerScript.goalPlatform.position + new Vector3(((float)0), ((float)12), ((float)0)));
 		this.goalStorage.gameObject.name = "Goal Storage";
@@ -46,10 +44,10 @@ public class GameCollectManager : MonoBehaviour
 	public virtual void CheckItemsInStorage ()
 	{
 		// Counts items not yet in storage. Example: 30 total with 20 in storage gives 10.
-		int itemInGoal = this.totalItems - this.goalStorage.childCount;
+		int itemsOutsideGoal = this.totalItems - this.goalStorage.childCount;
 		// Below lowItemsCount, adds addItems - lowItemsCount items, which is 15 with the defaults.
 		// Existing items are never removed, so totalItems only grows.
-		if (itemInGoal < this.lowItemsCount)
+		if (itemsOutsideGoal < this.lowItemsCount)
 			this.CreateItems(this.addItems - this.lowItemsCount);
 	}
 	
@@ -59,13 +57,13 @@ public class GameCollectManager : MonoBehaviour
 		// An inNum of 0 leaves the items unchanged.
 		int oldLength = this.totalItems;
 		this.totalItems += inNum;
-		GameObject[] tempArr = new GameObject[this.totalItems];
+		GameObject[] grownItems = new GameObject[this.totalItems];
 		if (oldLength > 0)
 		{
 			for (int i = 0; i < oldLength; i++)
-				tempArr[i] = this.collectObjs[i];
+				grownItems[i] = this.collectObjs[i];
 		}
-		this.collectObjs = tempArr;
+		this.collectObjs = grownItems;
 		for (int i = oldLength; i < this.totalItems; i++)
 		{
 			this.collectObjs[i] = ((GameObject)UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/Props/Treasure", typeof(GameObject)), Vector3.zero, Quaternion.identity));
@@ -125,7 +123,7 @@ public class GameCollectManager : MonoBehaviour
 	
 	public virtual void NextPlatform ( Transform inTransform )
 	{
-		inTransform.parent = ((Component)this.gameManagerScript.platforms[this.GetPlatform()]).transform;
+		inTransform.parent = this.gameManagerScript.platforms[this.GetPlatform()].transform;
 		// Puts the item at the platform's origin, so it moves with the platform.
 		inTransform.localPosition = Vector3.zero;
 	}
