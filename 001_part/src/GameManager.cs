@@ -271,7 +271,7 @@ public class GameManager: MonoBehaviour {
 					y_Flag.transform.localPosition = flagPosition;
 
 					// Look towards center
-					Vector3 localAngle = startPlatforms[i].position - new Vector3(0, startPlatforms[i].position.y, 0); ;
+					Vector3 localAngle = startPlatforms[i].position - new Vector3(0, startPlatforms[i].position.y, 0);
 					Quaternion rotation = Quaternion.LookRotation(localAngle);
 					Vector3 eulerAngle = rotation.eulerAngles;
 					eulerAngle.x = 0;
@@ -501,8 +501,8 @@ public class GameManager: MonoBehaviour {
 
 	public virtual int GetPlayerCount() {
 		var count = 0;
-		for (int num = 0; num < globalScreenCount; num++) {
-			if (playerScripts[num]) count++;
+		for (int i = 0; i < globalScreenCount; i++) {
+			if (playerScripts[i]) count++;
 		}
 		return count;
 	}
@@ -1184,18 +1184,18 @@ public class GameManager: MonoBehaviour {
                         playerScripts[sortedResults[i]].playerCameraScript.labelTotalWins.text = playerWins[sortedResults[i]].ToString();
                     }
                     if (playerScripts[sortedResults[i]].isHuman && !playerScripts[sortedResults[i]].isOverride) {
-                        if (playerScripts[sortedResults[i]].goalCount <= 1) CharAchievements.SetProgress(13, playerScripts[sortedResults[i]]);
+                        if (playerScripts[sortedResults[i]].goalCount <= 1) CharAchievements.SetProgress((int)progressIndex.FlawlessVictory, playerScripts[sortedResults[i]]);
                         isHumanWin = true;
                         lossTally = 0;
                         // Achievements
                         if (isBossStage && globalGameType == gameType.Local) {
 							if (globalStageSelect == GameData.stagesLength-1) {
 								if (PlayerDataX.difficultyLevel == difficultyIndex.Beginner) // Knight challenge
-									CharAchievements.SetLevelProgress(24, playerScripts[sortedResults[i]]);
+									CharAchievements.SetLevelProgress((int)progressIndex.BeginnerWin, playerScripts[sortedResults[i]]);
 								else if (PlayerDataX.difficultyLevel == difficultyIndex.Advanced) 
-									CharAchievements.SetLevelProgress(25, playerScripts[sortedResults[i]]);
+									CharAchievements.SetLevelProgress((int)progressIndex.AdvancedWin, playerScripts[sortedResults[i]]);
 								else if (PlayerDataX.difficultyLevel == difficultyIndex.God) 
-									CharAchievements.SetLevelProgress(26, playerScripts[sortedResults[i]]);
+									CharAchievements.SetLevelProgress((int)progressIndex.GodWin, playerScripts[sortedResults[i]]);
 							}
 							// Finishing the last stage's boss for the first time completes its
 							// character task. isNewChar then disables the menu and replay buttons
@@ -1326,7 +1326,7 @@ public class GameManager: MonoBehaviour {
 			}
 			break;
 		}
-		AudioPlayer.PlaySound(1);
+		AudioPlayer.PlaySound((int)soundIndex.Button);
 	}
 
 	public virtual void UpdateTutorial(bool inBool) {
@@ -1360,12 +1360,12 @@ public class GameManager: MonoBehaviour {
 				StartCoroutine (PhotonX.Leave ());
 				break;
 			case gameType.Local:
-				PlayerPrefs.SetInt("Menu", 8);
+				PlayerPrefs.SetInt("Menu", (int)menuIndex.Local);
 				SceneManager.LoadScene("Main");
 				break;
 			case gameType.PracticeShoot:
 			case gameType.PracticeShield:
-				PlayerPrefs.SetInt("Menu", 12);
+				PlayerPrefs.SetInt("Menu", (int)menuIndex.Practice);
 				SceneManager.LoadScene("Main");
 				break;
 		}
@@ -1376,8 +1376,8 @@ public class GameManager: MonoBehaviour {
 		if (isDebbuging) Debug.Log(GetType() + ": OnLeftRoom");
 		// Set only by ExitGame, so leaving a room for any other reason does not change scene here.
 		if (isExiting) {
-			if (PhotonX.isCompetition) PlayerPrefs.SetInt("Menu", 7);
-			else PlayerPrefs.SetInt("Menu", 10);
+			if (PhotonX.isCompetition) PlayerPrefs.SetInt("Menu", (int)menuIndex.Comp);
+			else PlayerPrefs.SetInt("Menu", (int)menuIndex.Online);
 			SceneManager.LoadScene("Main");
 		}
 	}
@@ -1523,8 +1523,8 @@ public class GameManager: MonoBehaviour {
 
 			// Is it boss time
 			var isBossUnlocked = false;
-			if (PlayerDataX.difficultyLevel == difficultyIndex.Beginner) isBossUnlocked = CharAchievements.CheckProgress(24);
-			else if (PlayerDataX.difficultyLevel == difficultyIndex.Advanced) isBossUnlocked = CharAchievements.CheckProgress(25);
+			if (PlayerDataX.difficultyLevel == difficultyIndex.Beginner) isBossUnlocked = CharAchievements.CheckProgress((int)progressIndex.BeginnerWin);
+			else if (PlayerDataX.difficultyLevel == difficultyIndex.Advanced) isBossUnlocked = CharAchievements.CheckProgress((int)progressIndex.AdvancedWin);
 			
 			// On God difficulty every stage has a boss. Otherwise a boss appears on stage 8 until
 			// its progress check passes, and on stages 2, 4, 6 and 7 until the next stage's task
