@@ -139,7 +139,7 @@ public class MainCamera : MonoBehaviour
 	/// </summary>
 	public virtual void OnClick(UnityEngine.UI.Button inButton)
 	{
-		AudioPlayer.PlaySound(7);
+		AudioPlayer.PlaySound((int)soundIndex.Press);
 		string buttonName = inButton.gameObject.name;
 		if (buttonName == "Btn Restart")
 		{
