@@ -204,12 +204,12 @@ public class MiniGameManager : MonoBehaviour
 			// Results wait one second after the last shot so the landing bonus can be counted.
 			if(Time.time > lastShotTime + endTimeOffset){
 				
-				int[] otherScores = ToolsX.GetSortOrder(scores);
+				int[] places = ToolsX.GetSortOrder(scores);
 				
 				isAwards = true;
 				for (int h = 0; h < playerTotal; h = h + 1) {
 					if(scores[h] >= 0){
-						placeImages[h].sprite = prizeSprites[otherScores[h]];
+						placeImages[h].sprite = prizeSprites[places[h]];
 					}else{
 						// Sprite index 4 marks a player who did not shoot.
 						placeImages[h].sprite = prizeSprites[4];
