@@ -328,11 +328,11 @@ public class PlayerCamera : MonoBehaviour
         }
     }
 
-    public virtual void GoalUpdate(int other)
+    public virtual void GoalUpdate(int inCount)
     {
         // Clamped to the range the goal number display accepts, with no negatives.
-        other = Mathf.Clamp(other, 0, 999999);
-        guiNumbers[0].UpdateNumbers(other);
+        inCount = Mathf.Clamp(inCount, 0, 999999);
+        guiNumbers[0].UpdateNumbers(inCount);
     }
 
     //update player numbers in GUI
@@ -363,15 +363,15 @@ public class PlayerCamera : MonoBehaviour
         prevTimerNum = inNum;
     }
 
-    public virtual void CountDownUpdate(int other)
+    public virtual void CountDownUpdate(int inTime)
     {
-        countDownTimer = other;
+        countDownTimer = inTime;
         // The countdown shows only for 1 to 10; zero or anything above hides it.
-        if (other <= 10 && other > 0)
+        if (inTime <= 10 && inTime > 0)
         {
             if (!guiNumbers[1].transform.parent.gameObject.activeSelf)
                 guiNumbers[1].transform.parent.gameObject.SetActive(true);
-            guiNumbers[1].UpdateNumbers(other);
+            guiNumbers[1].UpdateNumbers(inTime);
         }
         else
             guiNumbers[1].transform.parent.gameObject.SetActive(false);
