@@ -156,26 +156,26 @@ public class PlayerSkill : MonoBehaviour
 	public IEnumerator Use(){
 		//////一つのSkillをSkillMeterの位置に移動して、IndexNumをインクリメント、Skillを値を調整
 		//変数------------------------------
-		int num = Mathf.Clamp(currentNum, 0, total-1);
+		int index = Mathf.Clamp(currentNum, 0, total-1);
 
 		// An element still parented to this player is unused; once released it is detached, so a
 		// spent stock makes this check fail and nothing fires.
-		if(skillElementScripts[num].gameObject.transform.parent == transform){
+		if(skillElementScripts[index].gameObject.transform.parent == transform){
 			//Animation----------------------------------------
 			playerScript.playerMeshScript.charAnimation.Play(skills[13]);
 
 			//Animationが終わるまで待機-------------------------
 			yield return new WaitForSeconds(playerScript.playerMeshScript.charAnimation[skills[13]].length * float.Parse(skills[14], CultureInfo.InvariantCulture));
 			// A second press during the wait finds the element already released by the first.
-			if(skillElementScripts[num].gameObject.transform.parent != transform) yield break;
+			if(skillElementScripts[index].gameObject.transform.parent != transform) yield break;
 
 			//位置と角度を調整-------------------------------
-			skillElementScripts[num].gameObject.SetActive(true);
-			skillElementScripts[num].gameObject.transform.position = this.transform.position + offset;
-			skillElementScripts[num].gameObject.transform.rotation = Quaternion.identity;
+			skillElementScripts[index].gameObject.SetActive(true);
+			skillElementScripts[index].gameObject.transform.position = this.transform.position + offset;
+			skillElementScripts[index].gameObject.transform.rotation = Quaternion.identity;
 			// Detaching from the player leaves the skill in world space at the spawn point instead
 			// of following the character.
-			skillElementScripts[num].gameObject.transform.parent = null;
+			skillElementScripts[index].gameObject.transform.parent = null;
 
 			//数値調整-----------------------------------
 			currentNum++;
