@@ -211,11 +211,11 @@ public class GameManager: MonoBehaviour {
 			var startArr = new UnityScript.Lang.Array();
 			var topArr = new UnityScript.Lang.Array();
 			var platformArr = new UnityScript.Lang.Array();
-			var arr = new UnityScript.Lang.Array();
+			var allArr = new UnityScript.Lang.Array();
 			// Objects already tagged Platform are kept with the generated ones in allPlatforms.
 			GameObject[] platformOnlyGO = GameObject.FindGameObjectsWithTag("Platform");
 			foreach (GameObject go in platformOnlyGO)
-				arr.Push(go.transform);
+				allArr.Push(go.transform);
 			foreach (Transform trans in meshChildren) {
 				// A name can match several words. For example, "start platform" gets start and
 				// platform handling, and the later tag assignments win.
@@ -231,7 +231,7 @@ public class GameManager: MonoBehaviour {
 					Rigidbody rigidBody = (Rigidbody)trans.gameObject.AddComponent(typeof(Rigidbody));
 					rigidBody.useGravity = false;
 					rigidBody.isKinematic = true;
-					arr.Push(trans);
+					allArr.Push(trans);
 					if (trans.gameObject.name.Contains("goal")) {
 						boxCollider.center = new Vector3(0, 1.5f, 0);
 						// The goal gets a larger trigger, 2 units and raised, than the 1-unit
@@ -250,7 +250,7 @@ public class GameManager: MonoBehaviour {
 			}
 
 			// Cache array
-			allPlatforms = arr.ToBuiltin(typeof(Transform)) as Transform[];
+			allPlatforms = allArr.ToBuiltin(typeof(Transform)) as Transform[];
 			topPlatforms = topArr.ToBuiltin(typeof(Transform)) as Transform[];
 			platforms = platformArr.ToBuiltin(typeof(Transform)) as Transform[];
 			platformsLength = platforms.Length;
