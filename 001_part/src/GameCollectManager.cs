@@ -27,7 +27,7 @@ public class GameCollectManager : MonoBehaviour
 	{
 		// Start depends on this lookup: CreateStorage and CreateItems both read platforms through
 		// gameManagerScript.
-		this.gameManagerScript = ((GameManager)UnityEngine.Object.FindObjectOfType(typeof(GameManager)));
+		this.gameManagerScript = (GameManager)UnityEngine.Object.FindObjectOfType(typeof(GameManager));
 		this.CreateStorage();
 		this.CreateItems(this.addItems);
 	}
@@ -66,9 +66,9 @@ public class GameCollectManager : MonoBehaviour
 		this.collectObjs = grownItems;
 		for (int i = oldLength; i < this.totalItems; i++)
 		{
-			this.collectObjs[i] = ((GameObject)UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/Props/Treasure", typeof(GameObject)), Vector3.zero, Quaternion.identity));
+			this.collectObjs[i] = (GameObject)UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/Props/Treasure", typeof(GameObject)), Vector3.zero, Quaternion.identity);
 			this.NextPlatform(this.collectObjs[i].transform);
-			Collect collect = ((Collect)this.collectObjs[i].AddComponent(typeof(Collect)));
+			Collect collect = (Collect)this.collectObjs[i].AddComponent(typeof(Collect));
 			// An item's id always equals its index in collectObjs.
 			collect.id = i;
 		}

@@ -135,7 +135,7 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 			this.charAccessories = new UnityEngine.GameObject[inLength, this.maxMesh];
 			this.childRenderers = new UnityEngine.Renderer[inLength, this.maxMesh];
 			this.defaultMaterials = new UnityEngine.Material[inLength, this.maxMesh, this.maxMaterials];
-			this.disabledMaterial = (((UnityEngine.Material) UnityEngine.Resources.Load("Prefabs/Characters/Materials/CharAll_Black", typeof(UnityEngine.Material))));
+			this.disabledMaterial = (UnityEngine.Material) UnityEngine.Resources.Load("Prefabs/Characters/Materials/CharAll_Black", typeof(UnityEngine.Material));
 			for (int i = 0; i < inLength; i++)
 			{
 				// Up to evoLength entries means levels of one character; more means one level
@@ -151,7 +151,7 @@ public class PlayerMesh : UnityEngine.MonoBehaviour
 					this.CreateAccessory(i, 0);
 				}
 				this.charObjs[i].transform.parent = this.transform;
-				this.charAnims[i] = ((UnityEngine.Animation) this.charObjs[i].GetComponent(typeof(UnityEngine.Animation)));
+				this.charAnims[i] = (UnityEngine.Animation) this.charObjs[i].GetComponent(typeof(UnityEngine.Animation));
 				UnityEngine.Renderer[] componentsInChildren = this.charObjs[i].GetComponentsInChildren<UnityEngine.Renderer>(true);
 				for (int j = 0; j < componentsInChildren.Length; j++)
 				{
