@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -42,8 +41,8 @@ public class SettingsMenu : MonoBehaviour
 	{
 		mainManager = (MainManager)UnityEngine.Object.FindObjectOfType(typeof(MainManager));
 		animComponent = (Animation)GetComponent(typeof(Animation));
-		soundToggle = (Toggle)((Component)((Component)transform.Find("Toggle Sound")).GetComponent(typeof(Toggle)));
-		musicToggle = (Toggle)((Component)((Component)transform.Find("Toggle Music")).GetComponent(typeof(Toggle)));
+		soundToggle = (Toggle)transform.Find("Toggle Sound").GetComponent(typeof(Toggle));
+		musicToggle = (Toggle)transform.Find("Toggle Music").GetComponent(typeof(Toggle));
 	}
 
 	public virtual void Start()
@@ -56,32 +55,31 @@ public class SettingsMenu : MonoBehaviour
 	{
 		// Holds the existing buttons, one slot for the row prefab button, then one slot per
 		// resolution.
-		Button[] array = new Button[allButtons.Length + resolutions.Length + 1];
-		int i = default(int);
-		for (i = 0; i < allButtons.Length; i++)
+		Button[] buttons = new Button[allButtons.Length + resolutions.Length + 1];
+		for (int i = 0; i < allButtons.Length; i++)
 		{
-			array[i] = allButtons[i];
+			buttons[i] = allButtons[i];
 		}
 		// The prefab button takes the slot straight after the original buttons.
-		array[allButtons.Length] = resList.rowPrefab.button;
-		string[] array2 = new string[resolutions.Length];
-		int[] array3 = new int[resolutions.Length];
-		bool[] array4 = new bool[resolutions.Length];
-		for (i = 0; i < resolutions.Length; i++)
+		buttons[allButtons.Length] = resList.rowPrefab.button;
+		string[] labels = new string[resolutions.Length];
+		int[] indexes = new int[resolutions.Length];
+		bool[] isInteractable = new bool[resolutions.Length];
+		for (int i = 0; i < resolutions.Length; i++)
 		{
 			// Labels are stored in reverse order, so slot 0 holds the last entry of
 			// Screen.resolutions; with 5 resolutions, resolutions[0] lands in slot 4.
-			array2[resolutions.Length - i - 1] = RuntimeServices.op_Addition(RuntimeServices.op_Addition((object)resolutions[i].width, "x"), (object)resolutions[i].height);
+			labels[resolutions.Length - i - 1] = resolutions[i].width + "x" + resolutions[i].height;
 			// Each row's value is its reversed index, which is what OnClick parses back from
 			// descLabel to look up the matching entry in resolutions.
-			array3[i] = resolutions.Length - i - 1;
-			array4[i] = true;
+			indexes[i] = resolutions.Length - i - 1;
+			isInteractable[i] = true;
 			// Row buttons go after the row prefab slot, so allButtons grows by one per resolution
 			// and EnableButtonsAndToggles covers them too.
-			array[allButtons.Length + i + 1] = resList.listRow[i].button;
+			buttons[allButtons.Length + i + 1] = resList.listRow[i].button;
 		}
-		allButtons = array;
-		resList.Populate(array2, array3, array4);
+		allButtons = buttons;
+		resList.Populate(labels, indexes, isInteractable);
 	}
 
 	public virtual void OnEnable()
@@ -101,13 +99,13 @@ public class SettingsMenu : MonoBehaviour
 		// child after the show animation has started.
 		mainManager.eventSystem.SetSelectedGameObject(null);
 		yield return null;
-		mainManager.eventSystem.SetSelectedGameObject(((Component)transform.GetChild(0)).gameObject);
+		mainManager.eventSystem.SetSelectedGameObject(transform.GetChild(0).gameObject);
 	}
 
 	public virtual IEnumerator Close()
 	{
 		// Hides any open confirm panel first so it does not stay up over the closing menu.
-		if (((Component)panelConfirmAnim).gameObject.activeSelf)
+		if (panelConfirmAnim.gameObject.activeSelf)
 		{
 			StartCoroutine_Auto(HideConfirmPanel());
 		}
@@ -117,7 +115,7 @@ public class SettingsMenu : MonoBehaviour
 
 	public virtual void OnToggle(Toggle inToggle)
 	{
-		string text = ((UnityEngine.Object)((Component)inToggle).gameObject).name;
+		string text = inToggle.gameObject.name;
 		if (text == "Toggle Sound")
 		{
 			AudioPlayer.UpdateSoundSettings(inToggle.isOn);
@@ -126,7 +124,7 @@ public class SettingsMenu : MonoBehaviour
 		{
 			AudioPlayer.UpdateMusicSettings(inToggle.isOn);
 			// Music restarts with the new setting applied.
-			AudioPlayer.PlayMusic(9, true, AudioPlayer.defaultVolume);
+			AudioPlayer.PlayMusic((int)musicIndex.Main, true, AudioPlayer.defaultVolume);
 		}
 		else if (text == "Toggle English")
 		{
@@ -169,8 +167,8 @@ public class SettingsMenu : MonoBehaviour
 
 	public virtual void OnClick(Button inButton)
 	{
-		AudioPlayer.PlaySound(7);
-		string text = ((UnityEngine.Object)((Component)inButton).gameObject).name;
+		AudioPlayer.PlaySound((int)soundIndex.Press);
+		string text = inButton.gameObject.name;
 		if (text == "Btn Reset Steam Yes")
 		{
 			StartCoroutine_Auto(HideConfirmPanel());
@@ -190,22 +188,22 @@ public class SettingsMenu : MonoBehaviour
 		}
 		else if (text == "Btn Reset")
 		{
-			((UnityEngine.Object)((Component)resetConfirmButton).gameObject).name = "Btn Reset Yes";
+			resetConfirmButton.gameObject.name = "Btn Reset Yes";
 			ShowConfirmPanel();
 		}
 		else if (text == "Btn Reset Steam")
 		{
-			((UnityEngine.Object)((Component)resetConfirmButton).gameObject).name = "Btn Reset Steam Yes";
+			resetConfirmButton.gameObject.name = "Btn Reset Steam Yes";
 			ShowConfirmPanel();
 		}
 		else if (text == "Btn Resolution")
 		{
-			ListRow listRow = (ListRow)((Component)(((Component)inButton).transform).parent).gameObject.GetComponent(typeof(ListRow));
+			ListRow listRow = (ListRow)inButton.transform.parent.gameObject.GetComponent(typeof(ListRow));
 			// Relies on descLabel holding a plain integer index set by Populate; other text makes
 			// int.Parse throw.
-			int num = int.Parse(listRow.descLabel.text);
+			int index = int.Parse(listRow.descLabel.text);
 			// Always requests full screen, whatever the current mode is.
-			Screen.SetResolution(resolutions[num].width, resolutions[num].height, true);
+			Screen.SetResolution(resolutions[index].width, resolutions[index].height, true);
 		}
 		else if (text == "Btn FullScreen")
 		{
@@ -219,23 +217,15 @@ public class SettingsMenu : MonoBehaviour
 
 	public virtual void EnableButtonsAndToggles(bool inBool)
 	{
-		Button[] array = allButtons;
-		int num = default(int);
-		int num2 = ((Array)array).Length;
-		for (num = 0; num < num2; num++)
+		for (int i = 0; i < allButtons.Length; i++)
 		{
-			Button val = array[num];
-			((Selectable)val).interactable = inBool;
+			allButtons[i].interactable = inBool;
 		}
-		Toggle[] array2 = allToggles;
-		int num3 = default(int);
-		num2 = ((Array)array2).Length;
-		for (num3 = 0; num3 < num2; num3++)
+		for (int i = 0; i < allToggles.Length; i++)
 		{
-			Toggle val2 = array2[num3];
-			((Selectable)val2).interactable = inBool;
+			allToggles[i].interactable = inBool;
 		}
-		((Selectable)scrollBar).interactable = inBool;
+		scrollBar.interactable = inBool;
 		// Gamepad controls are only disabled here, never enabled again.
 		if (!inBool && gamepadMapping.isEnabled)
 		{
@@ -245,24 +235,24 @@ public class SettingsMenu : MonoBehaviour
 
 	public virtual void ShowConfirmPanel()
 	{
-		((Component)panelConfirmAnim).gameObject.SetActive(true);
+		panelConfirmAnim.gameObject.SetActive(true);
 		EnableButtonsAndToggles(false);
 		panelConfirmAnim.Play("ShowMenuUp");
-		mainManager.eventSystem.SetSelectedGameObject(((Component)((Component)panelConfirmAnim).transform.GetChild(0)).gameObject);
+		mainManager.eventSystem.SetSelectedGameObject(panelConfirmAnim.transform.GetChild(0).gameObject);
 	}
 
 	public virtual IEnumerator HideConfirmPanel()
 	{
-		if (((Component)panelConfirmAnim).gameObject.activeSelf)
+		if (panelConfirmAnim.gameObject.activeSelf)
 		{
 			panelConfirmAnim.Play("HideMenuDown");
 			// Controls are enabled at the start of the hide animation, not when it finishes.
 			EnableButtonsAndToggles(true);
 			yield return new WaitForSeconds(panelConfirmAnim["HideMenuDown"].length);
-			((Component)panelConfirmAnim).gameObject.SetActive(false);
+			panelConfirmAnim.gameObject.SetActive(false);
 			mainManager.eventSystem.SetSelectedGameObject(null);
 			yield return null;
-			mainManager.eventSystem.SetSelectedGameObject(((Component)((Component)this).transform.GetChild(0)).gameObject);
+			mainManager.eventSystem.SetSelectedGameObject(transform.GetChild(0).gameObject);
 		}
 	}
 
@@ -270,7 +260,7 @@ public class SettingsMenu : MonoBehaviour
 	{
 		// Waits for the hide animation to end before going back to the previous menu.
 		yield return StartCoroutine_Auto(Close());
-		string text = ((UnityEngine.Object)((Component)inButton).gameObject).name;
+		string text = inButton.gameObject.name;
 		if (text == "Btn Back")
 		{
 			mainManager.MenuBack();
@@ -285,7 +275,7 @@ public class SettingsMenu : MonoBehaviour
 	public virtual void UpdateLanguage(int inLanguage)
 	{
 		LanguageX.UpdateLanguage((dict)inLanguage);
-		LanguageX.UpdateAllChildLabels(((Component)mainManager).gameObject);
+		LanguageX.UpdateAllChildLabels(mainManager.gameObject);
 	}
 
 	public virtual void SingleToggleSelect(Toggle[] inToggles, int inSelect)
