@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using UnityScript.Lang;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// Side menu for the weekly ranked competition; OnEnable connects and starts UpdateStats, Update
@@ -76,13 +74,13 @@ public class CompMenu : MonoBehaviour
 			string[] weeks = PlayerPrefs.GetString("OnlineTimerResult").Split(',');
 			// The timer reply is expected as "week,secondsLeft"; with fewer than two fields the
 			// whole coroutine stops, and the past-winners list is never filled.
-			if (Extensions.get_length(weeks) < 2)
+			if (weeks.Length < 2)
 				yield break;
 			weekNumberLabel.text = weeks[0];
 			weeklyTimer = int.Parse(weeks[1]);
 			weekNumberInt = int.Parse(weekNumberLabel.text);
 			
-			if (isDebugging) Debug.Log(RuntimeServices.op_Addition(GetType(), ": UpdateStats "));
+			if (isDebugging) Debug.Log(GetType() + ": UpdateStats ");
 			SteamX.ResetLeaderboard();
 			// Each Steam step is retried once a second until its flag or check passes; none has a
 			// timeout, so a step that never succeeds keeps the coroutine waiting until Close stops
@@ -93,7 +91,7 @@ public class CompMenu : MonoBehaviour
 				yield return new WaitForSeconds(1);
 			}
 			
-			if (isDebugging) Debug.Log(RuntimeServices.op_Addition(GetType(), ": ShowLeaderboard "));
+			if (isDebugging) Debug.Log(GetType() + ": ShowLeaderboard ");
 			while (!SteamX.CheckLeaderboard())
 			{
 				SteamX.ShowLeaderboard(weekNumberInt);
@@ -118,7 +116,7 @@ public class CompMenu : MonoBehaviour
 			}
 			else if (compWins > 0)
 			{
-				if (isDebugging) Debug.Log(RuntimeServices.op_Addition(GetType(), ": UploadLeaderBoardScore "));
+				if (isDebugging) Debug.Log(GetType() + ": UploadLeaderBoardScore ");
 				// The score is uploaded only once the player has at least one win this week, and
 				// the upload repeats until Steam reports a rank above zero.
 				while (SteamX.rank <= 0)
@@ -132,23 +130,23 @@ public class CompMenu : MonoBehaviour
 			winsLabel.text = compWins.ToString();
 			lossesLabel.text = compLosses.ToString();
 			
-			if (isDebugging) Debug.Log(RuntimeServices.op_Addition(GetType(), ": DownloadLeaderboard "));
+			if (isDebugging) Debug.Log(GetType() + ": DownloadLeaderboard ");
 			while (!SteamX.CheckLeaderboardEntry())
 			{
 				SteamX.DownloadLeaderboard();
 				yield return new WaitForSeconds(1);
 			}
 			
-			if (isDebugging) Debug.Log(RuntimeServices.op_Addition(GetType(), ": GetDownloadedLeaderboardEntry "));
+			if (isDebugging) Debug.Log(GetType() + ": GetDownloadedLeaderboardEntry ");
 			while (SteamX.weeklyLeaderboardNames == null)
 			{
 				SteamX.GetDownloadedLeaderboardEntry();
 				yield return new WaitForSeconds(1);
 			}
 			
-			if (isDebugging) Debug.Log(RuntimeServices.op_Addition(GetType(), ": leaderboardList "));
+			if (isDebugging) Debug.Log(GetType() + ": leaderboardList ");
 			// Populate must wait until the list has built its rows.
-			while (Extensions.get_length(leaderboardList.listRow) == 0)
+			while (leaderboardList.listRow.Length == 0)
 			{
 				yield return null;
 			}
@@ -162,16 +160,16 @@ public class CompMenu : MonoBehaviour
 
 		// The upload is "week\nname\navatar\nscore" for the current leaderboard leader; without
 		// Steam or without entries an empty string is sent instead.
-		string uploadScore = RuntimeServices.op_Addition(weekNumberInt, "\n");
-		if (SteamX.isConnected && Extensions.get_length(SteamX.weeklyLeaderboardNames) > 0)
+		string uploadScore = weekNumberInt + "\n";
+		if (SteamX.isConnected && SteamX.weeklyLeaderboardNames.Length > 0)
 		{
-			uploadScore = RuntimeServices.op_Addition(uploadScore, RuntimeServices.op_Addition(SteamX.weeklyLeaderboardNames[0], "\n"));
-			uploadScore = RuntimeServices.op_Addition(uploadScore, RuntimeServices.op_Addition(SteamX.weeklyLeaderboardAvatars[0], "\n"));
-			uploadScore = RuntimeServices.op_Addition(uploadScore, SteamX.weeklyLeaderboardScores[0]);
+			uploadScore = uploadScore + SteamX.weeklyLeaderboardNames[0] + "\n";
+			uploadScore = uploadScore + SteamX.weeklyLeaderboardAvatars[0] + "\n";
+			uploadScore = uploadScore + SteamX.weeklyLeaderboardScores[0];
 		}
 		else uploadScore = string.Empty;
 		
-		if (isDebugging) Debug.Log(RuntimeServices.op_Addition(GetType(), ": OnlineCompResult "));
+		if (isDebugging) Debug.Log(GetType() + ": OnlineCompResult ");
 		StartCoroutine(DatabaseX.SyncData("OnlineCompResult", uploadScore, DatabaseX.urlComp));
 		while (!PlayerPrefs.HasKey("OnlineCompResult_Done"))
 			yield return null;
@@ -179,17 +177,17 @@ public class CompMenu : MonoBehaviour
 		// The reply is split on '|' and the last piece is ignored, which suits a reply that ends
 		// in '|'. For example "1:a:b:5|" gives one entry.
 		string[] getWinners = PlayerPrefs.GetString("OnlineCompResult").Split("|"[0]);
-		int[] topRank = new int[Extensions.get_length(getWinners) - 1];
-		string[] topName = new string[Extensions.get_length(getWinners) - 1];
-		int[] topScore = new int[Extensions.get_length(getWinners) - 1];
-		string[] topAvatar = new string[Extensions.get_length(getWinners) - 1];
+		int[] topRank = new int[getWinners.Length - 1];
+		string[] topName = new string[getWinners.Length - 1];
+		int[] topScore = new int[getWinners.Length - 1];
+		string[] topAvatar = new string[getWinners.Length - 1];
 		int i = 0;
-		while (i < Extensions.get_length(getWinners) - 1)
+		while (i < getWinners.Length - 1)
 		{
 			string[] splitWinners = getWinners[i].Split(":"[0]);
 			// Each entry is "rank:name:avatar:score"; entries with fewer fields leave their slot
 			// at 0 or null.
-			if (Extensions.get_length(splitWinners) > 3)
+			if (splitWinners.Length > 3)
 			{
 				topRank[i] = int.Parse(splitWinners[0]);
 				topName[i] = splitWinners[1];
@@ -199,8 +197,8 @@ public class CompMenu : MonoBehaviour
 			i++;
 		}
 		
-		if (isDebugging) Debug.Log(RuntimeServices.op_Addition(GetType(), ": winnersList "));
-		while (Extensions.get_length(winnersList.listRow) == 0)
+		if (isDebugging) Debug.Log(GetType() + ": winnersList ");
+		while (winnersList.listRow.Length == 0)
 		{
 			yield return null;
 		}
@@ -209,8 +207,8 @@ public class CompMenu : MonoBehaviour
 	
 	public virtual Sprite[] ConvertSteamIDsToSprite (string[] inIDs)
 	{
-		Sprite[] outSprites = new Sprite[Extensions.get_length(inIDs)];
-		for (int i = 0; i < Extensions.get_length(inIDs); i++)
+		Sprite[] outSprites = new Sprite[inIDs.Length];
+		for (int i = 0; i < inIDs.Length; i++)
 		{
 			outSprites[i] = SteamX.GetAvatar(inIDs[i]);
 		}
@@ -229,8 +227,8 @@ public class CompMenu : MonoBehaviour
 	
 	public virtual void  OnClick (Button inButton)
 	{
-		AudioPlayer.PlaySound(7);
-		string buttonName = ((Object)inButton.gameObject).name;
+		AudioPlayer.PlaySound((int)soundIndex.Press);
+		string buttonName = inButton.gameObject.name;
 		if (buttonName == "Btn Retry Connection")
 			Connect();
 		else StartCoroutine(MenuOpen(inButton));
@@ -239,7 +237,7 @@ public class CompMenu : MonoBehaviour
 	public virtual IEnumerator MenuOpen (Button inButton)
 	{
 		yield return StartCoroutine(Close());
-		string buttonName = ((Object)inButton.gameObject).name;
+		string buttonName = inButton.gameObject.name;
 		if (buttonName == "Btn Ranked Match")
 		    mainManager.MenuOpen(menuIndex.CompCharacter);
 		else if (buttonName == "Btn Back")
@@ -261,10 +259,10 @@ public class CompMenu : MonoBehaviour
 			case compMenuIndex.Connecting: 
 				break;
 			case compMenuIndex.Retry: 
-				mainManager.eventSystem.SetSelectedGameObject(((Component)retryButton).gameObject);
+				mainManager.eventSystem.SetSelectedGameObject(retryButton.gameObject);
 				break;
 			case compMenuIndex.Connected: 
-				mainManager.eventSystem.SetSelectedGameObject(((Component)rankedMatchButton).gameObject);
+				mainManager.eventSystem.SetSelectedGameObject(rankedMatchButton.gameObject);
 				yield return null;
 				break;
 			}
@@ -300,8 +298,8 @@ public class CompMenu : MonoBehaviour
 		    photonX = (PhotonX)FindObjectOfType(typeof(PhotonX));
 		// The ranked button is disabled while PhotonX's smallAnim object is active; it is only
 		// written when the value needs to change.
-		if (rankedMatchButton.interactable == ((Component)photonX.smallAnim).gameObject.activeSelf)
-		    rankedMatchButton.interactable = !((Component)photonX.smallAnim).gameObject.activeSelf;
+		if (rankedMatchButton.interactable == photonX.smallAnim.gameObject.activeSelf)
+		    rankedMatchButton.interactable = !photonX.smallAnim.gameObject.activeSelf;
 	}
 	
 	public virtual void  Main ()
