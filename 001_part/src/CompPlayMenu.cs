@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 public class CompPlayMenu : MonoBehaviour
@@ -20,7 +19,7 @@ public class CompPlayMenu : MonoBehaviour
 	{
 	    PhotonX.Connect();
 	    PhotonX.CompRoom(false);
-	    mainManager.MenuOpen((menuIndex)MainManager.prevMenus[Extensions.get_length(MainManager.prevMenus) - 3]);
+	    mainManager.MenuOpen((menuIndex)MainManager.prevMenus[MainManager.prevMenus.Length - 3]);
 	    // The last three history entries are dropped so that Back does not return to this screen
 	    // again.
 	    MainManager.prevMenus = ToolsX.RemoveLastFromIntArray(MainManager.prevMenus, 3);

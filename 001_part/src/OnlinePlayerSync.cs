@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using RuntimeServices = Boo.Lang.Runtime.RuntimeServices;
-using Extensions = UnityScript.Lang.Extensions;
 
 [Serializable]
 public class OnlinePlayerSync : MonoBehaviour

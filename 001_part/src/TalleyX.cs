@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 public class TalleyX : MonoBehaviour
@@ -10,8 +9,8 @@ public class TalleyX : MonoBehaviour
 	/// CheckPlayer later bounds player numbers against.
 	/// </summary>
 	public static void  ResetWinsTalley (){
-	int[] arr = new int[5] ; 
-	PlayerPrefsX.SetIntArray("PlayerWins",arr);
+	int[] wins = new int[5] ; 
+	PlayerPrefsX.SetIntArray("PlayerWins",wins);
 	}
 
 	/// <summary>
