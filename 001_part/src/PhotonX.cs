@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Boo.Lang;
 using ExitGames.Client.Photon;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
@@ -235,7 +234,7 @@ public class PhotonX : MonoBehaviour
 
 	public virtual void OnClick(UnityEngine.UI.Button inButton)
 	{
-		AudioPlayer.PlaySound(7);
+		AudioPlayer.PlaySound((int)soundIndex.Press);
 		if (inButton.gameObject.name == "Btn Join No")
 		{
 			this.StartCoroutine_Auto(this.HideInviteNotice());
@@ -261,12 +260,12 @@ public class PhotonX : MonoBehaviour
 		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main")
 		{
 			MainManager mainManager = (MainManager)UnityEngine.Object.FindObjectOfType(typeof(MainManager));
-			if (mainManager.currentMenu != 9 && mainManager.currentMenu != 10 && mainManager.currentMenu != 11)
+			if (mainManager.currentMenu != (int)menuIndex.OnlineCharacter && mainManager.currentMenu != (int)menuIndex.Online && mainManager.currentMenu != (int)menuIndex.OnlineStage)
 			{
 				mainManager.MenuOpen(menuIndex.OnlineCharacter);
 			}
-			// The connection starts only after the menu leaves index 9.
-			while (mainManager.currentMenu == 9)
+			// The connection starts only after the menu leaves OnlineCharacter.
+			while (mainManager.currentMenu == (int)menuIndex.OnlineCharacter)
 			{
 				yield return null;
 			}
@@ -390,12 +389,9 @@ public class PhotonX : MonoBehaviour
 			do
 			{
 				RoomInfo[] rooms = PhotonNetwork.GetRoomList();
-				int i = 0;
-				RoomInfo[] arr_j = rooms;
-				int len_j = arr_j.Length;
-				for (; i < len_j; i++)
+				for (int i = 0; i < rooms.Length; i++)
 				{
-					if (arr_j[i].name == SteamX.GetSteamIDString())
+					if (rooms[i].name == SteamX.GetSteamIDString())
 					{
 						isFound = true;
 						break;
@@ -700,27 +696,27 @@ public class PhotonX : MonoBehaviour
 	/// </summary>
 	public static int FindNewPlayer()
 	{
-		int RemoteViewID = -1;
+		int newPlayerIndex = -1;
 		for (int j = 0; j < PhotonNetwork.otherPlayers.Length; j++)
 		{
-			RemoteViewID = j;
+			newPlayerIndex = j;
 			for (int i = 0; i < PhotonNetwork.room.maxPlayers; i++)
 			{
 				if (PhotonNetwork.room.customProperties.ContainsKey(PhotonX.PhotonID + i))
 				{
 					if ((PhotonNetwork.room.customProperties[PhotonX.PhotonID + i]).ToString() == (PhotonNetwork.otherPlayers[j].ID).ToString())
 					{
-						RemoteViewID = -1;
+						newPlayerIndex = -1;
 						break;
 					}
 				}
 			}
-			if (RemoteViewID != -1)
+			if (newPlayerIndex != -1)
 			{
 				break;
 			}
 		}
-		return RemoteViewID;
+		return newPlayerIndex;
 	}
 
 	/// <summary>
@@ -796,14 +792,14 @@ public class PhotonX : MonoBehaviour
 		{
 			// FindNewPlayer returns an index into PhotonNetwork.otherPlayers, not a slot number,
 			// which is why it is used to index otherPlayers here.
-			int RemoteViewID = PhotonX.FindNewPlayer();
-			if (RemoteViewID >= 0)
+			int newPlayerIndex = PhotonX.FindNewPlayer();
+			if (newPlayerIndex >= 0)
 			{
 				// Both joiners decide by Photon ID: the lower ID takes the first empty slot and
 				// the higher takes the second, so they never claim the same slot. Example: slot 0
 				// holds the host, the empty slots are [1,2,3], this player has ID 3 and the
 				// unslotted player has ID 5, so this player takes 1 and the other takes 2.
-				if (PhotonNetwork.player.ID < PhotonNetwork.otherPlayers[RemoteViewID].ID)
+				if (PhotonNetwork.player.ID < PhotonNetwork.otherPlayers[newPlayerIndex].ID)
 				{
 					if (ids.Length > 0)
 					{
