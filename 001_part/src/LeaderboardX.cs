@@ -67,10 +67,8 @@ public class LeaderboardX : MonoBehaviour
 			// Waits a frame so the mesh's position is settled before y is reset to 0.
 			yield return null;
 			if (charPlayerMeshs [i].transform.localPosition.y != 0) {
-				float floatValue;
-				floatValue = 0;
 				Vector3 positionVector = charPlayerMeshs [i].transform.localPosition;
-				positionVector.y = floatValue;
+				positionVector.y = 0;
 				charPlayerMeshs [i].transform.localPosition = positionVector;
 			}
 			
