@@ -67,9 +67,9 @@ public class OnlineCharacterMenu : MonoBehaviour
 
     public void OnClick(Button inButton)
     {
-        AudioPlayer.PlaySound(7);
+        AudioPlayer.PlaySound((int)soundIndex.Press);
 
-        string thisObject = inButton.gameObject.name;
+        string buttonName = inButton.gameObject.name;
         StartCoroutine(MenuOpen(inButton));
     }
 
@@ -77,10 +77,10 @@ public class OnlineCharacterMenu : MonoBehaviour
     {
         yield return StartCoroutine(Close());
 
-        string thisObject = inButton.gameObject.name;
-        if (thisObject == "Btn Back")
+        string buttonName = inButton.gameObject.name;
+        if (buttonName == "Btn Back")
             mainManager.MenuBack();
-        else if (thisObject == "Btn Next")
+        else if (buttonName == "Btn Next")
             mainManager.MenuOpen(menuIndex.Online);
     }
 }
