@@ -347,11 +347,11 @@ public class OnlineMenu : MonoBehaviour {
 					}
 				}
 				
-				string[] labels = newList.ToArray() as string[];
+				string[] labels = newList.ToArray();
 				
-				int[] numbers = newListCount.ToArray() as int[];
+				int[] numbers = newListCount.ToArray();
 				
-				bool[] letters = newListFlag.ToArray() as bool[];
+				bool[] letters = newListFlag.ToArray();
 				
 				rematchList.Populate(labels, numbers, letters);
 			}
@@ -363,18 +363,18 @@ public class OnlineMenu : MonoBehaviour {
 			ToolsX.SortArray(joinHistory, joinHistoryCount);
 
 			int i = 0;
-			bool newGame = false;
+			bool isFound = false;
 			for (i = 0; i < joinHistory.Length; ++i) {
 				// A name already in the history only has its count raised. It keeps its place and
 				// is not moved to the front.
 				if(string.Equals(joinHistory[i], inName)) {
 					++joinHistoryCount[i];
-					newGame = true;
+					isFound = true;
 					break;
 				}
 			}
 			
-			if(!newGame) {
+			if(!isFound) {
 				// The history is capped at maxHistory entries. The new name goes to the front with
 				// a count of 1, and each older entry shifts back one place. At 10 entries the
 				// length stays 10 and the last entry is dropped.
@@ -449,11 +449,11 @@ public class OnlineMenu : MonoBehaviour {
 				newListFlag.Add(inRoomInfo[i].open && inRoomInfo[i].playerCount < inRoomInfo[i].maxPlayers);
 			}
 		
-		string[] labels = newList.ToArray() as string[];
+		string[] labels = newList.ToArray();
 			
-		int[] numbers = newListCount.ToArray() as int[];
+		int[] numbers = newListCount.ToArray();
 		
-		bool[] letters = newListFlag.ToArray() as bool[];
+		bool[] letters = newListFlag.ToArray();
 		
 		gamesList.Populate(labels, numbers, letters);
 	}
