@@ -108,7 +108,7 @@ public class OnlinePlayerMessage : MonoBehaviour
 							if(i == "\n"[0] || i == "\r"[0])
 							{
 								isFinished = true;
-								AudioPlayer.PlaySound(17);
+								AudioPlayer.PlaySound((int)soundIndex.ChatSend);
 								break;
 							}
 
@@ -141,7 +141,7 @@ public class OnlinePlayerMessage : MonoBehaviour
 	public virtual void ReceiveText(string inText)
 	{
 		if(!photonView.isMine)
-			AudioPlayer.PlaySound(18);
+			AudioPlayer.PlaySound((int)soundIndex.ChatRecieve);
 		
 		receiveText.gameObject.SetActive(true);
 		// Shows only the last two messages: the previous one above the new one.
