@@ -118,17 +118,17 @@ public class OnlineStageMenu : MonoBehaviour
 
         // The player count comes from a room custom property and is parsed from its string form.
         // This throws if the key is missing or the value is not numeric.
-        int x = int.Parse(PhotonNetwork.room.customProperties[PhotonX.RoomTotal].ToString());
+        int playerTotal = int.Parse(PhotonNetwork.room.customProperties[PhotonX.RoomTotal].ToString());
 
         // The buttons and notice change only when the count crosses 2 players, so the notice is
         // shown or hidden once per change rather than every step.
-        if (x > 1 && !startButton.interactable)
+        if (playerTotal > 1 && !startButton.interactable)
         {
             StartCoroutine(photonX.HideSmallNotice());
             randomButton.interactable = startButton.interactable = true;
         }
 
-        else if (x < 2)
+        else if (playerTotal < 2)
         {
             if (startButton.interactable)
             {
