@@ -115,51 +115,51 @@ public class SettingsMenu : MonoBehaviour
 
 	public virtual void OnToggle(Toggle inToggle)
 	{
-		string text = inToggle.gameObject.name;
-		if (text == "Toggle Sound")
+		string toggleName = inToggle.gameObject.name;
+		if (toggleName == "Toggle Sound")
 		{
 			AudioPlayer.UpdateSoundSettings(inToggle.isOn);
 		}
-		else if (text == "Toggle Music")
+		else if (toggleName == "Toggle Music")
 		{
 			AudioPlayer.UpdateMusicSettings(inToggle.isOn);
 			// Music restarts with the new setting applied.
 			AudioPlayer.PlayMusic((int)musicIndex.Main, true, AudioPlayer.defaultVolume);
 		}
-		else if (text == "Toggle English")
+		else if (toggleName == "Toggle English")
 		{
 			UpdateLanguage(0);
 		}
-		else if (text == "Toggle Chinese")
+		else if (toggleName == "Toggle Chinese")
 		{
 			UpdateLanguage(1);
 		}
-		else if (text == "Toggle Chinese Simplified")
+		else if (toggleName == "Toggle Chinese Simplified")
 		{
 			UpdateLanguage(2);
 		}
-		else if (text == "Toggle Japanese")
+		else if (toggleName == "Toggle Japanese")
 		{
 			UpdateLanguage(3);
 		}
-		else if (text == "Toggle Korean")
+		else if (toggleName == "Toggle Korean")
 		{
 			// The language values are not in toggle order; Korean maps to 10 and German to 9.
 			UpdateLanguage(10);
 		}
-		else if (text == "Toggle Russian")
+		else if (toggleName == "Toggle Russian")
 		{
 			UpdateLanguage(4);
 		}
-		else if (text == "Toggle German")
+		else if (toggleName == "Toggle German")
 		{
 			UpdateLanguage(9);
 		}
-		else if (text == "Toggle French")
+		else if (toggleName == "Toggle French")
 		{
 			UpdateLanguage(5);
 		}
-		else if (text == "Toggle Italian")
+		else if (toggleName == "Toggle Italian")
 		{
 			UpdateLanguage(6);
 		}
@@ -168,35 +168,35 @@ public class SettingsMenu : MonoBehaviour
 	public virtual void OnClick(Button inButton)
 	{
 		AudioPlayer.PlaySound((int)soundIndex.Press);
-		string text = inButton.gameObject.name;
-		if (text == "Btn Reset Steam Yes")
+		string buttonName = inButton.gameObject.name;
+		if (buttonName == "Btn Reset Steam Yes")
 		{
 			StartCoroutine_Auto(HideConfirmPanel());
 			SteamX.ResetStats();
 			PlayerPrefs.DeleteAll();
 			SceneManager.LoadScene("Start");
 		}
-		else if (text == "Btn Reset Yes")
+		else if (buttonName == "Btn Reset Yes")
 		{
 			StartCoroutine_Auto(HideConfirmPanel());
 			PlayerPrefs.DeleteAll();
 			SceneManager.LoadScene("Start");
 		}
-		else if (text == "Btn Reset No")
+		else if (buttonName == "Btn Reset No")
 		{
 			StartCoroutine_Auto(HideConfirmPanel());
 		}
-		else if (text == "Btn Reset")
+		else if (buttonName == "Btn Reset")
 		{
 			resetConfirmButton.gameObject.name = "Btn Reset Yes";
 			ShowConfirmPanel();
 		}
-		else if (text == "Btn Reset Steam")
+		else if (buttonName == "Btn Reset Steam")
 		{
 			resetConfirmButton.gameObject.name = "Btn Reset Steam Yes";
 			ShowConfirmPanel();
 		}
-		else if (text == "Btn Resolution")
+		else if (buttonName == "Btn Resolution")
 		{
 			ListRow listRow = (ListRow)inButton.transform.parent.gameObject.GetComponent(typeof(ListRow));
 			// Relies on descLabel holding a plain integer index set by Populate; other text makes
@@ -205,7 +205,7 @@ public class SettingsMenu : MonoBehaviour
 			// Always requests full screen, whatever the current mode is.
 			Screen.SetResolution(resolutions[index].width, resolutions[index].height, true);
 		}
-		else if (text == "Btn FullScreen")
+		else if (buttonName == "Btn FullScreen")
 		{
 			Screen.fullScreen = !Screen.fullScreen;
 		}
@@ -260,8 +260,8 @@ public class SettingsMenu : MonoBehaviour
 	{
 		// Waits for the hide animation to end before going back to the previous menu.
 		yield return StartCoroutine_Auto(Close());
-		string text = inButton.gameObject.name;
-		if (text == "Btn Back")
+		string buttonName = inButton.gameObject.name;
+		if (buttonName == "Btn Back")
 		{
 			mainManager.MenuBack();
 		}
