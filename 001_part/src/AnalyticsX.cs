@@ -104,20 +104,20 @@ public class AnalyticsX : MonoBehaviour {
     public void OnGameOver(bool isOver){
         if(isOver && sceneIndex >= 0){
             if(gameManager){
-                int characters = 0;
+                int humanCount = 0;
                 string charName = null;
 
                 foreach(Player singlePlayerScript in gameManager.playerScripts) if(singlePlayerScript && singlePlayerScript.isHuman){
-                    characters++;
+                    humanCount++;
                     // charName starts as null; appending to null in C# yields just the appended
                     // text, e.g. "2,0,".
                     charName += singlePlayerScript.charClan + ",";
                 }
 
                 //キャラが存在したら
-                if(characters > 0){
+                if(humanCount > 0){
                     //StageとPlayerとStatus作成-------------------------------------------------
-                    playersCounts += characters + " | ";
+                    playersCounts += humanCount + " | ";
                     stages += sceneIndex + " | ";
                     this.characters += charName + " | ";
 
@@ -131,7 +131,7 @@ public class AnalyticsX : MonoBehaviour {
                     //Development---------------------
                     Dictionary<string, object> parameters = new Dictionary<string, object>();
                     parameters.Add ("stage", sceneIndex);
-                    parameters.Add("playerCount", characters);
+                    parameters.Add("playerCount", humanCount);
                     parameters.Add("gameType", gameManager.globalGameType);
                     parameters.Add("gameMode", gameManager.globalGameMode);
                     parameters.Add("gameDifficulty", PlayerDataX.difficultyLevel);
