@@ -97,15 +97,15 @@ public class OnlinePlayerMessage : MonoBehaviour
 			while(!isFinished)
 			{
 				if(Input.anyKeyDown)
-					foreach(char i in Input.inputString)
-						if(i == "\b"[0])
+					foreach(char c in Input.inputString)
+						if(c == "\b"[0])
 						{
 							if(sendText.text.Length != 0)
 								sendText.text = sendText.text.Substring(0, sendText.text.Length - 1);
 						}
 						else
 						{
-							if(i == "\n"[0] || i == "\r"[0])
+							if(c == "\n"[0] || c == "\r"[0])
 							{
 								isFinished = true;
 								AudioPlayer.PlaySound((int)soundIndex.ChatSend);
@@ -114,7 +114,7 @@ public class OnlinePlayerMessage : MonoBehaviour
 
 							// The check runs before appending, so text can reach 141 characters.
 							if(sendText.text.Length <= 140)
-								sendText.text += i;
+								sendText.text += c;
 						}
 				
 				yield return null;
