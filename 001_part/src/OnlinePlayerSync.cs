@@ -323,12 +323,12 @@ public class OnlinePlayerSync : MonoBehaviour
 			float origETA = dist / player.speed;
 			float timeDelta = (float)(PhotonNetwork.time - inTime);
 			float newETA = origETA - timeDelta;
-			float dist2 = dist / newETA;
-			float syncSpeed = dist2 / player.speed;
+			float catchUpSpeed = dist / newETA;
+			float speedScale = catchUpSpeed / player.speed;
 
 			player.jumpTime = (float)(inTime - gameManager.startTime);
 
-			player.onlineSyncSpeed = Mathf.Clamp (syncSpeed, 1.0f, 2.0f);
+			player.onlineSyncSpeed = Mathf.Clamp (speedScale, 1.0f, 2.0f);
  
 		 	if (player.isOnGoal) {
 				if (gameManager.allPlatforms [inTarget].position != gameManager.goalPlatform.position) {
