@@ -742,19 +742,19 @@ public class PhotonX : MonoBehaviour
 	/// </summary>
 	public static int GetMyViewID()
 	{
-		int RemoteViewID = -1;
+		int slot = -1;
 		for (int i = 0; i < PhotonNetwork.room.maxPlayers; i++)
 		{
 			if (PhotonNetwork.room.customProperties.ContainsKey(PhotonX.PhotonID + i))
 			{
 				if ((PhotonNetwork.room.customProperties[PhotonX.PhotonID + i]).ToString() == (PhotonNetwork.player.ID).ToString())
 				{
-					RemoteViewID = i;
+					slot = i;
 					break;
 				}
 			}
 		}
-		return RemoteViewID;
+		return slot;
 	}
 
 	/// <summary>
@@ -762,19 +762,19 @@ public class PhotonX : MonoBehaviour
 	/// </summary>
 	public static int GetViewID(PhotonPlayer inPhotonPlayer)
 	{
-		int RemoteViewID = -1;
+		int slot = -1;
 		for (int i = 0; i < PhotonNetwork.room.maxPlayers; i++)
 		{
 			if (PhotonNetwork.room.customProperties.ContainsKey(PhotonX.PhotonID + i))
 			{
 				if ((PhotonNetwork.room.customProperties[PhotonX.PhotonID + i]).ToString() == (inPhotonPlayer.ID).ToString())
 				{
-					RemoteViewID = i;
+					slot = i;
 					break;
 				}
 			}
 		}
-		return RemoteViewID;
+		return slot;
 	}
 
 	public static void Join()
