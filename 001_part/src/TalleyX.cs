@@ -28,7 +28,7 @@ public class TalleyX : MonoBehaviour
 		// Out-of-range players change nothing, yet the array is still saved and returned.
 		if(CheckPlayer(inPlayer,intList)){
 	    intList[inPlayer] = intList[inPlayer]+1;
-		};
+		}
 		PlayerPrefsX.SetIntArray("PlayerWins",intList);
 		return intList;
 	}
@@ -37,7 +37,7 @@ public class TalleyX : MonoBehaviour
 	    int[] intList = GetWinsTalley();
 		if(CheckPlayer(inPlayer,intList)){
 	    intList[inPlayer] = 0;
-		}; 
+		}
 		PlayerPrefsX.SetIntArray("PlayerWins",intList);
 		return intList;
 	}
@@ -47,6 +47,6 @@ public class TalleyX : MonoBehaviour
 	   return true;
 	}else{
 	   return false;
-	};
+	}
 	}
 }
