@@ -97,24 +97,24 @@ public class OnlinePlayerMessage : MonoBehaviour
 			while(!isFinished)
 			{
 				if(Input.anyKeyDown)
-					foreach(char i in Input.inputString)
-						if(i == "\b"[0])
+					foreach(char c in Input.inputString)
+						if(c == "\b"[0])
 						{
 							if(sendText.text.Length != 0)
 								sendText.text = sendText.text.Substring(0, sendText.text.Length - 1);
 						}
 						else
 						{
-							if(i == "\n"[0] || i == "\r"[0])
+							if(c == "\n"[0] || c == "\r"[0])
 							{
 								isFinished = true;
-								AudioPlayer.PlaySound(17);
+								AudioPlayer.PlaySound((int)soundIndex.ChatSend);
 								break;
 							}
 
 							// The check runs before appending, so text can reach 141 characters.
 							if(sendText.text.Length <= 140)
-								sendText.text += i;
+								sendText.text += c;
 						}
 				
 				yield return null;
@@ -141,7 +141,7 @@ public class OnlinePlayerMessage : MonoBehaviour
 	public virtual void ReceiveText(string inText)
 	{
 		if(!photonView.isMine)
-			AudioPlayer.PlaySound(18);
+			AudioPlayer.PlaySound((int)soundIndex.ChatRecieve);
 		
 		receiveText.gameObject.SetActive(true);
 		// Shows only the last two messages: the previous one above the new one.

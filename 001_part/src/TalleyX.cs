@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 public class TalleyX : MonoBehaviour
@@ -10,8 +9,8 @@ public class TalleyX : MonoBehaviour
 	/// CheckPlayer later bounds player numbers against.
 	/// </summary>
 	public static void  ResetWinsTalley (){
-	int[] arr = new int[5] ; 
-	PlayerPrefsX.SetIntArray("PlayerWins",arr);
+	int[] wins = new int[5] ; 
+	PlayerPrefsX.SetIntArray("PlayerWins",wins);
 	}
 
 	/// <summary>
@@ -29,7 +28,7 @@ public class TalleyX : MonoBehaviour
 		// Out-of-range players change nothing, yet the array is still saved and returned.
 		if(CheckPlayer(inPlayer,intList)){
 	    intList[inPlayer] = intList[inPlayer]+1;
-		};
+		}
 		PlayerPrefsX.SetIntArray("PlayerWins",intList);
 		return intList;
 	}
@@ -38,7 +37,7 @@ public class TalleyX : MonoBehaviour
 	    int[] intList = GetWinsTalley();
 		if(CheckPlayer(inPlayer,intList)){
 	    intList[inPlayer] = 0;
-		}; 
+		}
 		PlayerPrefsX.SetIntArray("PlayerWins",intList);
 		return intList;
 	}
@@ -48,6 +47,6 @@ public class TalleyX : MonoBehaviour
 	   return true;
 	}else{
 	   return false;
-	};
+	}
 	}
 }
