@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 /// <summary>
 /// This class holds up to ten character profiles in charData, one row per slot and one column per
@@ -28,7 +26,7 @@ public class PlayerDataX : MonoBehaviour
 
 	public static void UpdateData(int inNum, charIndex index, string inData)
 	{
-		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PlayerDataX: UpdateData: inNum " , inNum) , ", index ") , index) , ", inData ") , inData)); }
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: UpdateData: inNum " + inNum + ", index " + index + ", inData " + inData); }
 		// If the slot is empty, a full default row is stored first, so writing a single field into
 		// an empty slot leaves a complete profile instead of a row that is blank apart from that
 		// field.
@@ -41,10 +39,10 @@ public class PlayerDataX : MonoBehaviour
 
 	public static string[] CleanData(string[] inData)
 	{
-		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition("PlayerDataX: CleanData: inData " , Extensions.get_length(inData))); }
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: CleanData: inData " + inData.Length); }
 		// Only rows longer than 10 entries are repaired in place; null or shorter rows are
 		// replaced whole by Default(), which drops any name or clan they held.
-		if (((inData != null) && Extensions.get_length(inData) > 10))
+		if (((inData != null) && inData.Length > 10))
 		{
 			int length = Enum.GetValues(typeof(charIndex)).Length;
 			// The row is padded with empty strings up to the current charIndex count, so entries
@@ -58,13 +56,13 @@ public class PlayerDataX : MonoBehaviour
 			}
 			// If the AI string does not parse to exactly one float per aiIndex entry, it is reset
 			// to the Medium-difficulty defaults, the same as a new profile.
-			if (Extensions.get_length(ToolsX.FloatArrayParse(inData[((int) charIndex.AI)])) != Enum.GetValues(typeof(aiIndex)).Length)
+			if (ToolsX.FloatArrayParse(inData[((int) charIndex.AI)]).Length != Enum.GetValues(typeof(aiIndex)).Length)
 			{
-				inData[((int) charIndex.AI)] = DefaultAI((int) 0);
+				inData[((int) charIndex.AI)] = DefaultAI(0);
 			}
 			// If the record string does not parse to exactly one int per recIndex entry, it is
 			// reset to all zeros.
-			if (Extensions.get_length(ToolsX.IntArrayParse(inData[((int) charIndex.Rec)])) != Enum.GetValues(typeof(recIndex)).Length)
+			if (ToolsX.IntArrayParse(inData[((int) charIndex.Rec)]).Length != Enum.GetValues(typeof(recIndex)).Length)
 			{
 				inData[((int) charIndex.Rec)] = DefaultRec();
 			}
@@ -88,7 +86,7 @@ public class PlayerDataX : MonoBehaviour
 
 	public static string[] GetData(int inNum)
 	{
-		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition("PlayerDataX: GetData: inNum " , inNum)); }
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: GetData: inNum " + inNum); }
 		string[] array = null;
 		// Stored rows go through CleanData before they are returned, so callers always receive a
 		// row with one entry per charIndex.
@@ -104,7 +102,7 @@ public class PlayerDataX : MonoBehaviour
 	/// </summary>
 	public static string[] GetFastData(int inNum)
 	{
-		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition("PlayerDataX: GetFastData: inNum " , inNum)); }
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: GetFastData: inNum " + inNum); }
 		string[] data = GetData(inNum);
 		data[((int) charIndex.Class)] = string.Empty;
 		data[((int) charIndex.Points)] = string.Empty;
@@ -126,13 +124,13 @@ public class PlayerDataX : MonoBehaviour
 
 	public static void SaveData(int inNum, string[] inData)
 	{
-		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PlayerDataX: SaveData: inNum " , inNum) , ", inData ") , Extensions.get_length(inData))); }
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: SaveData: inNum " + inNum + ", inData " + inData.Length); }
 		charData = ToolsX.SetMultiArrayRow(charData, inNum, inData);
 	}
 
 	public static void TransferData(int inTarget, int inSource)
 	{
-		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PlayerDataX: TransferData: inTarget " , inTarget) , ", inSource ") , inSource)); }
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: TransferData: inTarget " + inTarget + ", inSource " + inSource); }
 		// The source is read through GetData, so an empty source slot copies defaults into the
 		// target and a damaged source is repaired before the copy.
 		SaveData(inTarget, GetData(inSource));
@@ -152,7 +150,7 @@ public class PlayerDataX : MonoBehaviour
 	/// </summary>
 	public static string[] Default(string otherName, string otherClan, string otherTint)
 	{
-		if (isPlayerDataXDebbuging) { Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PlayerDataX: Default: otherName " , otherName) , ", otherClan ") , otherClan) , ", otherTint ") , otherTint)); }
+		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: Default: otherName " + otherName + ", otherClan " + otherClan + ", otherTint " + otherTint); }
 		string[] arrayDefault = Default();
 		arrayDefault[((int) charIndex.Name)] = otherName;
 		arrayDefault[((int) charIndex.Clan)] = otherClan;
@@ -184,7 +182,7 @@ public class PlayerDataX : MonoBehaviour
 		arrayDefault[((int) charIndex.Rec)] = DefaultRec();
 		// New profiles get the Medium AI values, since 0 is passed here as the difficulty, already
 		// multiplied by the current difficultyScale.
-		arrayDefault[((int) charIndex.AI)] = DefaultAI( (int) 0);
+		arrayDefault[((int) charIndex.AI)] = DefaultAI(0);
 		return arrayDefault;
 	}
 
@@ -200,12 +198,11 @@ public class PlayerDataX : MonoBehaviour
 	/// This builds the AI values for one difficulty level, in aiIndex order, as a comma-separated
 	/// string. Any value that matches none of the named levels falls through to the last branch.
 	/// </summary>
-	public static string DefaultAI(int inDifficulty)
+	public static string DefaultAI(int difficulty)
 	{
 		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: DefaultAI"); }
 		float[] fArray = new float[Enum.GetValues(typeof(aiIndex)).Length];
-		int field = inDifficulty;
-		if (field == ((int) aiLevelIndex.Medium))
+		if (difficulty == ((int) aiLevelIndex.Medium))
 		{ // Medium
 
 			fArray[((int) aiIndex.UpSelect)] = 0.4f;
@@ -227,7 +224,7 @@ public class PlayerDataX : MonoBehaviour
 		}
 		else
 		{
-			if (field == ((int) aiLevelIndex.Hard))
+			if (difficulty == ((int) aiLevelIndex.Hard))
 			{ // Hard
 				fArray[((int) aiIndex.UpSelect)] = 0.45f;
 				fArray[((int) aiIndex.PlayerAttacks)] = 0.6f;
@@ -248,7 +245,7 @@ public class PlayerDataX : MonoBehaviour
 			}
 			else
 			{
-				if (field == ((int) aiLevelIndex.Intense))
+				if (difficulty == ((int) aiLevelIndex.Intense))
 				{ // Intense
 					fArray[((int) aiIndex.UpSelect)] = 0.5f;
 					fArray[((int) aiIndex.PlayerAttacks)] = 0.6f;
@@ -269,7 +266,7 @@ public class PlayerDataX : MonoBehaviour
 				}
 				else
 				{
-					if (field == ((int) aiLevelIndex.Insane))
+					if (difficulty == ((int) aiLevelIndex.Insane))
 					{ // Insane
 						fArray[((int) aiIndex.UpSelect)] = 0.6f;
 						fArray[((int) aiIndex.PlayerAttacks)] = 0.6f;
@@ -290,7 +287,7 @@ public class PlayerDataX : MonoBehaviour
 					}
 					else
 					{
-						if (field == ((int) aiLevelIndex.Inconceivable))
+						if (difficulty == ((int) aiLevelIndex.Inconceivable))
 						{ // Inconceivable
 							fArray[((int) aiIndex.UpSelect)] = 0.7f;
 							fArray[((int) aiIndex.PlayerAttacks)] = 0.6f;
@@ -332,7 +329,7 @@ public class PlayerDataX : MonoBehaviour
 				}
 			}
 		}
-		for( int i = 0 ; i < Extensions.get_length(fArray) ; i++)
+		for( int i = 0 ; i < fArray.Length ; i++)
 		{
 			// Index 8 is the slot that aiIndex.ReloadTime fills in the tables above, so it is scaled
 			// inversely: (1 - difficultyScale + 1) equals 2 - difficultyScale. With
@@ -349,11 +346,10 @@ public class PlayerDataX : MonoBehaviour
 	/// This builds the AI values for boss stages 0 to 8. Any other stage leaves every value at 0,
 	/// and scaling keeps them at 0.
 	/// </summary>
-	public static string BossAI(int inStage)
+	public static string BossAI(int stage)
 	{
 		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: DefaultAI"); }
 		float[] aiArray = new float[Enum.GetValues(typeof(aiIndex)).Length];
-		int stage = inStage;
 		if (stage == 0)
 		{
 			aiArray[((int) aiIndex.UpSelect)] = 0.95f;
@@ -549,7 +545,7 @@ public class PlayerDataX : MonoBehaviour
 				}
 			}
 		}
-		for( int i = 0 ; i < Extensions.get_length(aiArray) ; i++)
+		for( int i = 0 ; i < aiArray.Length ; i++)
 		{
 			// Same scaling as DefaultAI: slot 8 is multiplied by 2 - difficultyScale and all other
 			// slots by difficultyScale. With difficultyScale 0.5, stage 0's ReloadTime of 1 becomes
