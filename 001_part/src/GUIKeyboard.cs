@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityScript.Lang;
 
 [Serializable]
 public class GUIKeyboard : MonoBehaviour
@@ -55,22 +54,18 @@ public class GUIKeyboard : MonoBehaviour
 	public virtual void EnableButtons(Button[] inButtons, Toggle[] inToggles, bool inBool)
 	{
 		// Empty arrays are skipped, so a menu with no buttons or toggles is fine.
-		if (Extensions.get_length(inButtons) > 0)
+		if (inButtons.Length > 0)
 		{
-			int i = 0;
-			Button[] array = inButtons;
-			for (int num = array.Length; i < num; i++)
+			for (int i = 0; i < inButtons.Length; i++)
 			{
-				array[i].interactable = inBool;
+				inButtons[i].interactable = inBool;
 			}
 		}
-		if (Extensions.get_length(inToggles) > 0)
+		if (inToggles.Length > 0)
 		{
-			int j = 0;
-			Toggle[] array2 = inToggles;
-			for (int num2 = array2.Length; j < num2; j++)
+			for (int j = 0; j < inToggles.Length; j++)
 			{
-				array2[j].interactable = inBool;
+				inToggles[j].interactable = inBool;
 			}
 		}
 	}
@@ -81,11 +76,9 @@ public class GUIKeyboard : MonoBehaviour
 	/// </summary>
 	public virtual void FirstSelected(GameObject inObj)
 	{
-		EventSystem[] array = eventSystems;
-		int i = 0;
-		for (int length = array.Length; i < length; i++)
+		for (int i = 0; i < eventSystems.Length; i++)
 		{
-			array[i].SetSelectedGameObject(inObj);
+			eventSystems[i].SetSelectedGameObject(inObj);
 		}
 	}
 
@@ -107,11 +100,10 @@ public class GUIKeyboard : MonoBehaviour
 
 	public virtual void OnKey(Text inKey)
 	{
-		AudioPlayer.PlaySound(7);
+		AudioPlayer.PlaySound((int)soundIndex.Press);
 		// Keys are told apart by their GameObject name, so renaming a key object in the scene
 		// silently stops that key from working.
-		string text = inKey.gameObject.name;
-		switch (text)
+		switch (inKey.gameObject.name)
 		{
 		case "Label Key":
 			textLabel.text = textLabel.text + inKey.text;
