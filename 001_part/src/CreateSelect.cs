@@ -62,18 +62,15 @@ public class CreateSelect : MonoBehaviour
 			Vector2 stickPos = GamepadX.GetDirection(i);
 			Vector2 rightStick = GamepadX.GetSecondaryDirection(i);
 			if (Mathf.Abs(rightStick.x) > 0.4f)
-			    ((Component)charEditorScript.playerMeshScript).transform.Rotate(Vector3.up * Time.deltaTime * rightStick.x * 200, Space.World);
+			    charEditorScript.playerMeshScript.transform.Rotate(Vector3.up * Time.deltaTime * rightStick.x * 200, Space.World);
 			// While editing, UI navigation events are switched off so the stick does not also move
 			// the EventSystem selection; they are back on when editing ends.
 			if (isNavigationOn != isEdit)
 			{
 				isNavigationOn = isEdit;
-				int counter = 0;
-				UnityEngine.EventSystems.EventSystem[] iterator0 = eventSystems;
-				for (int iterator1 = ((Array)iterator0).Length; counter < iterator1; counter++)
+				for (int j = 0; j < eventSystems.Length; j++)
 				{
-					UnityEngine.EventSystems.EventSystem eventSystem = iterator0[counter];
-					eventSystem.sendNavigationEvents = !isEdit;
+					eventSystems[j].sendNavigationEvents = !isEdit;
 				}
 			}
 			if (isEdit && Time.time > selectTime + 0.2f)
@@ -94,10 +91,9 @@ public class CreateSelect : MonoBehaviour
 			carouselSelect = Mathf.Clamp(carouselSelect, 0, (carouselSelectLength - 2));
 			float pos = carouselSelectPosY[carouselSelect];
 			Vector3 tempPos = charEditorScript.imgSelect.transform.localPosition;
-			Vector3 newPos;
 			// Frame-rate-based easing of the highlight toward the target row's Y position and
 			// scale; the target is approached but never reached exactly.
-			charEditorScript.imgSelect.transform.localPosition = newPos = new Vector3(tempPos.x, tempPos.y = Mathf.Lerp(charEditorScript.imgSelect.transform.localPosition.y, pos, Time.deltaTime * 10), tempPos.z);
+			charEditorScript.imgSelect.transform.localPosition = new Vector3(tempPos.x, Mathf.Lerp(charEditorScript.imgSelect.transform.localPosition.y, pos, Time.deltaTime * 10), tempPos.z);
 			float scale = carouselSelectScale[carouselSelect];
 			charEditorScript.imgSelect.transform.localScale = Vector3.Lerp(charEditorScript.imgSelect.transform.localScale, new Vector3(scale, scale, scale), Time.deltaTime * 10);
 			// Pushing the stick further shortens the repeat delay. For example, on row 1 at full

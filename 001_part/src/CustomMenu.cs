@@ -39,10 +39,8 @@ public class CustomMenu : MonoBehaviour
 	public virtual IEnumerator Load ()
 	{
 		if (!isLoaded) {
-			float width;
 			Rect cameraRect = ((Camera)charEditorScript.GetComponent (typeof(Camera))).rect;
-			width = 1;
-			cameraRect.width = width;
+			cameraRect.width = 1;
 			((Camera)charEditorScript.GetComponent (typeof(Camera))).rect = cameraRect;
 			charEditorScript.guiMainControl = gameObject;
 			charEditorScript.selectButton.guiMainControl = gameObject;
@@ -119,7 +117,7 @@ public class CustomMenu : MonoBehaviour
 
 	public virtual void OnClick (Button inButton)
 	{
-		AudioPlayer.PlaySound (7);
+		AudioPlayer.PlaySound ((int)soundIndex.Press);
 		string objectName = inButton.gameObject.name;
 
 		if (objectName == "Btn Save Profile") {
