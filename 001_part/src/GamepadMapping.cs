@@ -44,25 +44,13 @@ public class GamepadMapping : MonoBehaviour
     /// </summary>
     public virtual new void EnableButtonsAndToggles(bool inBool)
     {
-        int index = 0;
-        Button[] buttonArray = buttons;
-        int buttonArrayLength = buttonArray.Length;
-        while (index < buttonArrayLength)
+        for (int index = 0; index < buttons.Length; index++)
         {
-            {
-                buttonArray[index].gameObject.SetActive(inBool);
-            }
-            index++;
+            buttons[index].gameObject.SetActive(inBool);
         }
-        int index2 = 0;
-        Toggle[] toggleArray = toggles;
-        int toggleArrayLength = toggleArray.Length;
-        while (index2 < toggleArrayLength)
+        for (int index = 0; index < toggles.Length; index++)
         {
-            {
-                toggleArray[index2].gameObject.SetActive(inBool);
-            }
-            index2++;
+            toggles[index].gameObject.SetActive(inBool);
         }
         isEnabled = inBool;
         configSingleButton.gameObject.SetActive(!inBool);
@@ -75,9 +63,8 @@ public class GamepadMapping : MonoBehaviour
     /// </summary>
     public virtual new void OnToggle(Toggle inToggle)
     {
-        AudioPlayer.PlaySound(7);
-        string name = inToggle.gameObject.name;
-        switch (name)
+        AudioPlayer.PlaySound((int)soundIndex.Press);
+        switch (inToggle.gameObject.name)
         {
             case "Toggle Settings Gamepad Action":
                 {
@@ -201,7 +188,7 @@ public class GamepadMapping : MonoBehaviour
             // An empty currentJoystickName means this is the first binding since a Config button.
             // Any earlier layout of the detected pad is cleared, and only the new button is
             // written, onto the settings for the empty name. That write happens before the name is
-            // stored at line 199.
+            // stored.
             if (string.IsNullOrEmpty(currentJoystickName))
             {
                 string tempButton = GamepadX.GetGamepadSettings(joystickName)[(int)inButton];
@@ -232,24 +219,18 @@ public class GamepadMapping : MonoBehaviour
     public virtual new void AutoSelect()
     {
         bool allSet = true;
-        int labelIndex = 0;
-        Image[] imgArray = toggleConfirmImages;
-        int imgArrayLength = imgArray.Length;
-        while (labelIndex < imgArrayLength)
+        for (int index = 0; index < toggleConfirmImages.Length; index++)
         {
-            Image img = imgArray[labelIndex];
+            Image img = toggleConfirmImages[index];
+            // The colors are compared for exact equality, so emptyColor must be assigned
+            // exactly as UpdateGamepadToggles sets it.
+            if (img && img.color == emptyColor)
             {
-                // The colors are compared for exact equality, so emptyColor must be assigned
-                // exactly as UpdateGamepadToggles sets it.
-                if (img && img.color == emptyColor)
-                {
-                    allSet = false;
-                    var isOn = img.transform.parent.gameObject.GetComponent(typeof(Toggle)) as Toggle;
-                    isOn.isOn = true;
-                    break;
-                }
+                allSet = false;
+                var toggle = img.transform.parent.gameObject.GetComponent(typeof(Toggle)) as Toggle;
+                toggle.isOn = true;
+                break;
             }
-            labelIndex++;
         }
         if (allSet)
         {
@@ -335,9 +316,8 @@ public class GamepadMapping : MonoBehaviour
 
     public virtual new void OnClick(Button inButton)
     {
-        AudioPlayer.PlaySound(7);
-        string name = inButton.gameObject.name;
-        switch (name)
+        AudioPlayer.PlaySound((int)soundIndex.Press);
+        switch (inButton.gameObject.name)
         {
             case "Btn Settings Gamepad Clear":
                 {
