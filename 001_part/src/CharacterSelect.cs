@@ -419,8 +419,8 @@ public class CharacterSelect : MonoBehaviour
 			carouselSelects[playerNum] = Mathf.Clamp(carouselSelects[playerNum], 0, carouselSelectLength - 1);
 			
 			var newCarouselSelectPos = carouselSelectPosY[carouselSelects[playerNum]];
-			charEditorScripts[playerNum].imgSelect.transform.localPosition = (charEditorScripts[playerNum].imgSelect.transform.localPosition = new Vector3(charEditorScripts[playerNum].imgSelect.transform.localPosition.x, 
-			Mathf.Lerp(charEditorScripts[playerNum].imgSelect.transform.localPosition.y, newCarouselSelectPos, Time.deltaTime * 10), charEditorScripts[playerNum].imgSelect.transform.localPosition.z));
+			charEditorScripts[playerNum].imgSelect.transform.localPosition = new Vector3(charEditorScripts[playerNum].imgSelect.transform.localPosition.x, 
+			Mathf.Lerp(charEditorScripts[playerNum].imgSelect.transform.localPosition.y, newCarouselSelectPos, Time.deltaTime * 10), charEditorScripts[playerNum].imgSelect.transform.localPosition.z);
 			
 			var newCarouselScale = carouselSelectScale[carouselSelects[playerNum]];
 			charEditorScripts[playerNum].imgSelect.transform.localScale = Vector3.Lerp(charEditorScripts[playerNum].imgSelect.transform.localScale, new Vector3(newCarouselScale, newCarouselScale, newCarouselScale), Time.deltaTime * 10);
@@ -559,27 +559,27 @@ public class CharacterSelect : MonoBehaviour
 		// and they also get their key colours assigned.
 		switch (GamepadX.controllerTypes[inControl])
 		{
-			case 1:
+			case (int)controllerIndex.PS4:
 				charEditorScripts[inPlayer].imgController.LoadAtlas(GUIAtlas.gamepadIndex);
 				charEditorScripts[inPlayer].imgNextButton.LoadAtlas(GUIAtlas.PS4CtrlXIndex);
 				break;
-			case 0:
+			case (int)controllerIndex.XBox:
 				charEditorScripts[inPlayer].imgController.LoadAtlas(GUIAtlas.gamepadIndex);
 				charEditorScripts[inPlayer].imgNextButton.LoadAtlas(GUIAtlas.XBoxCtrlAIndex);
 				break;
-			case 2:
+			case (int)controllerIndex.KB0:
 				charEditorScripts[inPlayer].imgController.LoadAtlas(GUIAtlas.keyboard0Index);
 				charEditorScripts[inPlayer].imgNextButton.LoadAtlas(GUIAtlas.kb0Attack);
 				RazerX.AssignControls(inPlayer, 0);
 				RazerX.ActiveControlColor(inPlayer, 0, true);
 				break;
-			case 3:
+			case (int)controllerIndex.KB1:
 				charEditorScripts[inPlayer].imgController.LoadAtlas(GUIAtlas.gamepadIndex);
 				charEditorScripts[inPlayer].imgNextButton.LoadAtlas(GUIAtlas.kb1Attack);
 				RazerX.AssignControls(inPlayer, 1);
 				RazerX.ActiveControlColor(inPlayer, 1, true);
 				break;
-			case 5:
+			case (int)controllerIndex.Steam:
 				charEditorScripts[inPlayer].imgController.LoadAtlas(GUIAtlas.gamepadIndex);
 				charEditorScripts[inPlayer].imgNextButton.LoadAtlas(GUIAtlas.XBoxCtrlAIndex);
 				break;
@@ -636,19 +636,19 @@ public class CharacterSelect : MonoBehaviour
 			// After confirming, the hint switches to the button that cancels.
 			switch (GamepadX.controllerTypes[inControl])
 			{
-				case 1:
+				case (int)controllerIndex.PS4:
 					charEditorScripts[inPlayer].imgNextButton.LoadAtlas(GUIAtlas.PS4CtrlTriangleIndex);
 					break;
-				case 0:
+				case (int)controllerIndex.XBox:
 					charEditorScripts[inPlayer].imgNextButton.LoadAtlas(GUIAtlas.XBoxCtrlYIndex);
 					break;
-				case 2:
+				case (int)controllerIndex.KB0:
 					charEditorScripts[inPlayer].imgNextButton.LoadAtlas(GUIAtlas.kb0Action);
 					break;
-				case 3:
+				case (int)controllerIndex.KB1:
 					charEditorScripts[inPlayer].imgNextButton.LoadAtlas(GUIAtlas.kb1Action);
 					break;
-				case 5:
+				case (int)controllerIndex.Steam:
 					charEditorScripts[inPlayer].imgNextButton.LoadAtlas(GUIAtlas.XBoxCtrlYIndex);
 					break;
 			}
