@@ -287,9 +287,9 @@ public class GUICharacterEditor : MonoBehaviour
 
 		// The integer overload of Random.Range excludes the upper bound, so each result is a valid
 		// index.
-		SetTint((int)UnityEngine.Random.Range(0, carouselScripts[1].total));
-		SetAccessory((int)UnityEngine.Random.Range(0, carouselScripts[0].total));
-		SetClan((int)UnityEngine.Random.Range(0, playerMeshScript.typeLength));
+		SetTint(UnityEngine.Random.Range(0, carouselScripts[1].total));
+		SetAccessory(UnityEngine.Random.Range(0, carouselScripts[0].total));
+		SetClan(UnityEngine.Random.Range(0, playerMeshScript.typeLength));
 		UpdateClan(1);
 	}
 	public void SetTint(int inNum)
@@ -382,12 +382,12 @@ public class GUICharacterEditor : MonoBehaviour
 		if(inNum >= 0)
 		{
 			string[] loadData = PlayerDataX.GetData(inNum);
-			Color curTint = ToolsX.ColorParse(loadData[3]);
+			Color curTint = ToolsX.ColorParse(loadData[(int)charIndex.Tint]);
 			string curHex = ToolsX.ColorToHex(curTint);
 			// IndexOf returns -1 when the colour is not a swatch. The clamp below lifts that to 0.
 			tintNum = Array.IndexOf(GameData.colorSwatches, curHex);
-			clanNum = int.Parse(loadData[1]);
-			accessoryNum = int.Parse(loadData[7]);
+			clanNum = int.Parse(loadData[(int)charIndex.Clan]);
+			accessoryNum = int.Parse(loadData[(int)charIndex.Accessory]);
 			tintNum = Mathf.Clamp(tintNum, 0, GameData.colorSwatches.Length);
 			clanNum = Mathf.Clamp(clanNum, 0, playerMeshScript.typeLength);
 			accessoryNum = (int)Mathf.Clamp(accessoryNum, 0, Mathf.Infinity);
