@@ -198,11 +198,11 @@ public class GamepadX : MonoBehaviour
 			controllerTypes[inJoyID] = GetController(inJoyID);
 			switch (controllerTypes[inJoyID])
 			{
-				case 2 :
+				case (int)ControllerType.KB0 :
 					keyboardIDs[inJoyID] = 0 ;
 				break;
-				case 3 :
-				case 5 :
+				case (int)ControllerType.KB1 :
+				case (int)ControllerType.Steam :
 					keyboardIDs[inJoyID] = 1 ;
 				break;
 				
@@ -409,15 +409,15 @@ public class GamepadX : MonoBehaviour
 		{
 			buttonArray = PlayerPrefs.GetString("GamepadSetting_" + inJoyID +"_" + joystickNames[inJoyID]).Split(","[0]);
 			if (joystickNames[inJoyID].ToLower().Contains("sony")||joystickNames[inJoyID].ToLower().Contains("playstation")||joystickNames[inJoyID].ToLower().Contains("wireless controller"))
-				controllerTypes[inJoyID] = 1 ;
+				controllerTypes[inJoyID] = (int)ControllerType.PS4 ;
 			else
-				controllerTypes[inJoyID] = 0 ;
+				controllerTypes[inJoyID] = (int)ControllerType.XBox ;
 		} else if (PlayerPrefs.HasKey("GamepadSetting_" + joystickNames[inJoyID])) {
 			buttonArray = PlayerPrefs.GetString("GamepadSetting_" + joystickNames[inJoyID]).Split(","[0]);
 			if (joystickNames[inJoyID].ToLower().Contains("sony")||joystickNames[inJoyID].ToLower().Contains("playstation")||joystickNames[inJoyID].ToLower().Contains("wireless controller"))
-				controllerTypes[inJoyID] = 1 ;
+				controllerTypes[inJoyID] = (int)ControllerType.PS4 ;
 			else
-				controllerTypes[inJoyID] = 0 ;
+				controllerTypes[inJoyID] = (int)ControllerType.XBox ;
 		}	else {
 			// Device names must match exactly, including the trailing space in one entry.
 			// Unmatched names fall to the substring checks in the default case.
@@ -426,48 +426,48 @@ public class GamepadX : MonoBehaviour
 			case "Controller (Xbox One For Windows)" :
 			case "Controller (XBOX 360 For Windows)" :
 				buttonArray = "3,0,1,2,7,6,,4,,5,,Axis1,Axis2-,Axis4,Axis5-,Axis7,Axis8,,,,,,,,".Split(","[0]);
-				controllerTypes[inJoyID] = 0 ;
+				controllerTypes[inJoyID] = (int)ControllerType.XBox ;
 				break;
 			case "MotioninJoy Virtual Game Controller" :
 				buttonArray = "0,2,1,3,11,8,12,4,6,5,7,Axis1,Axis2-,Axis4,Axis5-,,,,,,,,,,".Split(","[0]);
-				controllerTypes[inJoyID] = 1 ;
+				controllerTypes[inJoyID] = (int)ControllerType.PS4 ;
 				break;
 			case "Sony PLAYSTATION(R)3 Controller " :
 			case "PLAYSTATION(R)3 Controller" :
 				buttonArray = "12,14,13,15,3,0,,10,8,11,9,Axis1,Axis2-,Axis3,Axis4-,,,4,6,7,5,,,,".Split(","[0]);
-				controllerTypes[inJoyID] = 1 ;
+				controllerTypes[inJoyID] = (int)ControllerType.PS4 ;
 				break;
 			case "Microsoft Xbox One Wired Controller" :
 			case "©Microsoft Corporation Xbox 360 Wired Controller" : 
 				buttonArray = "19,16,17,18,9,10,15,13,Axis5,14,Axis6,Axis1,Axis2-,Axis3,Axis4-,,,5,6,7,8,,,,".Split(","[0]);
-				controllerTypes[inJoyID] = 0 ;
+				controllerTypes[inJoyID] = (int)ControllerType.XBox ;
 				break;
 			case "Wireless Controller" :
 				buttonArray = "3,1,2,0,12,8,9,4,6,5,7,Axis1,Axis2-,Axis3,Axis6-,Axis7,Axis8,,,,,,,,".Split(","[0]);
-				controllerTypes[inJoyID] = 1 ;
+				controllerTypes[inJoyID] = (int)ControllerType.PS4 ;
 				break;
 			case "Sony Computer Entertainment Wireless Controller" :
 				buttonArray = "3,1,2,0,12,8,9,4,6,5,7,Axis1,Axis2-,Axis3,Axis4-,Axis7,Axis8-,,,,,,,,".Split(","[0]);
-				controllerTypes[inJoyID] = 1 ;
+				controllerTypes[inJoyID] = (int)ControllerType.PS4 ;
 				break;
 			case "Razer Raiju":
 				buttonArray = "3,1,2,0,12,,,4,,5,,Axis1,Axis2-,Axis3,Axis6-,,,,,,,,,,".Split(","[0]);
-				controllerTypes[inJoyID] = 1 ;
+				controllerTypes[inJoyID] = (int)ControllerType.PS4 ;
 				break;
 			case "Controller (Razer Raiju for PC)":
 				buttonArray = "3,0,1,2,7,,,4,,5,,Axis1,Axis2-,Axis4,Axis5-,,,,,,,,,,".Split(","[0]);
-				controllerTypes[inJoyID] = 1 ;
+				controllerTypes[inJoyID] = (int)ControllerType.PS4 ;
 			break;
 			case "Gamepad":
 				buttonArray = "7,10,9,8,0,,,6,,5,,Axis1,Axis2-,Axis3,Axis4-,,,,,,,,,,".Split(","[0]);
-				controllerTypes[inJoyID] = 0 ;
+				controllerTypes[inJoyID] = (int)ControllerType.XBox ;
 				break;				
 			default :
 				var lowerCase = joystickNames[inJoyID].ToLower();
 				if (lowerCase.Contains("sony") || lowerCase.Contains("playstation"))
 				{
 						buttonArray = "3,1,2,0,12,8,9,4,6,5,7,Axis1,Axis2-,Axis3,Axis4-,Axis7,Axis8,,,,,,,,".Split(","[0]);
-						controllerTypes[inJoyID] = 1 ;
+						controllerTypes[inJoyID] = (int)ControllerType.PS4 ;
 				} else if (lowerCase.Contains("steelseries") ||
 					lowerCase.Contains("asus") ||
 					lowerCase.Contains("ipega") ||
@@ -478,10 +478,10 @@ public class GamepadX : MonoBehaviour
 					lowerCase.Contains("samsung"))
 				{
 						buttonArray = "3,0,1,2,10,11,,4,,5,,Axis1,Axis2-,Axis3,Axis4-,Axis5,Axis6-,,,,,,,,".Split(","[0]);
-						controllerTypes[inJoyID] = 0 ;
+						controllerTypes[inJoyID] = (int)ControllerType.XBox ;
 				} else {
 						buttonArray = "3,0,1,2,7,6,,4,,5,,Axis1,Axis2-,Axis4,Axis5-,Axis7,Axis8,,,,,,,,".Split(","[0]);
-						controllerTypes[inJoyID] = 0 ;
+						controllerTypes[inJoyID] = (int)ControllerType.XBox ;
 				}
 				break;
 			}
@@ -567,7 +567,7 @@ public class GamepadX : MonoBehaviour
 			break;
 		case (int)ControllerType.KB0:
 		case (int)ControllerType.KB1:
-		case 5:
+		case (int)ControllerType.Steam:
 			returnValue = Vector2.zero;
 			// Keyboard input gives ±1 per axis without normalising, so a diagonal has length about
 			// 1.41. Up wins over Down and Left wins over Right.
@@ -651,7 +651,7 @@ public class GamepadX : MonoBehaviour
 			break;
 		case (int)ControllerType.KB0:
 		case (int)ControllerType.KB1:
-		case 5:
+		case (int)ControllerType.Steam:
 			returnValue = Input.GetButton("KB"+keyboardIDs[inJoyID] + "_" + JoystickToKeyboard(inButton) );
 			break;
 		}
@@ -672,7 +672,7 @@ public class GamepadX : MonoBehaviour
 			break;
 		case (int)ControllerType.KB0:
 		case (int)ControllerType.KB1:
-		case 5:
+		case (int)ControllerType.Steam:
 			returnValue = Input.GetButtonDown("KB"+keyboardIDs[inJoyID] + "_" + JoystickToKeyboard(inButton) );
 			break;
 		}
@@ -693,7 +693,7 @@ public class GamepadX : MonoBehaviour
 			break;
 		case (int)ControllerType.KB0:
 		case (int)ControllerType.KB1:
-		case 5:
+		case (int)ControllerType.Steam:
 			returnValue = Input.GetButtonUp("KB"+keyboardIDs[inJoyID] + "_" + JoystickToKeyboard(inButton) );
 			break;
 		}
