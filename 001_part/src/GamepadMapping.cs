@@ -33,7 +33,7 @@ public class GamepadMapping : MonoBehaviour
 
     public Button configAllButton;
 
-    public virtual new void OnEnable()
+    public virtual void OnEnable()
     {
         EnableButtonsAndToggles(false);
     }
@@ -42,7 +42,7 @@ public class GamepadMapping : MonoBehaviour
     /// Binding buttons and toggles are shown only while configuring. The two Config buttons are
     /// shown only when not configuring, so they always have the opposite state.
     /// </summary>
-    public virtual new void EnableButtonsAndToggles(bool inBool)
+    public virtual void EnableButtonsAndToggles(bool inBool)
     {
         for (int index = 0; index < buttons.Length; index++)
         {
@@ -61,7 +61,7 @@ public class GamepadMapping : MonoBehaviour
     /// The action is chosen by the toggle's GameObject name, so renaming a toggle in the scene
     /// silently stops it from binding. Unknown names do nothing.
     /// </summary>
-    public virtual new void OnToggle(Toggle inToggle)
+    public virtual void OnToggle(Toggle inToggle)
     {
         AudioPlayer.PlaySound((int)soundIndex.Press);
         switch (inToggle.gameObject.name)
@@ -148,7 +148,7 @@ public class GamepadMapping : MonoBehaviour
         }
     }
 
-    public virtual new IEnumerator GamepadSetToggle(buttonIndex inButton, Toggle inToggle)
+    public virtual IEnumerator GamepadSetToggle(buttonIndex inButton, Toggle inToggle)
     {
         startSetButtonTime = 0;
         isDetecting = false;
@@ -216,7 +216,7 @@ public class GamepadMapping : MonoBehaviour
     /// OnToggle again and chains the next binding. The image's parent must carry a Toggle. When no
     /// image is empty, the binding controls are hidden.
     /// </summary>
-    public virtual new void AutoSelect()
+    public virtual void AutoSelect()
     {
         bool allSet = true;
         for (int index = 0; index < toggleConfirmImages.Length; index++)
@@ -238,7 +238,7 @@ public class GamepadMapping : MonoBehaviour
         }
     }
 
-    public virtual new void UpdateGamepadToggles(string inJoystickName)
+    public virtual void UpdateGamepadToggles(string inJoystickName)
     {
         string[] settingArray = GamepadX.GetGamepadSettings(inJoystickName);
         // The settings array is indexed with the image index, so it must hold at least as many
@@ -293,7 +293,7 @@ public class GamepadMapping : MonoBehaviour
         }
     }
 
-    public virtual new void ClearToggles()
+    public virtual void ClearToggles()
     {
         if (!string.IsNullOrEmpty(currentJoystickName))
         {
@@ -314,7 +314,7 @@ public class GamepadMapping : MonoBehaviour
         gamepadNameLabel.text = string.Empty;
     }
 
-    public virtual new void OnClick(Button inButton)
+    public virtual void OnClick(Button inButton)
     {
         AudioPlayer.PlaySound((int)soundIndex.Press);
         switch (inButton.gameObject.name)
@@ -354,7 +354,7 @@ public class GamepadMapping : MonoBehaviour
         }
     }
 
-    public virtual new void Main()
+    public virtual void Main()
     {
     }
 }
