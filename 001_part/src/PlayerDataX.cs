@@ -87,12 +87,12 @@ public class PlayerDataX : MonoBehaviour
 	public static string[] GetData(int inNum)
 	{
 		if (isPlayerDataXDebbuging) { Debug.Log("PlayerDataX: GetData: inNum " + inNum); }
-		string[] array = null;
+		string[] data = null;
 		// Stored rows go through CleanData before they are returned, so callers always receive a
 		// row with one entry per charIndex.
-		if ((IsDataValid(inNum))) { array = CleanData(ToolsX.GetRowFromMultiArray(inNum, charData)); }
-		else {array = Default();}
-		return array;
+		if ((IsDataValid(inNum))) { data = CleanData(ToolsX.GetRowFromMultiArray(inNum, charData)); }
+		else {data = Default();}
+		return data;
 	}
 
 	/// <summary>
