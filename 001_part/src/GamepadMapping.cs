@@ -260,36 +260,36 @@ public class GamepadMapping : MonoBehaviour
         }
         // Slots 11 and 15 light images 19 and 20 together. With either stored, both show the
         // confirm color even if their own slots are empty.
-        if (!string.IsNullOrEmpty(settingArray[11]) || !string.IsNullOrEmpty(settingArray[15]))
+        if (!string.IsNullOrEmpty(settingArray[(int)buttonIndex.LeftAnalogX]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.DPadX]))
         {
-            toggleConfirmImages[19].gameObject.SetActive(true);
-            toggleConfirmImages[20].gameObject.SetActive(true);
-            toggleConfirmImages[19].color = confirmColor;
-            toggleConfirmImages[20].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.DPadLeft].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.DPadRight].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.DPadLeft].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.DPadRight].color = confirmColor;
         }
-        if (!string.IsNullOrEmpty(settingArray[12]) || !string.IsNullOrEmpty(settingArray[16]))
+        if (!string.IsNullOrEmpty(settingArray[(int)buttonIndex.LeftAnalogY]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.DPadY]))
         {
-            toggleConfirmImages[17].gameObject.SetActive(true);
-            toggleConfirmImages[18].gameObject.SetActive(true);
-            toggleConfirmImages[17].color = confirmColor;
-            toggleConfirmImages[18].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.DPadUp].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.DPadDown].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.DPadUp].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.DPadDown].color = confirmColor;
         }
         // Slots 13, 23 and 24 light images 23 and 24 together, and slots 14, 21 and 22 light
         // images 21 and 22 together. These pairs are set after the loop, so they override the
         // empty color it gave.
-        if (!string.IsNullOrEmpty(settingArray[13]) || !string.IsNullOrEmpty(settingArray[23]) || !string.IsNullOrEmpty(settingArray[24]))
+        if (!string.IsNullOrEmpty(settingArray[(int)buttonIndex.RightAnalogX]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.SecondAnalogLeft]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.SecondAnalogRight]))
         {
-            toggleConfirmImages[23].gameObject.SetActive(true);
-            toggleConfirmImages[24].gameObject.SetActive(true);
-            toggleConfirmImages[23].color = confirmColor;
-            toggleConfirmImages[24].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogLeft].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogRight].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogLeft].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogRight].color = confirmColor;
         }
-        if (!string.IsNullOrEmpty(settingArray[14]) || !string.IsNullOrEmpty(settingArray[21]) || !string.IsNullOrEmpty(settingArray[22]))
+        if (!string.IsNullOrEmpty(settingArray[(int)buttonIndex.RightAnalogY]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.SecondAnalogUp]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.SecondAnalogDown]))
         {
-            toggleConfirmImages[21].gameObject.SetActive(true);
-            toggleConfirmImages[22].gameObject.SetActive(true);
-            toggleConfirmImages[21].color = confirmColor;
-            toggleConfirmImages[22].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogUp].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogDown].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogUp].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogDown].color = confirmColor;
         }
     }
 
