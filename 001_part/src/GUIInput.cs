@@ -83,7 +83,7 @@ public class GUIInput : MonoBehaviour
 		{
 			hitObject = hit.transform.gameObject;
 			// Objects that get hit but have no GUIButton are ignored.
-			if ((bool)((GUIButton)hitObject.GetComponent(typeof(GUIButton))))
+			if ((GUIButton)hitObject.GetComponent(typeof(GUIButton)))
 			{
 				((GUIButton)hitObject.GetComponent(typeof(GUIButton))).OnTouchDown();
 			}
