@@ -33,7 +33,7 @@ public class GamepadMapping : MonoBehaviour
 
     public Button configAllButton;
 
-    public virtual new void OnEnable()
+    public virtual void OnEnable()
     {
         EnableButtonsAndToggles(false);
     }
@@ -42,27 +42,15 @@ public class GamepadMapping : MonoBehaviour
     /// Binding buttons and toggles are shown only while configuring. The two Config buttons are
     /// shown only when not configuring, so they always have the opposite state.
     /// </summary>
-    public virtual new void EnableButtonsAndToggles(bool inBool)
+    public virtual void EnableButtonsAndToggles(bool inBool)
     {
-        int index = 0;
-        Button[] buttonArray = buttons;
-        int buttonArrayLength = buttonArray.Length;
-        while (index < buttonArrayLength)
+        for (int index = 0; index < buttons.Length; index++)
         {
-            {
-                buttonArray[index].gameObject.SetActive(inBool);
-            }
-            index++;
+            buttons[index].gameObject.SetActive(inBool);
         }
-        int index2 = 0;
-        Toggle[] toggleArray = toggles;
-        int toggleArrayLength = toggleArray.Length;
-        while (index2 < toggleArrayLength)
+        for (int index = 0; index < toggles.Length; index++)
         {
-            {
-                toggleArray[index2].gameObject.SetActive(inBool);
-            }
-            index2++;
+            toggles[index].gameObject.SetActive(inBool);
         }
         isEnabled = inBool;
         configSingleButton.gameObject.SetActive(!inBool);
@@ -73,11 +61,10 @@ public class GamepadMapping : MonoBehaviour
     /// The action is chosen by the toggle's GameObject name, so renaming a toggle in the scene
     /// silently stops it from binding. Unknown names do nothing.
     /// </summary>
-    public virtual new void OnToggle(Toggle inToggle)
+    public virtual void OnToggle(Toggle inToggle)
     {
-        AudioPlayer.PlaySound(7);
-        string name = inToggle.gameObject.name;
-        switch (name)
+        AudioPlayer.PlaySound((int)soundIndex.Press);
+        switch (inToggle.gameObject.name)
         {
             case "Toggle Settings Gamepad Action":
                 {
@@ -161,7 +148,7 @@ public class GamepadMapping : MonoBehaviour
         }
     }
 
-    public virtual new IEnumerator GamepadSetToggle(buttonIndex inButton, Toggle inToggle)
+    public virtual IEnumerator GamepadSetToggle(buttonIndex inButton, Toggle inToggle)
     {
         startSetButtonTime = 0;
         isDetecting = false;
@@ -201,7 +188,7 @@ public class GamepadMapping : MonoBehaviour
             // An empty currentJoystickName means this is the first binding since a Config button.
             // Any earlier layout of the detected pad is cleared, and only the new button is
             // written, onto the settings for the empty name. That write happens before the name is
-            // stored at line 199.
+            // stored.
             if (string.IsNullOrEmpty(currentJoystickName))
             {
                 string tempButton = GamepadX.GetGamepadSettings(joystickName)[(int)inButton];
@@ -229,27 +216,21 @@ public class GamepadMapping : MonoBehaviour
     /// OnToggle again and chains the next binding. The image's parent must carry a Toggle. When no
     /// image is empty, the binding controls are hidden.
     /// </summary>
-    public virtual new void AutoSelect()
+    public virtual void AutoSelect()
     {
         bool allSet = true;
-        int labelIndex = 0;
-        Image[] imgArray = toggleConfirmImages;
-        int imgArrayLength = imgArray.Length;
-        while (labelIndex < imgArrayLength)
+        for (int index = 0; index < toggleConfirmImages.Length; index++)
         {
-            Image img = imgArray[labelIndex];
+            Image img = toggleConfirmImages[index];
+            // The colors are compared for exact equality, so emptyColor must be assigned
+            // exactly as UpdateGamepadToggles sets it.
+            if (img && img.color == emptyColor)
             {
-                // The colors are compared for exact equality, so emptyColor must be assigned
-                // exactly as UpdateGamepadToggles sets it.
-                if (img && img.color == emptyColor)
-                {
-                    allSet = false;
-                    var isOn = img.transform.parent.gameObject.GetComponent(typeof(Toggle)) as Toggle;
-                    isOn.isOn = true;
-                    break;
-                }
+                allSet = false;
+                var toggle = img.transform.parent.gameObject.GetComponent(typeof(Toggle)) as Toggle;
+                toggle.isOn = true;
+                break;
             }
-            labelIndex++;
         }
         if (allSet)
         {
@@ -257,7 +238,7 @@ public class GamepadMapping : MonoBehaviour
         }
     }
 
-    public virtual new void UpdateGamepadToggles(string inJoystickName)
+    public virtual void UpdateGamepadToggles(string inJoystickName)
     {
         string[] settingArray = GamepadX.GetGamepadSettings(inJoystickName);
         // The settings array is indexed with the image index, so it must hold at least as many
@@ -279,40 +260,40 @@ public class GamepadMapping : MonoBehaviour
         }
         // Slots 11 and 15 light images 19 and 20 together. With either stored, both show the
         // confirm color even if their own slots are empty.
-        if (!string.IsNullOrEmpty(settingArray[11]) || !string.IsNullOrEmpty(settingArray[15]))
+        if (!string.IsNullOrEmpty(settingArray[(int)buttonIndex.LeftAnalogX]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.DPadX]))
         {
-            toggleConfirmImages[19].gameObject.SetActive(true);
-            toggleConfirmImages[20].gameObject.SetActive(true);
-            toggleConfirmImages[19].color = confirmColor;
-            toggleConfirmImages[20].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.DPadLeft].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.DPadRight].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.DPadLeft].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.DPadRight].color = confirmColor;
         }
-        if (!string.IsNullOrEmpty(settingArray[12]) || !string.IsNullOrEmpty(settingArray[16]))
+        if (!string.IsNullOrEmpty(settingArray[(int)buttonIndex.LeftAnalogY]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.DPadY]))
         {
-            toggleConfirmImages[17].gameObject.SetActive(true);
-            toggleConfirmImages[18].gameObject.SetActive(true);
-            toggleConfirmImages[17].color = confirmColor;
-            toggleConfirmImages[18].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.DPadUp].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.DPadDown].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.DPadUp].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.DPadDown].color = confirmColor;
         }
         // Slots 13, 23 and 24 light images 23 and 24 together, and slots 14, 21 and 22 light
         // images 21 and 22 together. These pairs are set after the loop, so they override the
         // empty color it gave.
-        if (!string.IsNullOrEmpty(settingArray[13]) || !string.IsNullOrEmpty(settingArray[23]) || !string.IsNullOrEmpty(settingArray[24]))
+        if (!string.IsNullOrEmpty(settingArray[(int)buttonIndex.RightAnalogX]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.SecondAnalogLeft]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.SecondAnalogRight]))
         {
-            toggleConfirmImages[23].gameObject.SetActive(true);
-            toggleConfirmImages[24].gameObject.SetActive(true);
-            toggleConfirmImages[23].color = confirmColor;
-            toggleConfirmImages[24].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogLeft].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogRight].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogLeft].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogRight].color = confirmColor;
         }
-        if (!string.IsNullOrEmpty(settingArray[14]) || !string.IsNullOrEmpty(settingArray[21]) || !string.IsNullOrEmpty(settingArray[22]))
+        if (!string.IsNullOrEmpty(settingArray[(int)buttonIndex.RightAnalogY]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.SecondAnalogUp]) || !string.IsNullOrEmpty(settingArray[(int)buttonIndex.SecondAnalogDown]))
         {
-            toggleConfirmImages[21].gameObject.SetActive(true);
-            toggleConfirmImages[22].gameObject.SetActive(true);
-            toggleConfirmImages[21].color = confirmColor;
-            toggleConfirmImages[22].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogUp].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogDown].gameObject.SetActive(true);
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogUp].color = confirmColor;
+            toggleConfirmImages[(int)buttonIndex.SecondAnalogDown].color = confirmColor;
         }
     }
 
-    public virtual new void ClearToggles()
+    public virtual void ClearToggles()
     {
         if (!string.IsNullOrEmpty(currentJoystickName))
         {
@@ -333,11 +314,10 @@ public class GamepadMapping : MonoBehaviour
         gamepadNameLabel.text = string.Empty;
     }
 
-    public virtual new void OnClick(Button inButton)
+    public virtual void OnClick(Button inButton)
     {
-        AudioPlayer.PlaySound(7);
-        string name = inButton.gameObject.name;
-        switch (name)
+        AudioPlayer.PlaySound((int)soundIndex.Press);
+        switch (inButton.gameObject.name)
         {
             case "Btn Settings Gamepad Clear":
                 {
@@ -374,7 +354,7 @@ public class GamepadMapping : MonoBehaviour
         }
     }
 
-    public virtual new void Main()
+    public virtual void Main()
     {
     }
 }
