@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Boo.Lang.Runtime;
 
 [System.Serializable]
 public class GUICarouselCreator : MonoBehaviour
@@ -70,25 +69,16 @@ public class GUICarouselCreator : MonoBehaviour
         weaponData = storeData[0].Split(","[0]);
         styleData = storeData[1].Split(","[0]);
         weaponCount = 0;
-        string weaponEntry, styleEntry;
-        int weaponIndex = 0;
-        string[] weapons = weaponData;
-        int weaponLength;
-        for (weaponLength = weapons.Length; weaponIndex < weaponLength; weaponIndex++)
+        for (int weaponIndex = 0; weaponIndex < weaponData.Length; weaponIndex++)
         {
-            weaponEntry = weapons[weaponIndex];
-            if (((weaponEntry == "0")))
+            if (weaponData[weaponIndex] == "0")
                 weaponCount++;
         }
 
         styleCount = 0;
-        int styleIndex = 0;
-        string[] styles = styleData;
-        int styleLength;
-        for (styleLength = styles.Length; styleIndex < styleLength; styleIndex++)
+        for (int styleIndex = 0; styleIndex < styleData.Length; styleIndex++)
         {
-            styleEntry = styles[styleIndex];
-            if (((styleEntry == "0")))
+            if (styleData[styleIndex] == "0")
                 styleCount++;
         }
 
@@ -248,7 +238,7 @@ public class GUICarouselCreator : MonoBehaviour
         selectAngle = carouselPrefabParents[other].transform.localEulerAngles.y;
         selectType = carouselTypes[other];
         selectIndex = carouselIndexes[other];
-        (bonusLabel.text) = (RuntimeServices.op_Addition(RuntimeServices.op_Addition("CONGRATULATIONS!!\nYou've won ", carouselLabels[other]), " for one round.\nTap icon to use for the\nnext battle."));
+        bonusLabel.text = "CONGRATULATIONS!!\nYou've won " + carouselLabels[other] + " for one round.\nTap icon to use for the\nnext battle.";
         // The wheel angle that brings slot 'other' to the front, e.g. slot 3 at 30 degrees apart
         // gives 360 - 90 = 270. Slot 0 gives 360 % 360 = 0.
         targetAngle = Mathf.Abs(360 - other * snapAngle) % 360;
@@ -388,12 +378,12 @@ public class GUICarouselCreator : MonoBehaviour
             {
                 if (((selectType == "weapon")))
                 {
-                    PlayerPrefs.SetString("BonusReward", RuntimeServices.op_Addition(RuntimeServices.op_Addition(selectIndex, ","), selectType));
+                    PlayerPrefs.SetString("BonusReward", selectIndex + "," + selectType);
                     StartCoroutine_Auto(AnimateIcon(carouselPrefabParents[selectCarousel], animTargetTransform));
                 }
                 else
                 {
-                    PlayerPrefs.SetString("BonusReward", RuntimeServices.op_Addition(RuntimeServices.op_Addition(selectIndex, ","), selectType));
+                    PlayerPrefs.SetString("BonusReward", selectIndex + "," + selectType);
                     StartCoroutine_Auto(AnimateIcon(carouselPrefabParents[selectCarousel], animTargetTransform));
                 }
             }
@@ -410,7 +400,6 @@ public class GUICarouselCreator : MonoBehaviour
         float startTime = Time.time;
         float targetHeight = obj.localPosition.y + 3.0f;
         float scaleTarget;
-        scaleTarget = default(float);
         while (Time.time < startTime + 1)
         {
             obj.localPosition = Vector3.MoveTowards(obj.localPosition, new Vector3(0, 0, 3), 20 * Time.deltaTime);
