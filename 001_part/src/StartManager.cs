@@ -23,9 +23,7 @@ public class StartManager : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		EventSystem eventSystem;
 		eventSystem = (EventSystem)MonoBehaviour.FindObjectOfType(typeof(EventSystem));
-		this.eventSystem = eventSystem;
 		SelectMenu(0);
 		GamepadX.LoadJoysticks();
 	}
@@ -47,7 +45,7 @@ public class StartManager : MonoBehaviour
 		// With only one entry in the history, there is nothing to go back to.
 		if (prevMenus.Length > 1)
 		{
-			SelectMenu(((Array)prevMenus).Length - 2);
+			SelectMenu(prevMenus.Length - 2);
 			prevMenus = ToolsX.RemoveLastFromIntArray(prevMenus, 2);
 		}
 	}
@@ -57,15 +55,13 @@ public class StartManager : MonoBehaviour
 		// Advancing past the last menu waits 0.5 s, fades out and then loads the Intro scene. The
 		// scene loads only after the fade reports done.
 		currentMenu++;
-		if (currentMenu < ((Array)menus).Length)
+		if (currentMenu < menus.Length)
 		{
 			SelectMenu(currentMenu);
 		}
 		else
 		{
-			object waitTime;
-			waitTime = new WaitForSeconds(0.5f);
-			yield return waitTime;
+			yield return new WaitForSeconds(0.5f);
 			StartCoroutine(fade.Fade(1f, 0.3f));
 			while (!fade.isDone)
 			{
@@ -94,19 +90,14 @@ public class StartManager : MonoBehaviour
 		{
 			return;
 		}
-		UnityEngine.Object @object;
-		GameObject currentSelectedGameObject;
-		currentSelectedGameObject = eventSystem.currentSelectedGameObject;
-		@object = currentSelectedGameObject;
-		if ((bool)@object)
+		if (eventSystem.currentSelectedGameObject)
 		{
-			Button button;
-			button = (Button)eventSystem.currentSelectedGameObject.GetComponent(typeof(Button));
-			if ((bool)button)
+			Button button = (Button)eventSystem.currentSelectedGameObject.GetComponent(typeof(Button));
+			if (button)
 			{
 				// The bottom gamepad button acts as a click on the focused button, but only if
 				// that button is interactable.
-				if (((Selectable)button).interactable)
+				if (button.interactable)
 				{
 					button.onClick.Invoke();
 				}
