@@ -19,12 +19,8 @@ public class StartMenu : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		MainManager mainManager;
 		mainManager = (MainManager)MonoBehaviour.FindObjectOfType(typeof(MainManager));
-		this.mainManager = mainManager;
-		Animation component;
-		component = (Animation)GetComponent(typeof(Animation));
-		animComponent = component;
+		animComponent = (Animation)GetComponent(typeof(Animation));
 	}
 
 	public virtual void OnEnable()
@@ -36,9 +32,7 @@ public class StartMenu : MonoBehaviour
 	{
 		if (!photonX)
 		{
-			PhotonX val;
-			val = (PhotonX)MonoBehaviour.FindObjectOfType(typeof(PhotonX));
-			photonX = val;
+			photonX = (PhotonX)MonoBehaviour.FindObjectOfType(typeof(PhotonX));
 		}
 		// Opening the title menu always leaves any Photon room, checks for a web invite and then
 		// cancels pending invites.
@@ -51,26 +45,14 @@ public class StartMenu : MonoBehaviour
 		StartCoroutine("Secret");
 		mainManager.eventSystem.SetSelectedGameObject(null);
 		yield return null;
-		EventSystem eventSystem;
-		EventSystem eventSystem2;
-		eventSystem2 = mainManager.eventSystem;
-		eventSystem = eventSystem2;
-		GameObject val2;
-		Transform child;
-		child = transform.GetChild(0);
-		val2 = child.gameObject;
-		eventSystem.SetSelectedGameObject(val2);
+		mainManager.eventSystem.SetSelectedGameObject(transform.GetChild(0).gameObject);
 	}
 
 	public virtual System.Collections.IEnumerator Close()
 	{
 		animComponent.Play("HideSideMenu");
 		StopCoroutine("Secret");
-		AnimationState animationState;
-		animationState = animComponent["HideSideMenu"];
-		object waitTime;
-		waitTime = new WaitForSeconds(animationState.length);
-		yield return waitTime;
+		yield return new WaitForSeconds(animComponent["HideSideMenu"].length);
 	}
 
 	public virtual void OnClick(Button inButton)
@@ -97,35 +79,32 @@ public class StartMenu : MonoBehaviour
 	public virtual System.Collections.IEnumerator MenuOpen(Button inButton)
 	{
 		yield return StartCoroutine(Close());
-		string text;
-		text = ((UnityEngine.Component)inButton).gameObject.name;
-		string text2;
-		text2 = text;
-		if (text2 == "Btn Play")
+		string buttonName = inButton.gameObject.name;
+		if (buttonName == "Btn Play")
 		{
 			mainManager.MenuOpen(menuIndex.Play);
 		}
-		else if (text2 == "Btn Comp")
+		else if (buttonName == "Btn Comp")
 		{
 			mainManager.MenuOpen(menuIndex.Comp);
 		}
-		else if (text2 == "Btn Custom")
+		else if (buttonName == "Btn Custom")
 		{
 			mainManager.MenuOpen(menuIndex.Custom);
 		}
-		else if (text2 == "Btn Settings")
+		else if (buttonName == "Btn Settings")
 		{
 			mainManager.MenuOpen(menuIndex.Settings);
 		}
-		else if (text2 == "Btn Credits")
+		else if (buttonName == "Btn Credits")
 		{
 			mainManager.MenuOpen(menuIndex.Credits);
 		}
-		else if (text2 == "Btn Tutorial")
+		else if (buttonName == "Btn Tutorial")
 		{
 			mainManager.MenuOpen(menuIndex.Tutorial);
 		}
-		((UnityEngine.Component)this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public virtual void Quit()
