@@ -29,7 +29,7 @@ public class CreditsMenu : MonoBehaviour
 		animComponent.Play("ShowSideMenu");
 		mainManager.eventSystem.SetSelectedGameObject(null);
 		yield return null;
-		mainManager.eventSystem.SetSelectedGameObject(((Component)((Component)transform).transform.GetChild(0)).gameObject);
+		mainManager.eventSystem.SetSelectedGameObject(transform.GetChild(0).gameObject);
 	}
 	
 	public virtual IEnumerator Close ()
@@ -41,7 +41,7 @@ public class CreditsMenu : MonoBehaviour
 	public virtual void  OnClick (Button inButton)
 	{
 		AudioPlayer.PlaySound(7);
-		string buttonName = ((UnityEngine.Object)inButton.gameObject).name;
+		string buttonName = inButton.gameObject.name;
 		// "Btn Exit" only plays the click sound.
 		if (buttonName == "Btn Exit")
 		    return;
@@ -51,7 +51,7 @@ public class CreditsMenu : MonoBehaviour
 	public virtual IEnumerator MenuOpen (Button inButton)
 	{
 		yield return StartCoroutine(Close());
-		string buttonName = ((UnityEngine.Object)inButton.gameObject).name;
+		string buttonName = inButton.gameObject.name;
 		// "Btn Next" still runs the hide animation but does not change menu.
 		if (buttonName == "Btn Back") mainManager.MenuBack();
 		else if (buttonName == "Btn Next") {
