@@ -72,12 +72,8 @@ public class StagesMenu : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		MainManager mainManager;
 		mainManager = (MainManager)MonoBehaviour.FindObjectOfType(typeof(MainManager));
-		this.mainManager = mainManager;
-		Animation component;
-		component = (Animation)GetComponent(typeof(Animation));
-		animComponent = component;
+		animComponent = (Animation)GetComponent(typeof(Animation));
 		LoadStages();
 	}
 
@@ -93,16 +89,8 @@ public class StagesMenu : MonoBehaviour
 		stageMaterials = new Material[stageLength];
 		for (int i = 0; i < stageLength; i++)
 		{
-			MeshRenderer[] stageMeshRenderers2;
-			stageMeshRenderers2 = stageMeshRenderers;
-			MeshRenderer component;
-			component = (MeshRenderer)stagePos[i].transform.GetChild(0).GetComponent(typeof(MeshRenderer));
-			stageMeshRenderers2[i] = component;
-			Material[] stageMaterials2;
-			stageMaterials2 = stageMaterials;
-			Material material;
-			material = stageMeshRenderers[i].material;
-			stageMaterials2[i] = material;
+			stageMeshRenderers[i] = (MeshRenderer)stagePos[i].transform.GetChild(0).GetComponent(typeof(MeshRenderer));
+			stageMaterials[i] = stageMeshRenderers[i].material;
 		}
 		isLoaded = true;
 	}
@@ -121,28 +109,14 @@ public class StagesMenu : MonoBehaviour
 		StageAchievements.Load();
 		for (int i = 0; i < stageLength; i++)
 		{
-			GameObject[] newHighlights;
-			newHighlights = this.newHighlights;
-			GameObject gameObject;
-			gameObject = newHighlights[i];
-			bool active;
-			active = StageAchievements.isNews[(int)PlayerDataX.difficultyLevel, i];
-			gameObject.SetActive(active);
+			newHighlights[i].SetActive(StageAchievements.isNews[(int)PlayerDataX.difficultyLevel, i]);
 		}
 		LastSelect();
 		// Selection is cleared now and set again one frame later, so the event system treats the
 		// first child as newly selected.
 		mainManager.eventSystem.SetSelectedGameObject(null);
 		yield return null;
-		EventSystem eventSystem;
-		EventSystem eventSystem2;
-		eventSystem2 = mainManager.eventSystem;
-		eventSystem = eventSystem2;
-		GameObject val;
-		Transform child;
-		child = transform.GetChild(0);
-		val = child.gameObject;
-		eventSystem.SetSelectedGameObject(val);
+		mainManager.eventSystem.SetSelectedGameObject(transform.GetChild(0).gameObject);
 		isReady = true;
 	}
 
@@ -163,11 +137,8 @@ public class StagesMenu : MonoBehaviour
 	public virtual void OnClick(Button inButton)
 	{
 		AudioPlayer.PlaySound(7);
-		string text;
-		text = ((UnityEngine.Component)inButton).gameObject.name;
-		string text2;
-		text2 = text;
-		if (text2 == "Btn Game")
+		string buttonName = inButton.gameObject.name;
+		if (buttonName == "Btn Game")
 		{
 			// isSelected stops repeated presses from starting more than one start sequence until
 			// the menu is opened again.
@@ -178,7 +149,7 @@ public class StagesMenu : MonoBehaviour
 			}
 			return;
 		}
-		if (text2 == "Btn Random")
+		if (buttonName == "Btn Random")
 		{
 			if (!isSelected)
 			{
@@ -199,11 +170,8 @@ public class StagesMenu : MonoBehaviour
 			prevButton = inButton;
 			yield return StartCoroutine(Close());
 			prevButton = null;
-			string text;
-			text = ((UnityEngine.Component)inButton).gameObject.name;
-			string text2;
-			text2 = text;
-			if (text2 == "Btn Back")
+			string buttonName = inButton.gameObject.name;
+			if (buttonName == "Btn Back")
 			{
 				mainManager.MenuBack();
 			}
@@ -257,16 +225,8 @@ public class StagesMenu : MonoBehaviour
 		{
 			if (isClosed)
 			{
-				MeshRenderer[] stageMeshRenderers;
-				stageMeshRenderers = this.stageMeshRenderers;
-				float num;
-				num = stageMeshRenderers[i].material.GetFloat("_Blend");
-				float value;
-				value = Mathf.Lerp(num, 0f, Time.deltaTime * selectSpeed);
-				fadeValue = value;
-				MeshRenderer[] stageMeshRenderers2;
-				stageMeshRenderers2 = this.stageMeshRenderers;
-				stageMeshRenderers2[i].material.SetFloat("_Blend", fadeValue);
+				fadeValue = Mathf.Lerp(stageMeshRenderers[i].material.GetFloat("_Blend"), 0f, Time.deltaTime * selectSpeed);
+				stageMeshRenderers[i].material.SetFloat("_Blend", fadeValue);
 				continue;
 			}
 			bool completedTask;
@@ -281,22 +241,12 @@ public class StagesMenu : MonoBehaviour
 				{
 					fadeTarget = 0.5f;
 				}
-				MeshRenderer[] stageMeshRenderers3;
-				stageMeshRenderers3 = this.stageMeshRenderers;
-				float num2;
-				num2 = stageMeshRenderers3[i].material.GetFloat("_Blend");
-				float value2;
-				value2 = Mathf.Lerp(num2, fadeTarget, Time.deltaTime * selectSpeed);
-				fadeValue = value2;
-				MeshRenderer[] stageMeshRenderers4;
-				stageMeshRenderers4 = this.stageMeshRenderers;
-				stageMeshRenderers4[i].material.SetFloat("_Blend", fadeValue);
+				fadeValue = Mathf.Lerp(stageMeshRenderers[i].material.GetFloat("_Blend"), fadeTarget, Time.deltaTime * selectSpeed);
+				stageMeshRenderers[i].material.SetFloat("_Blend", fadeValue);
 			}
 			else
 			{
-				MeshRenderer[] stageMeshRenderers5;
-				stageMeshRenderers5 = this.stageMeshRenderers;
-				stageMeshRenderers5[i].material.SetFloat("_Blend", 1f);
+				stageMeshRenderers[i].material.SetFloat("_Blend", 1f);
 			}
 		}
 	}
@@ -337,68 +287,32 @@ public class StagesMenu : MonoBehaviour
 		Vector3 position;
 		position = stagePos[select].transform.position;
 		locatorTarget = position;
-		string text;
-		string text2;
 		// The modulo lets the map hold more stage markers than GameData.stagesLength while reusing
 		// name and description keys. With stagesLength 4, marker 5 shows the text of stage 1, but
 		// its number still reads "6. ".
-		text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(select + 1, ". "), LanguageX.GetText(RuntimeServices.op_Addition("StageName", select % GameData.stagesLength))), "\n"), LanguageX.GetText(RuntimeServices.op_Addition("StageDesc", select % GameData.stagesLength)));
-		text2 = text;
-		Text text4;
-		text4 = stageDesc;
-		string text5;
-		text5 = text2;
-		text4.text = text5;
+		stageDesc.text = select + 1 + ". " + LanguageX.GetText("StageName" + select % GameData.stagesLength) + "\n" + LanguageX.GetText("StageDesc" + select % GameData.stagesLength);
 		float num;
 		num = StageAchievements.values[(int)PlayerDataX.difficultyLevel, select];
 		achievementBar.value = num;
-		GameObject gameObject;
-		gameObject = ((UnityEngine.Component)missionDesc).gameObject;
 		bool completedTask;
 		completedTask = StageAchievements.completedTasks[(int)PlayerDataX.difficultyLevel, select];
-		bool active;
-		active = !completedTask;
-		gameObject.SetActive(active);
+		missionDesc.gameObject.SetActive(!completedTask);
 		nextButton.interactable = completedTask;
 		mainManager.eventSystem.SetSelectedGameObject(null);
 		if (PlayerDataX.difficultyLevel == difficultyIndex.God)
 		{
-			string text6;
-			text6 = LanguageX.GetText("Text Stage Challenge King");
-			Text text7;
-			text7 = achievementsDesc;
-			string text8;
-			text8 = text6.Replace("<N>", StageAchievements.totals[(int)PlayerDataX.difficultyLevel, select].ToString());
-			text7.text = text8;
+			achievementsDesc.text = LanguageX.GetText("Text Stage Challenge King").Replace("<N>", StageAchievements.totals[(int)PlayerDataX.difficultyLevel, select].ToString());
 		}
 		else
 		{
-			string text9;
-			text9 = LanguageX.GetText(RuntimeServices.op_Addition("Text Stage Challenge ", select));
-			Text text10;
-			text10 = achievementsDesc;
-			string text11;
-			text11 = text9.Replace("<N>", StageAchievements.totals[(int)PlayerDataX.difficultyLevel, select].ToString());
-			text10.text = text11;
+			achievementsDesc.text = LanguageX.GetText("Text Stage Challenge " + select).Replace("<N>", StageAchievements.totals[(int)PlayerDataX.difficultyLevel, select].ToString());
 		}
 		Text text12;
 		text12 = achievementsDesc;
 		text12.text = RuntimeServices.op_Addition(text12.text, "\nDEMO");
-		Text text13;
-		text13 = countDesc;
-		string text14;
-		text14 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(StageAchievements.counters[(int)PlayerDataX.difficultyLevel, select].ToString(), " / "), StageAchievements.totals[(int)PlayerDataX.difficultyLevel, select].ToString());
-		text13.text = text14;
+		countDesc.text = StageAchievements.counters[(int)PlayerDataX.difficultyLevel, select].ToString() + " / " + StageAchievements.totals[(int)PlayerDataX.difficultyLevel, select].ToString();
 		yield return null;
-		EventSystem eventSystem;
-		EventSystem eventSystem2;
-		eventSystem2 = mainManager.eventSystem;
-		eventSystem = eventSystem2;
-		GameObject val;
-		Transform child;
-		child = transform.GetChild(0);
-		val = child.gameObject;
-		eventSystem.SetSelectedGameObject(val);
+		mainManager.eventSystem.SetSelectedGameObject(transform.GetChild(0).gameObject);
 	}
 
 	public virtual System.Collections.IEnumerator RandomSelect(int inSelect)
@@ -440,7 +354,7 @@ public class StagesMenu : MonoBehaviour
 				}
 			}
 		}
-		print(RuntimeServices.op_Addition("inSelect ", inSelect));
+		print("inSelect " + inSelect);
 		if (isNext)
 		{
 			StartCoroutine(Next());
