@@ -253,7 +253,7 @@ public class GUIListManager : MonoBehaviour
 		var have = false;
 		// Returns true if any of four gamepads released Bottom, or an attack or Esc key was
 		// released, this frame.
-		for(int i = 0; i < 4; i++) {
+		for(int i = 0; i < GamepadX.maxControllers; i++) {
 			var hit = (GamepadX.GetButtonUp(i, buttonIndex.Bottom) || Input.GetButtonUp("KB0_Attack") || Input.GetButtonUp("KB1_Attack") || Input.GetButtonUp("Esc"));
 			if(hit) have = true;
 		}
