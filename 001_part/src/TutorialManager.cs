@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -100,19 +99,18 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	public static void Counter(string inString, int inCount)
 	{
-		int num = default(int);
 		if (!IsDone(inString))
 		{
-			num = 0;
-			if (PlayerPrefs.HasKey(RuntimeServices.op_Addition(inString, "Count")))
+			int count = 0;
+			if (PlayerPrefs.HasKey(inString + "Count"))
 			{
-				num = PlayerPrefs.GetInt(RuntimeServices.op_Addition(inString, "Count"));
+				count = PlayerPrefs.GetInt(inString + "Count");
 			}
-			num++;
-			PlayerPrefs.SetInt(RuntimeServices.op_Addition(inString, "Count"), num);
-			if (num > inCount)
+			count++;
+			PlayerPrefs.SetInt(inString + "Count", count);
+			if (count > inCount)
 			{
-				PlayerPrefs.SetInt(RuntimeServices.op_Addition(inString, "Done"), 1);
+				PlayerPrefs.SetInt(inString + "Done", 1);
 			}
 		}
 	}
@@ -122,7 +120,7 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	public static bool IsDone(string inString)
 	{
-		return PlayerPrefs.HasKey(RuntimeServices.op_Addition(inString, "Done"));
+		return PlayerPrefs.HasKey(inString + "Done");
 	}
 
 	/// <summary>
@@ -170,22 +168,22 @@ public class TutorialManager : MonoBehaviour
 			yield return null;
 		}
 		gamepadAnimation.gameObject.SetActive(true);
-		tutorialDesc.text = LanguageX.GetText(RuntimeServices.op_Addition("Text Tutorial Desc ", tutorNum));
+		tutorialDesc.text = LanguageX.GetText("Text Tutorial Desc " + tutorNum);
 		int currentTutorial = tutorNum;
 		if (currentTutorial == 0)
 		{
-			gamepadAnimation.Play(RuntimeServices.op_Addition("TutorGamepad", tutorNum));
+			gamepadAnimation.Play("TutorGamepad" + tutorNum);
 			stageMeshParents[0].SetActive(true);
 		}
 		else if (currentTutorial == 1)
 		{
-			gamepadAnimation.Play(RuntimeServices.op_Addition("TutorGamepad", tutorNum));
+			gamepadAnimation.Play("TutorGamepad" + tutorNum);
 			stageMeshParents[0].SetActive(true);
 			SetPlayerPos(playerScript, gameManager.topPlatforms[0].position);
 		}
 		else if (currentTutorial == 2)
 		{
-			gamepadAnimation.Play(RuntimeServices.op_Addition("TutorGamepad", tutorNum));
+			gamepadAnimation.Play("TutorGamepad" + tutorNum);
 			stageMeshParents[0].SetActive(true);
 			GenerateDummyPlayer(gameManager.platforms[75].position);
 			yield return new WaitForSeconds(2f);
@@ -193,7 +191,7 @@ public class TutorialManager : MonoBehaviour
 		}
 		else if (currentTutorial == 3)
 		{
-			gamepadAnimation.Play(RuntimeServices.op_Addition("TutorGamepad", tutorNum));
+			gamepadAnimation.Play("TutorGamepad" + tutorNum);
 			stageMeshParents[0].SetActive(true);
 			GenerateDummyPlayer(gameManager.platforms[75].position);
 			// The dummy re-blocks every frame until it dies, so the lesson's setup coroutine lasts
@@ -206,7 +204,7 @@ public class TutorialManager : MonoBehaviour
 		}
 		else if (currentTutorial == 4)
 		{
-			gamepadAnimation.Play(RuntimeServices.op_Addition("TutorGamepad", tutorNum));
+			gamepadAnimation.Play("TutorGamepad" + tutorNum);
 			stageMeshParents[0].SetActive(true);
 			GenerateDummyPlayer(gameManager.goalPlatform.position);
 			yield return new WaitForSeconds(1f);
@@ -218,7 +216,7 @@ public class TutorialManager : MonoBehaviour
 		}
 		else if (currentTutorial == 5)
 		{
-			gamepadAnimation.Play(RuntimeServices.op_Addition("TutorGamepad", tutorNum));
+			gamepadAnimation.Play("TutorGamepad" + tutorNum);
 			stageMeshParents[0].SetActive(true);
 			GenerateDummyPlayer(gameManager.topPlatforms[0].position);
 			gameManager.shootCtrlScript.targetCtrls[3].SetActive(false);
@@ -229,7 +227,7 @@ public class TutorialManager : MonoBehaviour
 		}
 		else if (currentTutorial == 6)
 		{
-			gamepadAnimation.Play(RuntimeServices.op_Addition("TutorGamepad", tutorNum));
+			gamepadAnimation.Play("TutorGamepad" + tutorNum);
 			stageMeshParents[0].SetActive(true);
 			GenerateDummyPlayer(gameManager.topPlatforms[0].position);
 			gameManager.shootCtrlScript.targetCtrls[3].SetActive(false);
@@ -249,7 +247,7 @@ public class TutorialManager : MonoBehaviour
 		}
 		else if (currentTutorial == 7)
 		{
-			gamepadAnimation.Play(RuntimeServices.op_Addition("TutorGamepad", tutorNum));
+			gamepadAnimation.Play("TutorGamepad" + tutorNum);
 			stageMeshParents[1].SetActive(true);
 			// This lesson uses the second stage mesh, so the platform list is rebuilt from it
 			// before platform 172 is read.
@@ -323,7 +321,7 @@ public class TutorialManager : MonoBehaviour
 		if (playTutorial >= 0)
 		{
 			// A replay goes back to the main menu, opening menu 17.
-			PlayerPrefs.SetInt("Menu", 17);
+			PlayerPrefs.SetInt("Menu", (int)menuIndex.Tutorial);
 			SceneManager.LoadScene("Main");
 			yield break;
 		}
