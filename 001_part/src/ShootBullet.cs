@@ -1,7 +1,5 @@
-using Boo.Lang.Runtime;
 using System.Globalization;
 using UnityEngine;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class ShootBullet : MonoBehaviour
@@ -98,7 +96,6 @@ public class ShootBullet : MonoBehaviour
 
 	public ShootBullet()
 	{
-		float num = 5f;
 		points = 2;
 		shotHeight = 2;
 		shotSpeed = 20;
@@ -106,7 +103,7 @@ public class ShootBullet : MonoBehaviour
 		shotBlast = 1.2f;
 		shotDamage = 1;
 		shotTarget = new Vector3(0f, 0f, 0f);
-		shotTimeOut = (int)num;
+		shotTimeOut = 5;
 		explodeTimeLength = 0.3f;
 		explodeFrameSpeed = 0.01f;
 		speed = 7;
@@ -115,7 +112,7 @@ public class ShootBullet : MonoBehaviour
 
 	public virtual void Start()
 	{
-		shotTrailComponentsLength = ((System.Array)shotTrailComponents).Length;
+		shotTrailComponentsLength = shotTrailComponents.Length;
 	}
 
 	public virtual System.Collections.IEnumerator shotLaunch(Vector3 inTarget, Player inPlayer)
@@ -125,7 +122,7 @@ public class ShootBullet : MonoBehaviour
 		isHit = false;
 		// A fresh ID gives every launch of this bullet a unique object name.
 		uniqueShotID++;
-		base.gameObject.name = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("ShootBullet", bulletID), "_"), uniqueShotID);
+		base.gameObject.name = "ShootBullet" + bulletID + "_" + uniqueShotID;
 		charWeapon = inPlayer.charWeapon;
 		audioComponent.clip = audioClipTrails[charWeapon];
 		audioClipExplode = audioClipExplodes[charWeapon];
@@ -143,14 +140,14 @@ public class ShootBullet : MonoBehaviour
 		shotDamage = (int)float.Parse(weaponData[1], CultureInfo.InvariantCulture);
 		shotTarget = inTarget;
 		goatShooter = inPlayer;
-		goatName = ((UnityEngine.Object)((Component)inPlayer).gameObject).name;
+		goatName = inPlayer.gameObject.name;
 		allShotTrailsOff();
 		capsuleCollideComponent.radius = shotCaliber;
 		capsuleCollideComponent.height = shotHeight;
-		((Component)shotTrailComponents[charWeapon]).gameObject.SetActive(true);
+		shotTrailComponents[charWeapon].gameObject.SetActive(true);
 		// StartCoroutine needs an active object, so the trail effect starts only when this bullet
 		// and its grandparent are both active.
-		if (base.gameObject.activeSelf && ((Component)((Component)this).transform.parent.parent).gameObject.activeSelf)
+		if (base.gameObject.activeSelf && transform.parent.parent.gameObject.activeSelf)
 		{
 			StartCoroutine(shotTrailComponents[charWeapon].on());
 		}
@@ -159,14 +156,14 @@ public class ShootBullet : MonoBehaviour
 		shootCtrlScript.shotTargetObjs[shotNum].SetActive(true);
 		// The marker size is the blast growth plus 0.2. For example, blast 1.2 and caliber 0.4
 		// give 1.0.
-		float num = shotBlast - shotCaliber + 0.2f;
-		shootCtrlScript.shotTargetObjs[shotNum].transform.localScale = new Vector3(num, num, num);
-		float num2 = Vector3.Distance(((Component)this).transform.position, inTarget);
+		float markerScale = shotBlast - shotCaliber + 0.2f;
+		shootCtrlScript.shotTargetObjs[shotNum].transform.localScale = new Vector3(markerScale, markerScale, markerScale);
+		float launchDistance = Vector3.Distance(transform.position, inTarget);
 		shotStartTime = Time.time;
 		// The loop ends on arrival, after shotTimeOut seconds, when Explode has already set
 		// isExploded, or when ShotReset has cleared isLaunched. In the last two cases the closing
 		// check skips the explosion.
-		while (((Component)this).transform.position != shotTarget && !(Time.time >= shotStartTime + (float)shotTimeOut) && !isExploded && isLaunched)
+		while (transform.position != shotTarget && !(Time.time >= shotStartTime + (float)shotTimeOut) && !isExploded && isLaunched)
 		{
 			// Only the most recently launched bullet of this ShootCtrl steers the turret and the
 			// shooter, so older shots still in flight do not pull the aim back.
@@ -178,7 +175,7 @@ public class ShootBullet : MonoBehaviour
 				lookRotation.x = 0f;
 				lookRotation.z = 0f;
 				turret.transform.rotation = Quaternion.Slerp(turret.transform.rotation, lookRotation, Time.deltaTime * (float)speed);
-				((Component)goatShooter).transform.rotation = Quaternion.Slerp(((Component)goatShooter).transform.rotation, turret.transform.rotation, Time.deltaTime * (float)speed * 2f);
+				goatShooter.transform.rotation = Quaternion.Slerp(goatShooter.transform.rotation, turret.transform.rotation, Time.deltaTime * (float)speed * 2f);
 			}
 			// The emitter eases toward local z = 5. Its speed shrinks as it gets closer and stops
 			// once z reaches 5 or more.
@@ -190,20 +187,20 @@ public class ShootBullet : MonoBehaviour
 			}
 			// This is the remaining distance as a fraction of the distance at launch: 1 at launch
 			// and 0 on arrival. It becomes NaN if the shot starts on its target.
-			normalisedDist = Vector3.Distance(((Component)this).transform.position, inTarget) / num2;
+			normalisedDist = Vector3.Distance(transform.position, inTarget) / launchDistance;
 			shootCtrlScript.shotTargetObjs[shotNum].transform.GetChild(0).localScale = new Vector3(normalisedDist, normalisedDist, normalisedDist);
-			for (int i = 0; i < ((System.Array)pointerRots).Length; i++)
+			for (int i = 0; i < pointerRots.Length; i++)
 			{
 				// Pointer i uses camera i's parent yaw, so playerCameraScripts needs at least as
 				// many entries as pointerRots.
-				float y = turret.transform.localEulerAngles.y - ((Component)((Component)playerCameraScripts[i].playerCameraComponent).transform.parent).transform.localEulerAngles.y;
+				float y = turret.transform.localEulerAngles.y - playerCameraScripts[i].playerCameraComponent.transform.parent.transform.localEulerAngles.y;
 				Vector3 localEulerAngles = pointerRots[i].transform.localEulerAngles;
 				localEulerAngles.y = y;
 				pointerRots[i].transform.localEulerAngles = localEulerAngles;
 			}
-			((Component)this).transform.position = Vector3.MoveTowards(((Component)this).transform.position, shotTarget, Time.deltaTime * (float)shotSpeed);
-			((Component)this).transform.LookAt(new Vector3(0f, ((Component)this).transform.position.y, 0f));
-			yield return (object)null;
+			transform.position = Vector3.MoveTowards(transform.position, shotTarget, Time.deltaTime * (float)shotSpeed);
+			transform.LookAt(new Vector3(0f, transform.position.y, 0f));
+			yield return null;
 		}
 		shootCtrlScript.shotTargetObjs[shotNum].SetActive(false);
 		if (!isExploded && isLaunched)
@@ -217,7 +214,7 @@ public class ShootBullet : MonoBehaviour
 		int launchID = uniqueShotID;
 		// The blast is fixed where the shot is now, which may be short of the target after a
 		// timeout or an early Explode.
-		shotTarget = ((Component)this).transform.position;
+		shotTarget = transform.position;
 		isExploded = true;
 		audioComponent.Stop();
 		if (AudioPlayer.isSoundOn)
@@ -225,7 +222,7 @@ public class ShootBullet : MonoBehaviour
 			audioComponent.PlayOneShot(audioClipExplode, 0.4f);
 		}
 		capsuleCollideComponent.enabled = true;
-		((Component)shotExplodeComponents[charWeapon]).gameObject.SetActive(true);
+		shotExplodeComponents[charWeapon].gameObject.SetActive(true);
 		StartCoroutine(shotExplodeComponents[charWeapon].on());
 		shotStopTime = Time.time;
 		// The growth stops early if ShotReset clears isLaunched, for example from OnGameOver, so a
@@ -237,12 +234,12 @@ public class ShootBullet : MonoBehaviour
 			// gives about 0.027 per step. Each wait lasts at least one frame, so at low frame
 			// rates fewer steps fit in 0.3 s and the final radius stays below shotBlast.
 			capsuleCollideComponent.radius = capsuleCollideComponent.radius + (shotBlast - shotCaliber) / (explodeTimeLength / explodeFrameSpeed);
-			yield return (object)new WaitForSeconds(explodeFrameSpeed);
+			yield return new WaitForSeconds(explodeFrameSpeed);
 		}
 		colliderReset();
 		// Waits a short time after the blast before the reset hands the shot back to ShootCtrl for
 		// reloading, unless the shot was reset (and maybe launched again) in the meantime.
-		yield return (object)new WaitForSeconds(0.25f);
+		yield return new WaitForSeconds(0.25f);
 		if (isLaunched && launchID == uniqueShotID)
 		{
 			ShotReset();
@@ -272,12 +269,12 @@ public class ShootBullet : MonoBehaviour
 		ToolsX.ToggleAllObjects(pointerRots, false);
 		allShotTrailsOff();
 		colliderReset();
-		((Component)this).transform.position = startPosition;
+		transform.position = startPosition;
 		shotTarget = new Vector3(0f, 0f, 0f);
 		// The emitter goes back to its start offset, and the bullet is then placed on it.
 		emitter.transform.localPosition = new Vector3(0f, -2f, 0.1f);
-		((Component)this).transform.position = emitter.transform.position;
-		((Component)this).transform.rotation = Quaternion.LookRotation(new Vector3(0f, 4.5f, 0f) - ((Component)this).transform.position);
+		transform.position = emitter.transform.position;
+		transform.rotation = Quaternion.LookRotation(new Vector3(0f, 4.5f, 0f) - transform.position);
 		collideObjPrev = null;
 		goatShooter = null;
 		isLaunched = false;
