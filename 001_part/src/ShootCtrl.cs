@@ -37,10 +37,9 @@ public class ShootCtrl : MonoBehaviour
 		shotTargetObjs = new GameObject[shotLength];
 		emitters = new GameObject[shotLength];
 		turrets = new GameObject[shotLength];
-		PlayerCamera[] array = gameManagerScript.playerCameraScripts;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < gameManagerScript.playerCameraScripts.Length; i++)
 		{
-			PlayerCamera playerCamera = array[i];
+			PlayerCamera playerCamera = gameManagerScript.playerCameraScripts[i];
 			playerCamera.GenerateAmmoPointer(shotLength);
 		}
 		for (int j = 0; j < shotLength; j++)
@@ -89,10 +88,9 @@ public class ShootCtrl : MonoBehaviour
 	public virtual void CleanAmmo()
 	{
 		targetCtrls[0].SetActive(false);
-		PlayerCamera[] array = gameManagerScript.playerCameraScripts;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < gameManagerScript.playerCameraScripts.Length; i++)
 		{
-			PlayerCamera playerCamera = array[i];
+			PlayerCamera playerCamera = gameManagerScript.playerCameraScripts[i];
 			playerCamera.HideAmmo();
 		}
 	}
@@ -118,7 +116,7 @@ public class ShootCtrl : MonoBehaviour
 	public virtual void SyncAmmo(int inPlayerNum)
 	{
 		// Out-of-range player numbers from the network are ignored before anything is reset.
-		if (inPlayerNum < 0 || inPlayerNum >= ((ICollection)gameManagerScript.playerScripts).Count)
+		if (inPlayerNum < 0 || inPlayerNum >= gameManagerScript.playerScripts.Length)
 		{
 			return;
 		}
@@ -127,10 +125,9 @@ public class ShootCtrl : MonoBehaviour
 		weaponsEnabled = false;
 		goatOnTop = gameManagerScript.playerScripts[inPlayerNum];
 		CancelShots();
-		PlayerCamera[] array = gameManagerScript.playerCameraScripts;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < gameManagerScript.playerCameraScripts.Length; i++)
 		{
-			PlayerCamera playerCamera = array[i];
+			PlayerCamera playerCamera = gameManagerScript.playerCameraScripts[i];
 			playerCamera.parentPointer.SetActive(true);
 		}
 		if ((bool)goatOnTop && (bool)goatOnTop.playerCameraScript)
@@ -216,12 +213,10 @@ public class ShootCtrl : MonoBehaviour
 
 	public virtual void Shooting(Vector3 other)
 	{
-		bool flag = true;
 		// A shot fires only while loading is finished, a rider is set, the aim is non-zero, the
 		// next slot is within the loaded count, its bullet is not in flight and its turret is
 		// shown. Slots are used in order through shotNum.
-		bool flag2 = weaponsEnabled && goatOnTop != null && other != new Vector3(0, 0, 0) && shotNum < shotsActive && !shotBulletScripts[shotNum].isLaunched && turrets[shotNum].activeSelf == flag;
-		if (flag2)
+		if (weaponsEnabled && goatOnTop != null && other != new Vector3(0, 0, 0) && shotNum < shotsActive && !shotBulletScripts[shotNum].isLaunched && turrets[shotNum].activeSelf)
 		{
 			lastShootBulletLaunched = shotBulletScripts[shotNum].gameObject;
 			StartCoroutine(shotBulletScripts[shotNum].shotLaunch(other, goatOnTop));
@@ -231,10 +226,9 @@ public class ShootCtrl : MonoBehaviour
 			{
 				StartCoroutine(goatOnTop.playerCameraScript.AmmoUpdate(shotNum, shotBulletScripts[shotNum]));
 			}
-			int num = UnityEngine.Random.Range(0, 5);
-			if (1 == num)
+			if (UnityEngine.Random.Range(0, 5) == 1)
 			{
-				AudioPlayer.PlaySound(15);
+				AudioPlayer.PlaySound((int)soundIndex.BombsAway);
 			}
 			shotNum++;
 		}
@@ -242,14 +236,12 @@ public class ShootCtrl : MonoBehaviour
 
 	public virtual void CancelShots()
 	{
-		bool flag = true;
 		// The loop runs over shotTotal, so it relies on the arrays being at least that long, as
 		// Start builds them.
 		for (int i = 0; i < shotTotal; i++)
 		{
 			// Bullets in flight explode; all others are reset in place.
-			bool flag2 = shotBulletScripts[i].isLaunched == flag && !shotBulletScripts[i].isExploded;
-			if (flag2)
+			if (shotBulletScripts[i].isLaunched && !shotBulletScripts[i].isExploded)
 			{
 				StartCoroutine(shotBulletScripts[i].Explode());
 			}
@@ -268,8 +260,7 @@ public class ShootCtrl : MonoBehaviour
 		if (shotsAvailable >= shotsActive)
 		{
 			shotNum = 0;
-			bool flag2 = (bool)goatOnTop && (bool)goatOnTop.playerCameraScript;
-			if (flag2)
+			if ((bool)goatOnTop && (bool)goatOnTop.playerCameraScript)
 			{
 				for (int i = 0; i < shotsActive; i++)
 				{
