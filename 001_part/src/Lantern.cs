@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// A floating lantern that rises and sways from a random start, speeds up when ridden and explodes
@@ -121,22 +119,21 @@ public class Lantern : UnityEngine.MonoBehaviour
 		// Throws off any rider left over before the lantern goes back to its start.
 		StartCoroutine_Auto(movingPlatformScript.Dismount());
 		base.transform.localPosition = UnityEngine.Vector3.zero;
-		UnityEngine.Vector3 vector = pivot.localEulerAngles;
-		vector.y = inAngle;
-		pivot.localEulerAngles = vector;
+		UnityEngine.Vector3 pivotAngles = pivot.localEulerAngles;
+		pivotAngles.y = inAngle;
+		pivot.localEulerAngles = pivotAngles;
 		speed = inSpeed;
-		UnityEngine.Vector3 vector2 = dist.localPosition;
-		vector2.z = 4.3f;
-		dist.localPosition = vector2;
+		UnityEngine.Vector3 distPosition = dist.localPosition;
+		distPosition.z = 4.3f;
+		dist.localPosition = distPosition;
 		fxTorch.startSize = 0.75f;
 		fxTorch.startRotation = 0f;
-		UnityEngine.Vector3 vector3 = fxTorch.transform.localPosition;
-		vector3.z = 0f;
-		fxTorch.transform.localPosition = vector3;
+		UnityEngine.Vector3 torchPosition = fxTorch.transform.localPosition;
+		torchPosition.z = 0f;
+		fxTorch.transform.localPosition = torchPosition;
 		isRide = false;
 		yield return new UnityEngine.WaitForSeconds(inDelay);
-		UnityEngine.Renderer renderer = rendererComponent;
-		renderer.enabled = true;
+		rendererComponent.enabled = true;
 		fxTorch.gameObject.SetActive(true);
 		// Rises until it reaches 61 with a rider, or 73 without one.
 		while ((!(base.transform.localPosition.y >= 61f) || !movingPlatformScript.playerScript) && (!(base.transform.localPosition.y >= 73f) || movingPlatformScript.playerScript))
@@ -181,8 +178,7 @@ public class Lantern : UnityEngine.MonoBehaviour
 			movingPlatformScript.playerScript.playerMeshScript.charAnimation.Play("Death");
 			StartCoroutine_Auto(movingPlatformScript.Dismount());
 		}
-		UnityEngine.Renderer renderer = rendererComponent;
-		renderer.enabled = false;
+		rendererComponent.enabled = false;
 		fxTorch.gameObject.SetActive(false);
 		// Stays hidden for three seconds before it is relaunched.
 		yield return new UnityEngine.WaitForSeconds(3f);
@@ -206,7 +202,7 @@ public class Lantern : UnityEngine.MonoBehaviour
 		if (!isRide && (bool)movingPlatformScript.playerScript)
 		{
 			isRide = true;
-			CharAchievements.AddProgress(3, 5, movingPlatformScript.playerScript);
+			CharAchievements.AddProgress((int)progressIndex.LanternRide5x, 5, movingPlatformScript.playerScript);
 		}
 	}
 
