@@ -91,7 +91,6 @@ public class Teleport
       while (!otherRabbit)
         yield return null;
 
-      int sp = default(int);
       attempt = 0;
       pos[0] = gameManagerScript.GetFreePlatform();
       // Loops until the second platform is distinct from the first and at least minDist away; if
