@@ -76,16 +76,16 @@ public class CameraOrbit : MonoBehaviour
 	public void FixedUpdate()
 	{
 		//check if not player is active or finished
-		if ((followTarget == null) || (gameManagerScript.isGameOver) || (playerScript == null)) cameraMode = 0;
+		if ((followTarget == null) || (gameManagerScript.isGameOver) || (playerScript == null)) cameraMode = (int)cameraModeIndex.Idle;
 		else if (!playerScript.isOnGoal) //always has player
 		{
 			// Following the player itself until it reaches the goal.
-			cameraMode = 1;
+			cameraMode = (int)cameraModeIndex.Follow;
 			followTarget = playerScript.transform;
 		}
 		else if (isDirCtrl) //player is finished, directional controlled
 		{
-			cameraMode = 1;
+			cameraMode = (int)cameraModeIndex.Follow;
             // This chain from the player to targetCtrls[1] must be fully set up once the goal is
             // reached.
             followTarget = playerScript.gameManagerScript.shootCtrlScript.targetCtrls[1].transform;
@@ -93,13 +93,13 @@ public class CameraOrbit : MonoBehaviour
 		else //finished, between controlled
 		{
 			// NPC or overridden players with their own camera leave this rig idling.
-			if ((playerScript.isNpc || playerScript.isOverride) && playerScript.playerCameraScript) cameraMode = 0;
-				else cameraMode = 2;
+			if ((playerScript.isNpc || playerScript.isOverride) && playerScript.playerCameraScript) cameraMode = (int)cameraModeIndex.Idle;
+				else cameraMode = (int)cameraModeIndex.Control;
         }
 
         switch (cameraMode)
         {
-			case 0: //no player, or multiplayer player
+			case (int)cameraModeIndex.Idle: //no player, or multiplayer player
                 // At 100 Hz this is 20 degrees per second of idle spin.
                 transform.Rotate(0f, -0.2f, 0f, Space.World);
                 // Time.deltaTime in FixedUpdate is the fixed step, so the blend factor is 0.005
@@ -107,7 +107,7 @@ public class CameraOrbit : MonoBehaviour
                 transform.position = Vector3.Lerp(transform.position, new Vector3(0, upperLimit, 0), Time.deltaTime * 0.5f);
                 break;
             
-			case 1: //always has a player
+			case (int)cameraModeIndex.Follow: //always has a player
                 //assuming we want to view our player...
                 //position behind player
                 lookRotation = Quaternion.LookRotation(-followTarget.position-transform.position);
@@ -123,7 +123,7 @@ public class CameraOrbit : MonoBehaviour
                 transform.position = Vector3.Lerp(transform.position, trackHeight, Time.deltaTime * panningSpeed * 2f);
                 break;
 
-			case 2: //player finished, free look
+			case (int)cameraModeIndex.Control: //player finished, free look
                 //check for touch-looking around
                 if (Input.GetMouseButton(0))
                 {
@@ -134,10 +134,10 @@ public class CameraOrbit : MonoBehaviour
                     drag = true;
 					// Dividing by viewport width makes a half-width split screen turn twice as far
 					// per pixel.
-					float yVariable1 = deltaPos.x * ToolsX.RelativeScale(playerCameraComponent.transform.localPosition.z, playerCameraComponent) * -rotateSensitivity * (1 / playerCameraComponent.rect.width);
+					float dragTurn = deltaPos.x * ToolsX.RelativeScale(playerCameraComponent.transform.localPosition.z, playerCameraComponent) * -rotateSensitivity * (1 / playerCameraComponent.rect.width);
                     // Keeps the last nonzero turn so the spin carries on after release.
-                    if (yVariable1 != 0) inertiaY = yVariable1;
-					transform.Rotate(0, yVariable1, 0, Space.World);
+                    if (dragTurn != 0) inertiaY = dragTurn;
+					transform.Rotate(0, dragTurn, 0, Space.World);
 					// Clamping to [-upperLimit, -lowerLimit] keeps height, its negation, between
 					// lowerLimit and upperLimit.
 					scrollDistanceY = Mathf.Clamp(scrollDistanceY+deltaPos.y*-ToolsX.RelativeScale(playerCameraComponent.transform.localPosition.z, playerCameraComponent)*(1/playerCameraComponent.rect.width), -upperLimit, -lowerLimit);
@@ -149,9 +149,9 @@ public class CameraOrbit : MonoBehaviour
                 if ((mouseScroll.x != 0)||(mouseScroll.y != 0))
                 {
                     drag = true;
-					float yVariable3 = mouseScroll.x * rotationRate/2;
-					inertiaY = yVariable3;
-					transform.Rotate(0f, yVariable3, 0f, Space.World);
+					float scrollTurn = mouseScroll.x * rotationRate/2;
+					inertiaY = scrollTurn;
+					transform.Rotate(0f, scrollTurn, 0f, Space.World);
 					// At 100 Hz one scroll notch moves the height by 0.32.
 					scrollDistanceY = Mathf.Clamp(scrollDistanceY+-mouseScroll.y*8f*Time.deltaTime*4f, -upperLimit, -lowerLimit);
                 }
