@@ -125,36 +125,35 @@ public class LoadSpecials : MonoBehaviour
 		// ****************************************** TELEPORT STARTS HERE		
 		teleportPlatforms = new Transform[teleportNum*2];
 		
-		//tempNums
-		int temp1 = 0;
+		int firstSlot = 0;
 		// Starting at -1 makes pair i use slots 2i and 2i+1, so pair 0 gets 0,1 and pair 1 gets
 		// 2,3.
-		int temp2 = -1;
+		int secondSlot = -1;
 		for (int i = 0; i < teleportNum; i++) {
 			
-			temp1 = temp2 + 1;
-			temp2 = temp1 + 1;
+			firstSlot = secondSlot + 1;
+			secondSlot = firstSlot + 1;
 			
-			teleportPlatforms[temp1] = (Transform)Instantiate(specialPlatformPrefabs[3], transform.position, transform.rotation);
-			teleportPlatforms[temp2] = (Transform)Instantiate(specialPlatformPrefabs[3], transform.position, transform.rotation);
+			teleportPlatforms[firstSlot] = (Transform)Instantiate(specialPlatformPrefabs[3], transform.position, transform.rotation);
+			teleportPlatforms[secondSlot] = (Transform)Instantiate(specialPlatformPrefabs[3], transform.position, transform.rotation);
 			
-			teleportPlatforms[temp1].parent = transform;
-			teleportPlatforms[temp2].parent = transform;
+			teleportPlatforms[firstSlot].parent = transform;
+			teleportPlatforms[secondSlot].parent = transform;
 			
-			teleportPlatforms[temp1].name = specialPlatformPrefabs[3].name;
-			teleportPlatforms[temp2].name = specialPlatformPrefabs[3].name;
+			teleportPlatforms[firstSlot].name = specialPlatformPrefabs[3].name;
+			teleportPlatforms[secondSlot].name = specialPlatformPrefabs[3].name;
 			
-			Teleport teleportComponent1 = (Teleport)teleportPlatforms[temp1].GetComponent(typeof(Teleport));
-			Teleport teleportComponent2 = (Teleport)teleportPlatforms[temp2].GetComponent(typeof(Teleport));
+			Teleport teleportComponent1 = (Teleport)teleportPlatforms[firstSlot].GetComponent(typeof(Teleport));
+			Teleport teleportComponent2 = (Teleport)teleportPlatforms[secondSlot].GetComponent(typeof(Teleport));
 			
 			// Teleport names take the slot index rather than the pair index, so the names stay
 			// unique across pairs.
-			teleportComponent1.specialName = specialPlatformPrefabs[3].name + temp1;
-			teleportComponent2.specialName = specialPlatformPrefabs[3].name + temp2;
+			teleportComponent1.specialName = specialPlatformPrefabs[3].name + firstSlot;
+			teleportComponent2.specialName = specialPlatformPrefabs[3].name + secondSlot;
 			
 			// Each end points at the other, so a pair is always linked both ways.
-			teleportComponent1.teleportPlatform = teleportPlatforms[temp2];
-			teleportComponent2.teleportPlatform = teleportPlatforms[temp1];
+			teleportComponent1.teleportPlatform = teleportPlatforms[secondSlot];
+			teleportComponent2.teleportPlatform = teleportPlatforms[firstSlot];
 			
 			// The cast drops the fraction, so 7.9 becomes 7.
 			teleportComponent1.minDist = (int)teleportMinDist;
@@ -179,9 +178,9 @@ public class LoadSpecials : MonoBehaviour
 			teleportComponent2.mainControl = false;
 			
 			// Pupulate SpecialPlatforms array
-			specialPlatforms[spNum] = teleportPlatforms[temp1];
+			specialPlatforms[spNum] = teleportPlatforms[firstSlot];
 			spNum++;
-			specialPlatforms[spNum] = teleportPlatforms[temp2];
+			specialPlatforms[spNum] = teleportPlatforms[secondSlot];
 			spNum++;
 		}
 		// ******************************* TELEPORT ENDS HERE
