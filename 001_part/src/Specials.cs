@@ -400,7 +400,7 @@ public class Specials : MonoBehaviour
 				if(playerScript.isKing)
 				{
 					playerScript.isKing = false;
-					playerScript.gameManagerScript.crownScript.enabledCollider((Collider) playerScript.triggerComponents[1]);
+					playerScript.gameManagerScript.crownScript.enabledCollider(playerScript.triggerComponents[1]);
 				}
 				playerScript.isAlive = false;
 				playerScript.shield = 0;
