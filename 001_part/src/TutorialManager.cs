@@ -325,7 +325,7 @@ public class TutorialManager : MonoBehaviour
 			SceneManager.LoadScene("Main");
 			yield break;
 		}
-		if ((int)GameData.gameType != 0 && GameData.gameType == gameType.Online)
+		if (GameData.gameType != gameType.Local && GameData.gameType == gameType.Online)
 		{
 			// Online, only the master client calls PhotonNetwork.LoadLevel.
 			if (PhotonNetwork.isMasterClient)
