@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Extensions = UnityScript.Lang.Extensions;
 
 [Serializable]
 public class PlatformTools : MonoBehaviour
@@ -10,8 +9,8 @@ public class PlatformTools : MonoBehaviour
  		Vector3 bestPlatform = Vector3.zero;
  		Collider[] platforms = Physics.OverlapSphere (inPos, inDist, inLayer);
 
- 		if (Extensions.get_length(platforms) > 0) {
- 			for (int i = 0; i < Extensions.get_length(platforms); i++) {
+ 		if (platforms.Length > 0) {
+ 			for (int i = 0; i < platforms.Length; i++) {
  				if (platforms [i].transform.position.y < inPos.y) {
  					bestPlatform = platforms [i].transform.position;
  					break;
