@@ -8,17 +8,17 @@ using System.Collections;
 [System.Serializable]
 public class MovingPlatform : MonoBehaviour
 	{
-		bool isReady = default(bool);
-		 Vector3 prevPos = default(Vector3);
-		public GameObject controller = default(GameObject);
-		public Player playerScript = default(Player);
+		bool isReady;
+		 Vector3 prevPos;
+		public GameObject controller;
+		public Player playerScript;
 		float smoothTime = 2;
 		Vector3 smoothVelocity = Vector3.zero;
-		Collider prevCollider = default(Collider);
-		PhotonView photonView = default(PhotonView);
-		GameManager gameManager = default(GameManager);
-		bool isLoaded = default(bool);
-		public int id = (int)0;
+		Collider prevCollider;
+		PhotonView photonView;
+		GameManager gameManager;
+		bool isLoaded;
+		public int id;
 	
 		 public virtual void  Start()
 		{
@@ -43,7 +43,7 @@ public class MovingPlatform : MonoBehaviour
 					photonView = (PhotonView)gameObject.AddComponent( typeof( PhotonView ) );
 					// View IDs are 700 plus id, so each platform needs a distinct id and must not
 					// collide with the nest range starting at 600.
-					photonView.viewID = ((int)((700) + id));
+					photonView.viewID = 700 + id;
 				}
 				isLoaded = true;
 			}
@@ -53,7 +53,7 @@ public class MovingPlatform : MonoBehaviour
 		{
 			// Only an unparented player on an empty platform counts, and prevCollider stops the
 			// same collider retriggering until Dismount clears it.
-			if ( ( ( ( inCollider.gameObject.tag == "Player" && inCollider.gameObject.transform.parent == null ) && ((int)transform.childCount) == 0 ) && prevCollider != inCollider ) )
+			if ( ( ( ( inCollider.gameObject.tag == "Player" && inCollider.gameObject.transform.parent == null ) && transform.childCount == 0 ) && prevCollider != inCollider ) )
 			{
 				prevCollider = inCollider;
 				StartCoroutine( SyncPlatform( (Player)(inCollider.gameObject.GetComponent( typeof( Player ) )) ) );
@@ -65,14 +65,14 @@ public class MovingPlatform : MonoBehaviour
 			yield return StartCoroutine( Load() );
 			// The index into gameManager.playerScripts is sent instead of the Player, so every
 			// client must hold the same array order.
-			int playerIndex = ((int)System.Array.IndexOf<Player>( gameManager.playerScripts, inPlayer ));
+			int playerIndex = System.Array.IndexOf<Player>( gameManager.playerScripts, inPlayer );
 			if ( (gameManager.globalGameType == gameType.Online) )
 			{
 				// Only the owner of the landing player sends the RPC, so the landing is broadcast
 				// once rather than once per client.
 				if ( inPlayer.photonView.isMine )
 				{
-					photonView.RPC( "OnPlatform", PhotonTargets.All, System.Convert.ToInt32( playerIndex ) );
+					photonView.RPC( "OnPlatform", PhotonTargets.All, playerIndex );
 				}
 			}
 			else
@@ -91,16 +91,16 @@ public class MovingPlatform : MonoBehaviour
 			isReady = false;
 			// Ends when the player is destroyed, dies, starts moving or is reparented away; any of
 			// these leads to a dismount.
-			while ( (playerScript && ( (playerScript.isAlive && !(playerScript.isMoving) ) && playerScript.transform.parent == (Transform)transform )) )
+			while ( (playerScript && ( (playerScript.isAlive && !(playerScript.isMoving) ) && playerScript.transform.parent == transform )) )
 			{
-				playerScript.transform.localPosition = Vector3.MoveTowards( playerScript.transform.localPosition, Vector3.zero, ((float)((Time.deltaTime) * 15)) );
+				playerScript.transform.localPosition = Vector3.MoveTowards( playerScript.transform.localPosition, Vector3.zero, Time.deltaTime * 15 );
 				// Ready fires once, when the player is centred, and the platform is disabled while
 				// carrying.
 				if ( !(isReady) && playerScript.transform.localPosition == Vector3.zero )
 				{
 					controller.SendMessage( "Ready", SendMessageOptions.DontRequireReceiver );
 					isReady = true;
-					gameObject.layer = ((int)(LayerMask.NameToLayer( "PlatformDisabled" )));
+					gameObject.layer = LayerMask.NameToLayer( "PlatformDisabled" );
 				}
 				yield return null;
 			}
@@ -123,11 +123,11 @@ public class MovingPlatform : MonoBehaviour
 		 public virtual IEnumerator  Dismount() //Called by photon sync (on platform)
 		{
 			playerScript = null;
-			for ( int transformIndex = ((int)0); transformIndex < ((int)transform.childCount); ++transformIndex )
+			for ( int transformIndex = 0; transformIndex < transform.childCount; ++transformIndex )
 			{
-				transform.GetChild( ((int)transformIndex) ).parent = null;
+				transform.GetChild( transformIndex ).parent = null;
 			}
-			gameObject.layer = ((int)(LayerMask.NameToLayer( "Platform" )));
+			gameObject.layer = LayerMask.NameToLayer( "Platform" );
 			// When Ready never fired, a one second wait keeps the same collider from remounting at
 			// once.
 			if ( !(isReady) )

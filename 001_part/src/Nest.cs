@@ -7,14 +7,14 @@ using System.Collections;
 [System.Serializable]
 public class Nest : MonoBehaviour
 	{
-		PhotonView photonView = default(PhotonView);
-		GameManager gameManager = default(GameManager);
-		public MovingPlatform movingPlatformScript = default(MovingPlatform);
-		public Bird birdScript = default(Bird);
-		Player playerScript = default(Player);
-		Player sentPlayer = default(Player);
-		bool isLoaded = default(bool);
-		public int id = (int)0;
+		PhotonView photonView;
+		GameManager gameManager;
+		public MovingPlatform movingPlatformScript;
+		public Bird birdScript;
+		Player playerScript;
+		Player sentPlayer;
+		bool isLoaded;
+		public int id;
 	
 		 public virtual void  Start()
 		{
@@ -35,7 +35,7 @@ public class Nest : MonoBehaviour
 					photonView = (PhotonView)gameObject.AddComponent( typeof( PhotonView ) );
 					// Nest view IDs are 600 plus id; ids of 100 or more reach the moving platform
 					// range.
-					photonView.viewID = ((int)((600) + id));
+					photonView.viewID = 600 + id;
 				}
 				isLoaded = true;
 			}
@@ -86,8 +86,8 @@ public class Nest : MonoBehaviour
 			float buffer = 0.5f;
 			// The RPC is delayed so all clients swoop at the same moment: a send 0.2s ago waits
 			// 0.3s here.
-			float lag = ((float)((PhotonNetwork.time) - (info.timestamp)));
-			StartCoroutine( CallBird( ((float)((buffer) - lag)) ) );
+			float lag = (float)(PhotonNetwork.time - info.timestamp);
+			StartCoroutine( CallBird( buffer - lag ) );
 		}
 	
 		 public virtual IEnumerator  CallBird( object inTime ) //Called by on trigger stay

@@ -4,11 +4,11 @@ using UnityEngine;
 public class SteamCanon : MonoBehaviour
 	{
 		/* 	FX */
-		public GameObject smokeBlastFX = default(GameObject);
+		public GameObject smokeBlastFX;
 		/* 	Audio */
-		public AudioClip audioClip = default(AudioClip);
+		public AudioClip audioClip;
 		/*	Target */
-		public Transform targetPlatform = default(Transform);
+		public Transform targetPlatform;
 		float firingRange = 5f;
 	
 		 public virtual void  Start()
@@ -27,7 +27,7 @@ public class SteamCanon : MonoBehaviour
 			if ( ( transform.parent.localEulerAngles.z > firingRange && transform.parent.localEulerAngles.z < 360 - firingRange ) )
 			{
 				inCtrl.playerScript.rigidComponent.isKinematic = false;
-				inCtrl.playerScript.rigidComponent.velocity = transform.TransformVector( new Vector3( ((float)0), ((float)30), ((float)0) ) );
+				inCtrl.playerScript.rigidComponent.velocity = transform.TransformVector( new Vector3( 0f, 30f, 0f ) );
 				inCtrl.playerScript.isAlive = false;
 			}
 			else
@@ -43,7 +43,7 @@ public class SteamCanon : MonoBehaviour
 			StartCoroutine( inCtrl.Dismount() );
 			if ( AudioPlayer.isSoundOn )
 			{
-				AudioPlayer.audioComponents[ ((int)0) ].PlayOneShot( audioClip );
+				AudioPlayer.audioComponents[ 0 ].PlayOneShot( audioClip );
 			}
 		}
 	

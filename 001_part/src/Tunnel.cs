@@ -7,10 +7,10 @@ using System.Collections;
 [System.Serializable]
 public class Tunnel : MonoBehaviour
 	{
-		public Tunnel siblingTunnelScript = default(Tunnel);
-		ActionPlatform actionPlatform = default(ActionPlatform);
-		Player sentPlayer = default(Player);
-		Player playerScript = default(Player);
+		public Tunnel siblingTunnelScript;
+		ActionPlatform actionPlatform;
+		Player sentPlayer;
+		Player playerScript;
 	
 		 public virtual void  Awake()
 		{
@@ -51,7 +51,7 @@ public class Tunnel : MonoBehaviour
 			{
 				playerScript = null;
 				Player tempPlayerScript = (Player)(inCollider.gameObject.GetComponent( typeof( Player ) ));
-				if ( (bool)tempPlayerScript ) tempPlayerScript.ShowAction( false );
+				if ( tempPlayerScript ) tempPlayerScript.ShowAction( false );
 			}
 		}
 	
@@ -65,9 +65,9 @@ public class Tunnel : MonoBehaviour
 			// All three legs share one 5 second budget from this time, so a slow leg shortens the
 			// others.
 			float moveTime = Time.time;
-			Vector3 target = new Vector3( 0, transform.position.y, ((float)0) );
+			Vector3 target = new Vector3( 0, transform.position.y, 0f );
 			inPlayer.hasCtrl = false;
-			if ( (bool)inPlayer.playerCtrlScript ) inPlayer.playerCtrlScript.isCtrlEnabled = false;
+			if ( inPlayer.playerCtrlScript ) inPlayer.playerCtrlScript.isCtrlEnabled = false;
 			inPlayer.isMoving = true;
 			// Control and vulnerability are taken away for the trip and given back only at the
 			// end.
@@ -77,7 +77,7 @@ public class Tunnel : MonoBehaviour
 			while ( ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 ) )
 			{
 				inPlayer.transform.position = Vector3.SmoothDamp( inPlayer.transform.position, target, ref velocity, 0.2f );
-				ToolsX.FaceForward( inPlayer.gameObject, target, ((int)500) );
+				ToolsX.FaceForward( inPlayer.gameObject, target, 500 );
 				yield return null;
 			}
 			inPlayer.transform.parent = null;
@@ -87,12 +87,12 @@ public class Tunnel : MonoBehaviour
 			// The mesh stays hidden only for the middle leg, which crosses between the tunnels.
 			inPlayer.playerMeshScript.ShowMesh( false );
 			inPlayer.Action( false );
-			target = new Vector3( 0, siblingTunnelScript.transform.position.y, ((float)0) );
+			target = new Vector3( 0, siblingTunnelScript.transform.position.y, 0f );
 			while ( (!(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5) )
 			{
 				// A shorter smooth time here makes the hidden leg faster than the visible ones.
 				inPlayer.transform.position = Vector3.SmoothDamp( inPlayer.transform.position, target, ref velocity, 0.1f );
-				ToolsX.FaceForward( inPlayer.gameObject, target, ((int)500) );
+				ToolsX.FaceForward( inPlayer.gameObject, target, 500 );
 				yield return null;
 			}
 			target = siblingTunnelScript.transform.position;
@@ -101,13 +101,13 @@ public class Tunnel : MonoBehaviour
 			while ( ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 ) )
 			{
 				inPlayer.transform.position = Vector3.SmoothDamp( inPlayer.transform.position, target, ref velocity, 0.2f );
-				ToolsX.FaceForward( inPlayer.gameObject, target, ((int)500) );
+				ToolsX.FaceForward( inPlayer.gameObject, target, 500 );
 				yield return null;
 			}
 			inPlayer.goatMarkerLookout.SetActive( true );
 			inPlayer.targetPlatform = target;
 			inPlayer.Vincible( true );
-			if ( (bool)inPlayer.playerCtrlScript ) inPlayer.playerCtrlScript.isCtrlEnabled = true;
+			if ( inPlayer.playerCtrlScript ) inPlayer.playerCtrlScript.isCtrlEnabled = true;
 			inPlayer.isMoving = false;
 			inPlayer.hasCtrl = true;
 		}
