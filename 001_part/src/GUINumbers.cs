@@ -24,7 +24,7 @@ public class GUINumbers : MonoBehaviour
 		var children = ToolsX.BonesToArray(transform.GetChild(0).gameObject);
 		guiAtlas = GUIAtlas.ArrayToAtlas(children);
 		if(guiAtlas.Length > 1 && guiAtlas[1]) numDist = Mathf.Abs(guiAtlas[1].transform.localPosition.x);
-		maxDigits = (children).Length;
+		maxDigits = children.Length;
 
 		numPos = new float[(int)maxDigits];
 	
