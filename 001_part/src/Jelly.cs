@@ -39,15 +39,14 @@ public class Jelly : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual UnityEngine.Vector3 FindOppositePlatform(UnityEngine.Vector3 inPos)
 	{
-		float num = default(float);
-		float num2 = 0f;
+		float maxDistance = 0f;
 		UnityEngine.Vector3 position = platforms[0].transform.position;
 		foreach (UnityEngine.Transform platformTransform in platforms)
 		{
-			num = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(platformTransform.transform.position.x, platformTransform.transform.position.z), new UnityEngine.Vector2(inPos.x, inPos.z));
-			if (!(num <= num2))
+			float distance = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(platformTransform.transform.position.x, platformTransform.transform.position.z), new UnityEngine.Vector2(inPos.x, inPos.z));
+			if (!(distance <= maxDistance))
 			{
-				num2 = num;
+				maxDistance = distance;
 				position = platformTransform.transform.position;
 			}
 		}
