@@ -20,7 +20,7 @@ public class GUIStar : MonoBehaviour
 	{
 		isDisplay = true;
 		
-		AudioPlayer.PlaySound(2);
+		AudioPlayer.PlaySound((int)soundIndex.GreatJob);
 		
 		starAnimation.transform.parent = resetTargetTransform;
 		starAnimation.transform.localPosition = Vector3.zero;

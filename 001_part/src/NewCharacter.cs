@@ -35,7 +35,7 @@ public class NewCharacter : MonoBehaviour
 				Menu();
 			}
 		}
-		AudioPlayer.PlaySound(1);
+		AudioPlayer.PlaySound((int)soundIndex.Button);
 	}
 
 
@@ -58,7 +58,7 @@ public class NewCharacter : MonoBehaviour
 	public virtual void Menu()
 	{
 		// Stored for the Main scene to read after loading.
-		PlayerPrefs.SetInt("Menu", 8);
+		PlayerPrefs.SetInt("Menu", (int)menuIndex.Local);
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
 	}
 }
