@@ -23,27 +23,27 @@ public class RabbitTexture : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		Transform gm = gameObject.transform.parent;
+		Transform parent = gameObject.transform.parent;
 
 		// These names must match the parent object names exactly; any other name keeps the
 		// inspector index values.
-		if (gm.name == "Gold") {
+		if (parent.name == "Gold") {
 			index = 0;
 			indexEar = index;
 		}
-		else if (gm.name == "Shield") {
+		else if (parent.name == "Shield") {
 			index = 1;
 			indexEar = index;
 		}
-		else if (gm.name == "Speed"){
+		else if (parent.name == "Speed"){
 			index = 2;
 			indexEar = index;
 		}
-		else if (gm.name == "Teleport") {
+		else if (parent.name == "Teleport") {
 			index = 3;
 			indexEar = index;
 		}
-		else if (gm.name == "Trap") {
+		else if (parent.name == "Trap") {
 		    float a, b;
 		    byte counter;
 		    
@@ -59,7 +59,7 @@ public class RabbitTexture : MonoBehaviour {
 		    }
 			index = a;
 			indexEar = b;
-		} else if (gm.name == "Ammo") {
+		} else if (parent.name == "Ammo") {
 			index = 4;
 			indexEar = index;
 		}
@@ -67,11 +67,11 @@ public class RabbitTexture : MonoBehaviour {
 		// The column offset is index divided by the column count, and the row offset is minus the
 		// floor of that over the column count; for index 4 with 3 columns this gives x +1.333 and
 		// y -0.333.
-		float firstTemp = index/uvAnimationTileX;
-		float firstTemp2 = -(Mathf.Floor(firstTemp)/uvAnimationTileX);
+		float xOffset = index/uvAnimationTileX;
+		float yOffset = -(Mathf.Floor(xOffset)/uvAnimationTileX);
 		
-		float firstTempEar = indexEar/uvAnimationTileX;
-		float firstTempEar2 = -(Mathf.Floor(firstTempEar)/uvAnimationTileX);
+		float earXOffset = indexEar/uvAnimationTileX;
+		float earYOffset = -(Mathf.Floor(earXOffset)/uvAnimationTileX);
 		
 		
 		foreach (MeshFilter rMesh in rabbitMeshs) {
@@ -84,12 +84,12 @@ public class RabbitTexture : MonoBehaviour {
 			// ear tile.
 			if (rMesh.gameObject.name == "rabbit_body") {
 				for (i=0;i<uvs.Length;i++){    // For Every point in the Array...
-					uvs[i] = new Vector2(uvs[i].x + firstTemp,uvs[i].y + firstTemp2);  //...Change Texture Position
+					uvs[i] = new Vector2(uvs[i].x + xOffset,uvs[i].y + yOffset);  //...Change Texture Position
 					
 				}
 			} else {
 				for (i=0;i<uvs.Length;i++){    // For Every point in the Array...
-					uvs[i] = new Vector2(uvs[i].x + firstTempEar,uvs[i].y + firstTempEar2);  //...Change Texture Position
+					uvs[i] = new Vector2(uvs[i].x + earXOffset,uvs[i].y + earYOffset);  //...Change Texture Position
 					
 				}
 			}
