@@ -14,9 +14,8 @@ public class GUIFaceDirection : MonoBehaviour
 	{
 		if(constrainDirection)
 		{
-			int curX = 90;
 			Vector3 curRot = transform.eulerAngles;
-			curRot.x = curX;
+			curRot.x = 90;
 			transform.eulerAngles = curRot;
 		}
 		else if(prevPos != transform.position) 
