@@ -71,9 +71,9 @@ public class GUIStar : MonoBehaviour
 	
 	public void ButtonInput(GUIButton otherComponent)
 	{
-		string n = otherComponent.gameObject.name;
+		string buttonName = otherComponent.gameObject.name;
 		
-		if (n == "Btn Star")
+		if (buttonName == "Btn Star")
 			StartCoroutine(HideStar());
 	}
 	
