@@ -31,14 +31,14 @@ public class MovingPlatform : MonoBehaviour
 		 /// </summary>
 		 public virtual IEnumerator  Load()
 		{
-			if ( (!(isLoaded)) )
+			if ( !isLoaded )
 			{
 				gameManager = (GameManager)UnityEngine.Object.FindObjectOfType( typeof( GameManager ) );
-				while ( (!(gameManager.isLoaded)) )
+				while ( !gameManager.isLoaded )
 				{
 					yield return null;
 				}
-				if ( (gameManager.globalGameType == gameType.Online) )
+				if ( gameManager.globalGameType == gameType.Online )
 				{
 					photonView = (PhotonView)gameObject.AddComponent( typeof( PhotonView ) );
 					// View IDs are 700 plus id, so each platform needs a distinct id and must not
@@ -53,10 +53,10 @@ public class MovingPlatform : MonoBehaviour
 		{
 			// Only an unparented player on an empty platform counts, and prevCollider stops the
 			// same collider retriggering until Dismount clears it.
-			if ( ( ( ( inCollider.gameObject.tag == "Player" && inCollider.gameObject.transform.parent == null ) && transform.childCount == 0 ) && prevCollider != inCollider ) )
+			if ( inCollider.gameObject.tag == "Player" && inCollider.gameObject.transform.parent == null && transform.childCount == 0 && prevCollider != inCollider )
 			{
 				prevCollider = inCollider;
-				StartCoroutine( SyncPlatform( (Player)(inCollider.gameObject.GetComponent( typeof( Player ) )) ) );
+				StartCoroutine( SyncPlatform( (Player)inCollider.gameObject.GetComponent( typeof( Player ) ) ) );
 			}
 		}
 	
@@ -66,7 +66,7 @@ public class MovingPlatform : MonoBehaviour
 			// The index into gameManager.playerScripts is sent instead of the Player, so every
 			// client must hold the same array order.
 			int playerIndex = System.Array.IndexOf<Player>( gameManager.playerScripts, inPlayer );
-			if ( (gameManager.globalGameType == gameType.Online) )
+			if ( gameManager.globalGameType == gameType.Online )
 			{
 				// Only the owner of the landing player sends the RPC, so the landing is broadcast
 				// once rather than once per client.
@@ -91,12 +91,12 @@ public class MovingPlatform : MonoBehaviour
 			isReady = false;
 			// Ends when the player is destroyed, dies, starts moving or is reparented away; any of
 			// these leads to a dismount.
-			while ( (playerScript && ( (playerScript.isAlive && !(playerScript.isMoving) ) && playerScript.transform.parent == transform )) )
+			while ( playerScript && playerScript.isAlive && !playerScript.isMoving && playerScript.transform.parent == transform )
 			{
 				playerScript.transform.localPosition = Vector3.MoveTowards( playerScript.transform.localPosition, Vector3.zero, Time.deltaTime * 15 );
 				// Ready fires once, when the player is centred, and the platform is disabled while
 				// carrying.
-				if ( !(isReady) && playerScript.transform.localPosition == Vector3.zero )
+				if ( !isReady && playerScript.transform.localPosition == Vector3.zero )
 				{
 					controller.SendMessage( "Ready", SendMessageOptions.DontRequireReceiver );
 					isReady = true;
@@ -104,7 +104,7 @@ public class MovingPlatform : MonoBehaviour
 				}
 				yield return null;
 			}
-			if ( (gameManager.globalGameType == gameType.Online) )
+			if ( gameManager.globalGameType == gameType.Online )
 			{
 				// Only the platform's owner broadcasts Dismount, so all clients release the player
 				// together.
@@ -130,7 +130,7 @@ public class MovingPlatform : MonoBehaviour
 			gameObject.layer = LayerMask.NameToLayer( "Platform" );
 			// When Ready never fired, a one second wait keeps the same collider from remounting at
 			// once.
-			if ( !(isReady) )
+			if ( !isReady )
 			{
 				yield return new WaitForSeconds( 1f );
 			}

@@ -23,14 +23,14 @@ public class Nest : MonoBehaviour
 	
 		 public virtual IEnumerator  Load()
 		{
-			if ( (!(isLoaded)) )
+			if ( !isLoaded )
 			{
 				gameManager = (GameManager)UnityEngine.Object.FindObjectOfType( typeof( GameManager ) );
-				while ( (!(gameManager.isLoaded)) )
+				while ( !gameManager.isLoaded )
 				{
 					yield return null;
 				}
-				if ( (gameManager.globalGameType == gameType.Online) )
+				if ( gameManager.globalGameType == gameType.Online )
 				{
 					photonView = (PhotonView)gameObject.AddComponent( typeof( PhotonView ) );
 					// Nest view IDs are 600 plus id; ids of 100 or more reach the moving platform
@@ -47,22 +47,22 @@ public class Nest : MonoBehaviour
 			{
 				// The first stay only records the player; the action is checked from the next
 				// physics step on.
-				if ( !(playerScript) )
+				if ( !playerScript )
 				{
-					playerScript = (Player)(inCollider.gameObject.GetComponent( typeof( Player ) ));
+					playerScript = (Player)inCollider.gameObject.GetComponent( typeof( Player ) );
 					sentPlayer = null;
 				}
-				else if ( !(playerScript.isMoving) )
+				else if ( !playerScript.isMoving )
 				{
 					playerScript.ShowAction( true );
 					// sentPlayer keeps a held action from calling the bird again until the player
 					// leaves and re-enters.
-					if ( ( !(movingPlatformScript.playerScript) && playerScript != sentPlayer && playerScript.isAction ) )
+					if ( !movingPlatformScript.playerScript && playerScript != sentPlayer && playerScript.isAction )
 					{
 						sentPlayer = playerScript;
 						if ( birdScript.isHovering )
 						{
-							if ( (gameManager.globalGameType == gameType.Online) )
+							if ( gameManager.globalGameType == gameType.Online )
 							{
 								if ( playerScript.photonView.isMine )
 								{
@@ -101,7 +101,7 @@ public class Nest : MonoBehaviour
 			if ( inCollider.gameObject.tag == "Player" )
 			{
 				playerScript = null;
-				Player tempPlayerScript = (Player)(inCollider.gameObject.GetComponent( typeof( Player ) ));
+				Player tempPlayerScript = (Player)inCollider.gameObject.GetComponent( typeof( Player ) );
 				tempPlayerScript.ShowAction( false );
 			}
 		}

@@ -24,7 +24,7 @@ public class SteamCanon : MonoBehaviour
 		{
 			// localEulerAngles.z lies in 0 to 360, so a tilt of -10 reads as 350 and is caught by
 			// the upper bound.
-			if ( ( transform.parent.localEulerAngles.z > firingRange && transform.parent.localEulerAngles.z < 360 - firingRange ) )
+			if ( transform.parent.localEulerAngles.z > firingRange && transform.parent.localEulerAngles.z < 360 - firingRange )
 			{
 				inCtrl.playerScript.rigidComponent.isKinematic = false;
 				inCtrl.playerScript.rigidComponent.velocity = transform.TransformVector( new Vector3( 0f, 30f, 0f ) );

@@ -14,7 +14,7 @@ public class Tunnel : MonoBehaviour
 	
 		 public virtual void  Awake()
 		{
-			actionPlatform = (ActionPlatform)(GetComponent( typeof( ActionPlatform ) ));
+			actionPlatform = (ActionPlatform)GetComponent( typeof( ActionPlatform ) );
 		}
 	
 		 /// <summary>
@@ -25,15 +25,15 @@ public class Tunnel : MonoBehaviour
 		{
 			if ( inCollider.gameObject.tag == "Player" )
 			{
-				if ( !(playerScript) )
+				if ( !playerScript )
 				{
-					playerScript = (Player)(inCollider.gameObject.GetComponent( typeof( Player ) ));
+					playerScript = (Player)inCollider.gameObject.GetComponent( typeof( Player ) );
 					sentPlayer = null;
 				}
-				else if ( ( !(playerScript.isMoving) && playerScript.transform.position == transform.position ) )
+				else if ( !playerScript.isMoving && playerScript.transform.position == transform.position )
 				{
 					playerScript.ShowAction( true );
-					if ( ( playerScript != sentPlayer && playerScript.isAction ) )
+					if ( playerScript != sentPlayer && playerScript.isAction )
 					{
 						sentPlayer = playerScript;
 						// Stopping by name has no effect on a coroutine started with an
@@ -50,7 +50,7 @@ public class Tunnel : MonoBehaviour
 			if ( inCollider.gameObject.tag == "Player" )
 			{
 				playerScript = null;
-				Player tempPlayerScript = (Player)(inCollider.gameObject.GetComponent( typeof( Player ) ));
+				Player tempPlayerScript = (Player)inCollider.gameObject.GetComponent( typeof( Player ) );
 				if ( tempPlayerScript ) tempPlayerScript.ShowAction( false );
 			}
 		}
@@ -74,7 +74,7 @@ public class Tunnel : MonoBehaviour
 			inPlayer.Vincible( false );
 			inPlayer.ShowDirArrows( false );
 			inPlayer.SetForwardDirection( target );
-			while ( ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 ) )
+			while ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 )
 			{
 				inPlayer.transform.position = Vector3.SmoothDamp( inPlayer.transform.position, target, ref velocity, 0.2f );
 				ToolsX.FaceForward( inPlayer.gameObject, target, 500 );
@@ -88,7 +88,7 @@ public class Tunnel : MonoBehaviour
 			inPlayer.playerMeshScript.ShowMesh( false );
 			inPlayer.Action( false );
 			target = new Vector3( 0, siblingTunnelScript.transform.position.y, 0f );
-			while ( (!(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5) )
+			while ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 )
 			{
 				// A shorter smooth time here makes the hidden leg faster than the visible ones.
 				inPlayer.transform.position = Vector3.SmoothDamp( inPlayer.transform.position, target, ref velocity, 0.1f );
@@ -98,7 +98,7 @@ public class Tunnel : MonoBehaviour
 			target = siblingTunnelScript.transform.position;
 			inPlayer.playerMeshScript.ShowMesh( true );
 			inPlayer.SetForwardDirection( target );
-			while ( ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 ) )
+			while ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 )
 			{
 				inPlayer.transform.position = Vector3.SmoothDamp( inPlayer.transform.position, target, ref velocity, 0.2f );
 				ToolsX.FaceForward( inPlayer.gameObject, target, 500 );
