@@ -20,7 +20,7 @@ public class GUIStar : MonoBehaviour
 	{
 		isDisplay = true;
 		
-		AudioPlayer.PlaySound(2);
+		AudioPlayer.PlaySound((int)soundIndex.GreatJob);
 		
 		starAnimation.transform.parent = resetTargetTransform;
 		starAnimation.transform.localPosition = Vector3.zero;
@@ -71,9 +71,9 @@ public class GUIStar : MonoBehaviour
 	
 	public void ButtonInput(GUIButton otherComponent)
 	{
-		string n = otherComponent.gameObject.name;
+		string buttonName = otherComponent.gameObject.name;
 		
-		if (n == "Btn Star")
+		if (buttonName == "Btn Star")
 			StartCoroutine(HideStar());
 	}
 	

@@ -1,7 +1,5 @@
 using System;
-using Boo.Lang;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// A bounce pad that throws a player standing on its exact centre to the platform farthest from
@@ -31,7 +29,7 @@ public class Jelly : UnityEngine.MonoBehaviour
 			animComponent.Play("Take 001");
 			Player player = (Player)other.gameObject.GetComponent(typeof(Player));
 			player.StartLaunch(FindOppositePlatform(player.lastPlatform));
-			CharAchievements.AddUniqueCounter(11, 7, base.gameObject.name, player);
+			CharAchievements.AddUniqueCounter((int)progressIndex.JumpAllJellies, 7, base.gameObject.name, player);
 		}
 	}
 
@@ -41,15 +39,14 @@ public class Jelly : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual UnityEngine.Vector3 FindOppositePlatform(UnityEngine.Vector3 inPos)
 	{
-		float num = default(float);
-		float num2 = 0f;
+		float maxDistance = 0f;
 		UnityEngine.Vector3 position = platforms[0].transform.position;
 		foreach (UnityEngine.Transform platformTransform in platforms)
 		{
-			num = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(platformTransform.transform.position.x, platformTransform.transform.position.z), new UnityEngine.Vector2(inPos.x, inPos.z));
-			if (!(num <= num2))
+			float distance = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(platformTransform.transform.position.x, platformTransform.transform.position.z), new UnityEngine.Vector2(inPos.x, inPos.z));
+			if (!(distance <= maxDistance))
 			{
-				num2 = num;
+				maxDistance = distance;
 				position = platformTransform.transform.position;
 			}
 		}

@@ -7,14 +7,14 @@ using System.Collections;
 [System.Serializable]
 public class Nest : MonoBehaviour
 	{
-		PhotonView photonView = default(PhotonView);
-		GameManager gameManager = default(GameManager);
-		public MovingPlatform movingPlatformScript = default(MovingPlatform);
-		public Bird birdScript = default(Bird);
-		Player playerScript = default(Player);
-		Player sentPlayer = default(Player);
-		bool isLoaded = default(bool);
-		public int id = (int)0;
+		PhotonView photonView;
+		GameManager gameManager;
+		public MovingPlatform movingPlatformScript;
+		public Bird birdScript;
+		Player playerScript;
+		Player sentPlayer;
+		bool isLoaded;
+		public int id;
 	
 		 public virtual void  Start()
 		{
@@ -23,19 +23,19 @@ public class Nest : MonoBehaviour
 	
 		 public virtual IEnumerator  Load()
 		{
-			if ( (!(isLoaded)) )
+			if ( !isLoaded )
 			{
 				gameManager = (GameManager)UnityEngine.Object.FindObjectOfType( typeof( GameManager ) );
-				while ( (!(gameManager.isLoaded)) )
+				while ( !gameManager.isLoaded )
 				{
 					yield return null;
 				}
-				if ( (gameManager.globalGameType == gameType.Online) )
+				if ( gameManager.globalGameType == gameType.Online )
 				{
 					photonView = (PhotonView)gameObject.AddComponent( typeof( PhotonView ) );
 					// Nest view IDs are 600 plus id; ids of 100 or more reach the moving platform
 					// range.
-					photonView.viewID = ((int)((600) + id));
+					photonView.viewID = 600 + id;
 				}
 				isLoaded = true;
 			}
@@ -47,22 +47,22 @@ public class Nest : MonoBehaviour
 			{
 				// The first stay only records the player; the action is checked from the next
 				// physics step on.
-				if ( !(playerScript) )
+				if ( !playerScript )
 				{
-					playerScript = (Player)(inCollider.gameObject.GetComponent( typeof( Player ) ));
+					playerScript = (Player)inCollider.gameObject.GetComponent( typeof( Player ) );
 					sentPlayer = null;
 				}
-				else if ( !(playerScript.isMoving) )
+				else if ( !playerScript.isMoving )
 				{
 					playerScript.ShowAction( true );
 					// sentPlayer keeps a held action from calling the bird again until the player
 					// leaves and re-enters.
-					if ( ( !(movingPlatformScript.playerScript) && playerScript != sentPlayer && playerScript.isAction ) )
+					if ( !movingPlatformScript.playerScript && playerScript != sentPlayer && playerScript.isAction )
 					{
 						sentPlayer = playerScript;
 						if ( birdScript.isHovering )
 						{
-							if ( (gameManager.globalGameType == gameType.Online) )
+							if ( gameManager.globalGameType == gameType.Online )
 							{
 								if ( playerScript.photonView.isMine )
 								{
@@ -86,8 +86,8 @@ public class Nest : MonoBehaviour
 			float buffer = 0.5f;
 			// The RPC is delayed so all clients swoop at the same moment: a send 0.2s ago waits
 			// 0.3s here.
-			float lag = ((float)((PhotonNetwork.time) - (info.timestamp)));
-			StartCoroutine( CallBird( ((float)((buffer) - lag)) ) );
+			float lag = (float)(PhotonNetwork.time - info.timestamp);
+			StartCoroutine( CallBird( buffer - lag ) );
 		}
 	
 		 public virtual IEnumerator  CallBird( object inTime ) //Called by on trigger stay
@@ -101,7 +101,7 @@ public class Nest : MonoBehaviour
 			if ( inCollider.gameObject.tag == "Player" )
 			{
 				playerScript = null;
-				Player tempPlayerScript = (Player)(inCollider.gameObject.GetComponent( typeof( Player ) ));
+				Player tempPlayerScript = (Player)inCollider.gameObject.GetComponent( typeof( Player ) );
 				tempPlayerScript.ShowAction( false );
 			}
 		}

@@ -7,14 +7,14 @@ using System.Collections;
 [System.Serializable]
 public class Tunnel : MonoBehaviour
 	{
-		public Tunnel siblingTunnelScript = default(Tunnel);
-		ActionPlatform actionPlatform = default(ActionPlatform);
-		Player sentPlayer = default(Player);
-		Player playerScript = default(Player);
+		public Tunnel siblingTunnelScript;
+		ActionPlatform actionPlatform;
+		Player sentPlayer;
+		Player playerScript;
 	
 		 public virtual void  Awake()
 		{
-			actionPlatform = (ActionPlatform)(GetComponent( typeof( ActionPlatform ) ));
+			actionPlatform = (ActionPlatform)GetComponent( typeof( ActionPlatform ) );
 		}
 	
 		 /// <summary>
@@ -25,15 +25,15 @@ public class Tunnel : MonoBehaviour
 		{
 			if ( inCollider.gameObject.tag == "Player" )
 			{
-				if ( !(playerScript) )
+				if ( !playerScript )
 				{
-					playerScript = (Player)(inCollider.gameObject.GetComponent( typeof( Player ) ));
+					playerScript = (Player)inCollider.gameObject.GetComponent( typeof( Player ) );
 					sentPlayer = null;
 				}
-				else if ( ( !(playerScript.isMoving) && playerScript.transform.position == transform.position ) )
+				else if ( !playerScript.isMoving && playerScript.transform.position == transform.position )
 				{
 					playerScript.ShowAction( true );
-					if ( ( playerScript != sentPlayer && playerScript.isAction ) )
+					if ( playerScript != sentPlayer && playerScript.isAction )
 					{
 						sentPlayer = playerScript;
 						// Stopping by name has no effect on a coroutine started with an
@@ -50,8 +50,8 @@ public class Tunnel : MonoBehaviour
 			if ( inCollider.gameObject.tag == "Player" )
 			{
 				playerScript = null;
-				Player tempPlayerScript = (Player)(inCollider.gameObject.GetComponent( typeof( Player ) ));
-				if ( (bool)tempPlayerScript ) tempPlayerScript.ShowAction( false );
+				Player tempPlayerScript = (Player)inCollider.gameObject.GetComponent( typeof( Player ) );
+				if ( tempPlayerScript ) tempPlayerScript.ShowAction( false );
 			}
 		}
 	
@@ -65,19 +65,19 @@ public class Tunnel : MonoBehaviour
 			// All three legs share one 5 second budget from this time, so a slow leg shortens the
 			// others.
 			float moveTime = Time.time;
-			Vector3 target = new Vector3( 0, transform.position.y, ((float)0) );
+			Vector3 target = new Vector3( 0, transform.position.y, 0f );
 			inPlayer.hasCtrl = false;
-			if ( (bool)inPlayer.playerCtrlScript ) inPlayer.playerCtrlScript.isCtrlEnabled = false;
+			if ( inPlayer.playerCtrlScript ) inPlayer.playerCtrlScript.isCtrlEnabled = false;
 			inPlayer.isMoving = true;
 			// Control and vulnerability are taken away for the trip and given back only at the
 			// end.
 			inPlayer.Vincible( false );
 			inPlayer.ShowDirArrows( false );
 			inPlayer.SetForwardDirection( target );
-			while ( ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 ) )
+			while ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 )
 			{
 				inPlayer.transform.position = Vector3.SmoothDamp( inPlayer.transform.position, target, ref velocity, 0.2f );
-				ToolsX.FaceForward( inPlayer.gameObject, target, ((int)500) );
+				ToolsX.FaceForward( inPlayer.gameObject, target, 500 );
 				yield return null;
 			}
 			inPlayer.transform.parent = null;
@@ -87,27 +87,27 @@ public class Tunnel : MonoBehaviour
 			// The mesh stays hidden only for the middle leg, which crosses between the tunnels.
 			inPlayer.playerMeshScript.ShowMesh( false );
 			inPlayer.Action( false );
-			target = new Vector3( 0, siblingTunnelScript.transform.position.y, ((float)0) );
-			while ( (!(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5) )
+			target = new Vector3( 0, siblingTunnelScript.transform.position.y, 0f );
+			while ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 )
 			{
 				// A shorter smooth time here makes the hidden leg faster than the visible ones.
 				inPlayer.transform.position = Vector3.SmoothDamp( inPlayer.transform.position, target, ref velocity, 0.1f );
-				ToolsX.FaceForward( inPlayer.gameObject, target, ((int)500) );
+				ToolsX.FaceForward( inPlayer.gameObject, target, 500 );
 				yield return null;
 			}
 			target = siblingTunnelScript.transform.position;
 			inPlayer.playerMeshScript.ShowMesh( true );
 			inPlayer.SetForwardDirection( target );
-			while ( ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 ) )
+			while ( !(Vector3.Distance( inPlayer.transform.position, target ) <= 0.2) && Time.time < moveTime + 5 )
 			{
 				inPlayer.transform.position = Vector3.SmoothDamp( inPlayer.transform.position, target, ref velocity, 0.2f );
-				ToolsX.FaceForward( inPlayer.gameObject, target, ((int)500) );
+				ToolsX.FaceForward( inPlayer.gameObject, target, 500 );
 				yield return null;
 			}
 			inPlayer.goatMarkerLookout.SetActive( true );
 			inPlayer.targetPlatform = target;
 			inPlayer.Vincible( true );
-			if ( (bool)inPlayer.playerCtrlScript ) inPlayer.playerCtrlScript.isCtrlEnabled = true;
+			if ( inPlayer.playerCtrlScript ) inPlayer.playerCtrlScript.isCtrlEnabled = true;
 			inPlayer.isMoving = false;
 			inPlayer.hasCtrl = true;
 		}
