@@ -165,7 +165,7 @@ public class Crane:MonoBehaviour
 		isPaused = false;
 		if (movingPlatformScript.playerScript) {
 			// Counts toward the achievement once per crane name, only while a player rides.
-			CharAchievements.AddUniqueCounter((int)progressIndex.RideAllCranes, 6, gameObject.name, movingPlatformScript.playerScript);
+			CharAchievements.AddUniqueCounter(12, 6, gameObject.name, movingPlatformScript.playerScript);
 		}
 	}	
 }

@@ -1184,18 +1184,18 @@ public class GameManager: MonoBehaviour {
                         playerScripts[sortedResults[i]].playerCameraScript.labelTotalWins.text = playerWins[sortedResults[i]].ToString();
                     }
                     if (playerScripts[sortedResults[i]].isHuman && !playerScripts[sortedResults[i]].isOverride) {
-                        if (playerScripts[sortedResults[i]].goalCount <= 1) CharAchievements.SetProgress((int)progressIndex.FlawlessVictory, playerScripts[sortedResults[i]]);
+                        if (playerScripts[sortedResults[i]].goalCount <= 1) CharAchievements.SetProgress(13, playerScripts[sortedResults[i]]);
                         isHumanWin = true;
                         lossTally = 0;
                         // Achievements
                         if (isBossStage && globalGameType == gameType.Local) {
 							if (globalStageSelect == GameData.stagesLength-1) {
 								if (PlayerDataX.difficultyLevel == difficultyIndex.Beginner) // Knight challenge
-									CharAchievements.SetLevelProgress((int)progressIndex.BeginnerWin, playerScripts[sortedResults[i]]);
+									CharAchievements.SetLevelProgress(24, playerScripts[sortedResults[i]]);
 								else if (PlayerDataX.difficultyLevel == difficultyIndex.Advanced) 
-									CharAchievements.SetLevelProgress((int)progressIndex.AdvancedWin, playerScripts[sortedResults[i]]);
+									CharAchievements.SetLevelProgress(25, playerScripts[sortedResults[i]]);
 								else if (PlayerDataX.difficultyLevel == difficultyIndex.God) 
-									CharAchievements.SetLevelProgress((int)progressIndex.GodWin, playerScripts[sortedResults[i]]);
+									CharAchievements.SetLevelProgress(26, playerScripts[sortedResults[i]]);
 							}
 							// Finishing the last stage's boss for the first time completes its
 							// character task. isNewChar then disables the menu and replay buttons
@@ -1523,8 +1523,8 @@ public class GameManager: MonoBehaviour {
 
 			// Is it boss time
 			var isBossUnlocked = false;
-			if (PlayerDataX.difficultyLevel == difficultyIndex.Beginner) isBossUnlocked = CharAchievements.CheckProgress((int)progressIndex.BeginnerWin);
-			else if (PlayerDataX.difficultyLevel == difficultyIndex.Advanced) isBossUnlocked = CharAchievements.CheckProgress((int)progressIndex.AdvancedWin);
+			if (PlayerDataX.difficultyLevel == difficultyIndex.Beginner) isBossUnlocked = CharAchievements.CheckProgress(24);
+			else if (PlayerDataX.difficultyLevel == difficultyIndex.Advanced) isBossUnlocked = CharAchievements.CheckProgress(25);
 			
 			// On God difficulty every stage has a boss. Otherwise a boss appears on stage 8 until
 			// its progress check passes, and on stages 2, 4, 6 and 7 until the next stage's task

@@ -29,7 +29,7 @@ public class Jelly : UnityEngine.MonoBehaviour
 			animComponent.Play("Take 001");
 			Player player = (Player)other.gameObject.GetComponent(typeof(Player));
 			player.StartLaunch(FindOppositePlatform(player.lastPlatform));
-			CharAchievements.AddUniqueCounter((int)progressIndex.JumpAllJellies, 7, base.gameObject.name, player);
+			CharAchievements.AddUniqueCounter(11, 7, base.gameObject.name, player);
 		}
 	}
 

@@ -202,7 +202,7 @@ public class Lantern : UnityEngine.MonoBehaviour
 		if (!isRide && (bool)movingPlatformScript.playerScript)
 		{
 			isRide = true;
-			CharAchievements.AddProgress((int)progressIndex.LanternRide5x, 5, movingPlatformScript.playerScript);
+			CharAchievements.AddProgress(3, 5, movingPlatformScript.playerScript);
 		}
 	}
 

@@ -412,7 +412,7 @@ public class Specials : MonoBehaviour
 				// Ammo is clamped to the range 1 to 3. At the cap, a pickup still triggers the
 				// achievement check and lowers npcReloadSpeed.
 				playerScript.ammo = Mathf.Clamp(playerScript.ammo, 1, 3);
-				if(playerScript.ammo >= 3) CharAchievements.SetProgress((int)progressIndex.MaxAmmo, playerScript);
+				if(playerScript.ammo >= 3) CharAchievements.SetProgress(9, playerScript);
 				// The reload speed drops by 0.5 on every ammo pickup, with no lower bound in this
 				// code.
 				playerScript.npcReloadSpeed = playerScript.npcReloadSpeed - 0.5f;

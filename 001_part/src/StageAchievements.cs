@@ -78,15 +78,15 @@ public class StageAchievements
   public static void Load()
   {
     // Every table is sized difficulty count by stage count, one row per difficulty.
-    counters = new int[difCount, GameData.stagesLength];
-    completedTasks = new bool[difCount, GameData.stagesLength];
-    uniqueCounters = new string[difCount, GameData.stagesLength];
-    prevCompletedTasks1 = new bool[difCount, GameData.stagesLength];
-    prevCompletedTasks2 = new bool[difCount, GameData.stagesLength];
-    values = new float[difCount, GameData.stagesLength];
-    descriptions = new string[difCount, GameData.stagesLength];
-    isNews = new bool[difCount, GameData.stagesLength];
-    totals = new int[difCount, GameData.stagesLength];
+    counters = (int[,])Array.CreateInstance(typeof(int), new int[]{difCount, GameData.stagesLength});
+    completedTasks = (bool[,])Array.CreateInstance(typeof(bool), new int[]{difCount, GameData.stagesLength});
+    uniqueCounters = (string[,])Array.CreateInstance(typeof(string), new int[]{difCount, GameData.stagesLength});
+    prevCompletedTasks1 = (bool[,])Array.CreateInstance(typeof(bool), new int[]{difCount, GameData.stagesLength});
+    prevCompletedTasks2 = (bool[,])Array.CreateInstance(typeof(bool), new int[]{difCount, GameData.stagesLength});
+    values = (float[,])Array.CreateInstance(typeof(float), new int[]{difCount, GameData.stagesLength});
+    descriptions = (string[,])Array.CreateInstance(typeof(string), new int[]{difCount, GameData.stagesLength});
+    isNews = (bool[,])Array.CreateInstance(typeof(bool), new int[]{difCount, GameData.stagesLength});
+    totals = (int[,])Array.CreateInstance(typeof(int), new int[]{difCount, GameData.stagesLength});
     totals = ToolsX.SetMultiArrayRow(totals, 0, beginnerTotals);
     totals = ToolsX.SetMultiArrayRow(totals, 1, advanceTotals);
     totals = ToolsX.SetMultiArrayRow(totals, 2, godTotals);
@@ -96,7 +96,7 @@ public class StageAchievements
         // Only the first stage of each difficulty starts completed.
         completedTasks[i, j] = j == 0;
       }
-      string[] blankCounters = new string[]{
+      string[] strs = new string[]{
         " ",
         " ",
         " ",
@@ -107,7 +107,7 @@ public class StageAchievements
         " ",
         " "
       };
-      uniqueCounters = ToolsX.SetMultiArrayRow(uniqueCounters, i, blankCounters);
+      uniqueCounters = ToolsX.SetMultiArrayRow(uniqueCounters, i, strs);
       // Marking stage 0 as previously completed matches its completed state, so it is never
       // flagged as new.
       prevCompletedTasks1[i, 0] = true;
