@@ -88,7 +88,7 @@ public class CameraOrbit : MonoBehaviour
 			cameraMode = (int)cameraModeIndex.Follow;
             // This chain from the player to targetCtrls[1] must be fully set up once the goal is
             // reached.
-            followTarget = playerScript.gameManagerScript.shootCtrlScript.targetCtrls[1].transform;
+            followTarget = playerScript.gameManagerScript.shootCtrlScript.targetCtrls[(int)targetCtrlsIndex.Pan].transform;
         }
 		else //finished, between controlled
 		{

@@ -40,7 +40,7 @@ public class CreditsMenu : MonoBehaviour
 	
 	public virtual void  OnClick (Button inButton)
 	{
-		AudioPlayer.PlaySound(7);
+		AudioPlayer.PlaySound((int)soundIndex.Press);
 		string buttonName = inButton.gameObject.name;
 		// "Btn Exit" only plays the click sound.
 		if (buttonName == "Btn Exit")

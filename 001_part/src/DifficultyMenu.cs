@@ -45,7 +45,7 @@ public class DifficultyMenu : MonoBehaviour
 
 	public virtual void OnClick (Button inButton)
 	{
-		AudioPlayer.PlaySound (7);
+		AudioPlayer.PlaySound ((int)soundIndex.Press);
 		string objectName = inButton.gameObject.name;
 
 		// Exit does nothing here and does not close the menu.

@@ -476,7 +476,7 @@ public class GUICarousel : MonoBehaviour
                 if (Time.time > audioTime + 0.1f)
                 {
                     audioTime = Time.time;
-                    AudioPlayer.PlaySound(14);
+                    AudioPlayer.PlaySound((int)soundIndex.Carousel);
                 }
             }
         }
@@ -502,7 +502,7 @@ public class GUICarousel : MonoBehaviour
                 if (Time.time > audioTime + 0.1f)
                 {
                     audioTime = Time.time;
-                    AudioPlayer.PlaySound(14);
+                    AudioPlayer.PlaySound((int)soundIndex.Carousel);
                 }
             }
             yield return null;

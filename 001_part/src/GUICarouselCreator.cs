@@ -299,7 +299,7 @@ public class GUICarouselCreator : MonoBehaviour
                 if (!((Time.time <= audioTime + 0.1f)))
                 {
                     audioTime = Time.time;
-                    AudioPlayer.PlaySound(14);
+                    AudioPlayer.PlaySound((int)soundIndex.Carousel);
                 }
             }
         }
@@ -332,7 +332,7 @@ public class GUICarouselCreator : MonoBehaviour
                 if (!((Time.time <= audioTime + 0.1f)))
                 {
                     audioTime = Time.time;
-                    AudioPlayer.PlaySound(14);
+                    AudioPlayer.PlaySound((int)soundIndex.Carousel);
                 }
             }
 
@@ -340,7 +340,7 @@ public class GUICarouselCreator : MonoBehaviour
         }
 
         isFinished = true;
-        AudioPlayer.PlaySound(16);
+        AudioPlayer.PlaySound((int)soundIndex.Won);
         // The prize slot is moved under animTargetTransform, so the wheel rising away below leaves
         // it behind.
         carouselPrefabParents[other].parent = animTargetTransform;
@@ -373,7 +373,7 @@ public class GUICarouselCreator : MonoBehaviour
     {
         if (isFinished)
         {
-            AudioPlayer.PlaySound(4);
+            AudioPlayer.PlaySound((int)soundIndex.Accept);
             if (((otherComponent.gameObject.layer == guiButtonLayer)))
             {
                 if (((selectType == "weapon")))

@@ -149,7 +149,7 @@ public class GUIListManager : MonoBehaviour
 			// A pending character unlock is shown first, for up to 5 seconds or until a press, and
 			// then the NewCharacter scene is loaded.
 			awardPanel.titleLabel.text = awardPanel.descLabel.text = LanguageX.GetText("StageName"+gameManagerScript.globalStageSelect).ToUpper()+"\n"+LanguageX.GetText("Text Char Unlock");
-			AudioPlayer.PlaySound(16);
+			AudioPlayer.PlaySound((int)soundIndex.Won);
 
 			var startTime = Time.time;
 			var ap = false;
@@ -187,7 +187,7 @@ public class GUIListManager : MonoBehaviour
 				
 				// The tick sound plays at most once every 0.1 seconds, not every frame.
 				if(Time.time > startTime2+.1f) {
-					AudioPlayer.PlaySound(3);
+					AudioPlayer.PlaySound((int)soundIndex.Score);
 					startTime2 = Time.time;
 				}
 				
@@ -201,7 +201,7 @@ public class GUIListManager : MonoBehaviour
 				awardPanel.gameObject.SetActive(true);
 				awardPanel.titleLabel.text = awardPanel.descLabel.text = LanguageX.GetText("StageName"+a).ToUpper()+"\n"+LanguageX.GetText("Text Stage Unlocked");
 				rows[a].descLabel.text = LanguageX.GetText("Text Complete");
-				AudioPlayer.PlaySound(16);
+				AudioPlayer.PlaySound((int)soundIndex.Won);
 				unlockedStage = a;
 				
 				var startTime3 = Time.time;

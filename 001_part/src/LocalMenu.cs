@@ -54,7 +54,7 @@ public class LocalMenu : MonoBehaviour
 
 	public virtual void OnClick (Button inButton)
 	{
-		AudioPlayer.PlaySound (7);
+		AudioPlayer.PlaySound ((int)soundIndex.Press);
 		string objectName = inButton.gameObject.name;
 
 		if (objectName == "Btn Exit") {

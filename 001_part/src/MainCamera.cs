@@ -119,7 +119,7 @@ public class MainCamera : MonoBehaviour
 		{
 			AudioPlayer.UpdateMusicSettings(inToggle.isOn);
 			// Replays music track 9 so the new music setting takes effect at once.
-			AudioPlayer.PlayMusic(9, true, AudioPlayer.defaultVolume);
+			AudioPlayer.PlayMusic((int)musicIndex.Main, true, AudioPlayer.defaultVolume);
 		}
 		else if (toggleName == "Toggle Tutorial")
 		{

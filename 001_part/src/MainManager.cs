@@ -113,9 +113,9 @@ public class MainManager : MonoBehaviour
 
     public IEnumerator PlayIntroMusic()
     {
-        AudioPlayer.PlaySound(12);
+        AudioPlayer.PlaySound((int)soundIndex.GoatPunks);
         yield return new WaitForSeconds(1);
-        AudioPlayer.PlayMusic(9, true, AudioPlayer.defaultVolume);
+        AudioPlayer.PlayMusic((int)musicIndex.Main, true, AudioPlayer.defaultVolume);
     }
 
     public void MenuBack()
@@ -170,8 +170,8 @@ public class MainManager : MonoBehaviour
     {
         if (isInputEnabled)
         {
-            // Menus 8 and 9 get no Bottom-button press from here.
-            if (currentMenu != 8 && currentMenu != 9)
+            // The Local and OnlineCharacter menus get no Bottom-button press from here.
+            if (currentMenu != (int)menuIndex.Local && currentMenu != (int)menuIndex.OnlineCharacter)
             {
                 if (GamepadX.GetAllButtonUp(buttonIndex.Bottom) && eventSystem.currentSelectedGameObject)
                 {
@@ -188,8 +188,8 @@ public class MainManager : MonoBehaviour
                 }
             }
 
-            // Menu 0 has no back step through Start.
-            if (currentMenu != 0)
+            // The Main menu has no back step through Start.
+            if (currentMenu != (int)menuIndex.Main)
             {
                 if (GamepadX.GetAllButtonUp(buttonIndex.Start) && !GamepadMapping.isDetecting && !isBack)
                 {

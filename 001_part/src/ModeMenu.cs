@@ -37,7 +37,7 @@ public class ModeMenu : MonoBehaviour
 
     public void OnClick (Button inButton)
     {
-        AudioPlayer.PlaySound(7);
+        AudioPlayer.PlaySound((int)soundIndex.Press);
 
         string thisObject = inButton.gameObject.name;
         // "Btn Exit" plays the sound and does nothing else here.

@@ -190,7 +190,7 @@ public class PlayerCamera : MonoBehaviour
         else
             ToolsX.ToggleAllObjects(tutorials, false);
         // The fifth tutorial icon is always hidden after any step change.
-        imgTutorials[4].gameObject.SetActive(false);
+        imgTutorials[(int)imgTutorialIndex.Action].gameObject.SetActive(false);
 
         // update tutorial according to tutorial and action
         if (gameManagerScript.globalGameType != gameType.PracticeShoot)
@@ -200,42 +200,42 @@ public class PlayerCamera : MonoBehaviour
                 // Each prompt pulses until its isUsedTutorials flag is set, then is rewound to its
                 // first frame and stopped.
                 case 0:
-                    if (!isUsedTutorials[2])
-                        animTutorials[2].Play("ButtonAlert");
+                    if (!isUsedTutorials[(int)imgTutorialIndex.Dismount])
+                        animTutorials[(int)imgTutorialIndex.Dismount].Play("ButtonAlert");
                     else
                     {
-                        animTutorials[2].Rewind();
-                        animTutorials[2].Stop();
+                        animTutorials[(int)imgTutorialIndex.Dismount].Rewind();
+                        animTutorials[(int)imgTutorialIndex.Dismount].Stop();
                     }
-                    if (!isUsedTutorials[1])
-                        animTutorials[1].Play("ButtonAlert");
+                    if (!isUsedTutorials[(int)imgTutorialIndex.Shoot])
+                        animTutorials[(int)imgTutorialIndex.Shoot].Play("ButtonAlert");
                     else
                     {
-                        animTutorials[1].Rewind();
-                        animTutorials[1].Stop();
+                        animTutorials[(int)imgTutorialIndex.Shoot].Rewind();
+                        animTutorials[(int)imgTutorialIndex.Shoot].Stop();
                     }
                     break;
                 case 1:
-                    if (!isUsedTutorials[0])
-                        animTutorials[0].Play("ButtonAlert");
+                    if (!isUsedTutorials[(int)imgTutorialIndex.Attack])
+                        animTutorials[(int)imgTutorialIndex.Attack].Play("ButtonAlert");
                     else
                     {
-                        animTutorials[0].Rewind();
-                        animTutorials[0].Stop();
+                        animTutorials[(int)imgTutorialIndex.Attack].Rewind();
+                        animTutorials[(int)imgTutorialIndex.Attack].Stop();
                     }
-                    if (!isUsedTutorials[5])
-                        animTutorials[5].Play("ButtonAlert");
+                    if (!isUsedTutorials[(int)imgTutorialIndex.Skill])
+                        animTutorials[(int)imgTutorialIndex.Skill].Play("ButtonAlert");
                     else
                     {
-                        animTutorials[5].Rewind();
-                        animTutorials[5].Stop();
+                        animTutorials[(int)imgTutorialIndex.Skill].Rewind();
+                        animTutorials[(int)imgTutorialIndex.Skill].Stop();
                     }
-                    if (!isUsedTutorials[3])
-                        animTutorials[3].Play("ButtonAlert");
+                    if (!isUsedTutorials[(int)imgTutorialIndex.Shield])
+                        animTutorials[(int)imgTutorialIndex.Shield].Play("ButtonAlert");
                     else
                     {
-                        animTutorials[3].Rewind();
-                        animTutorials[3].Stop();
+                        animTutorials[(int)imgTutorialIndex.Shield].Rewind();
+                        animTutorials[(int)imgTutorialIndex.Shield].Stop();
                     }
                     break;
             }

@@ -181,14 +181,14 @@ public class PlayerSkill : MonoBehaviour
 			currentNum++;
 
 			//Tutorials-------------------------------------
-			if(playerScript.playerCameraScript)playerScript.playerCameraScript.isUsedTutorials[5] = true;
+			if(playerScript.playerCameraScript)playerScript.playerCameraScript.isUsedTutorials[(int)imgTutorialIndex.Skill] = true;
 			
 			//終わったら次を生成できないように
 			if(currentNum >= total && playerScript.playerCameraScript){
-				playerScript.playerCameraScript.imgTutorials[5].gameObject.SetActive(false);
+				playerScript.playerCameraScript.imgTutorials[(int)imgTutorialIndex.Skill].gameObject.SetActive(false);
 				RazerX.ActiveControlColor(playerScript.playerCameraScript.screenNum, 5, false);
-				playerScript.playerCameraScript.animTutorials[5].Rewind();
-				playerScript.playerCameraScript.animTutorials[5].Stop();
+				playerScript.playerCameraScript.animTutorials[(int)imgTutorialIndex.Skill].Rewind();
+				playerScript.playerCameraScript.animTutorials[(int)imgTutorialIndex.Skill].Stop();
 			} 
 
 			//Skillのカウントを更新
@@ -234,7 +234,7 @@ public class PlayerSkill : MonoBehaviour
 	public IEnumerator Charge(){
 		//Skillのtutorialを初期化
 		if(playerScript.playerCameraScript) {
-			playerScript.playerCameraScript.imgTutorials[5].gameObject.SetActive(false);
+			playerScript.playerCameraScript.imgTutorials[(int)imgTutorialIndex.Skill].gameObject.SetActive(false);
 			RazerX.ActiveControlColor(playerScript.playerCameraScript.screenNum, 5, false);
 		}
 		chargeNum = 0;
@@ -262,15 +262,15 @@ public class PlayerSkill : MonoBehaviour
 		
 		//Skillのtutorialを起動
 		if(playerScript.playerCameraScript && playerScript.isHuman){
-			playerScript.playerCameraScript.imgTutorials[5].gameObject.SetActive(true);
+			playerScript.playerCameraScript.imgTutorials[(int)imgTutorialIndex.Skill].gameObject.SetActive(true);
 			RazerX.ActiveControlColor(playerScript.playerCameraScript.screenNum, 5, true);
 
 			// The alert animation plays only until the player has used the skill once; afterwards
 			// the prompt is shown static.
-			if(!playerScript.playerCameraScript.isUsedTutorials[5]) playerScript.playerCameraScript.animTutorials[5].Play("ButtonAlert");
+			if(!playerScript.playerCameraScript.isUsedTutorials[(int)imgTutorialIndex.Skill]) playerScript.playerCameraScript.animTutorials[(int)imgTutorialIndex.Skill].Play("ButtonAlert");
 			else{
-				playerScript.playerCameraScript.animTutorials[5].Rewind();
-				playerScript.playerCameraScript.animTutorials[5].Stop();
+				playerScript.playerCameraScript.animTutorials[(int)imgTutorialIndex.Skill].Rewind();
+				playerScript.playerCameraScript.animTutorials[(int)imgTutorialIndex.Skill].Stop();
 			}
 		} 
 	}

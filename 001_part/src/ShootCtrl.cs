@@ -87,7 +87,7 @@ public class ShootCtrl : MonoBehaviour
 
 	public virtual void CleanAmmo()
 	{
-		targetCtrls[0].SetActive(false);
+		targetCtrls[(int)targetCtrlsIndex.Rotate].SetActive(false);
 		for (int i = 0; i < gameManagerScript.playerCameraScripts.Length; i++)
 		{
 			PlayerCamera playerCamera = gameManagerScript.playerCameraScripts[i];
@@ -139,24 +139,24 @@ public class ShootCtrl : MonoBehaviour
 		{
 			if (goatOnTop.isHuman && (bool)goatOnTop.playerCameraScript)
 			{
-				targetCtrls[0].SetActive(true);
-				targetCtrls[0].transform.rotation = Quaternion.LookRotation(transform.position - goatOnTop.playerCameraScript.playerCameraComponent.transform.position);
+				targetCtrls[(int)targetCtrlsIndex.Rotate].SetActive(true);
+				targetCtrls[(int)targetCtrlsIndex.Rotate].transform.rotation = Quaternion.LookRotation(transform.position - goatOnTop.playerCameraScript.playerCameraComponent.transform.position);
 				// Only the yaw toward the rider's camera is kept, so the aim marker stays level.
-				Vector3 eulerAngles = targetCtrls[0].transform.eulerAngles;
+				Vector3 eulerAngles = targetCtrls[(int)targetCtrlsIndex.Rotate].transform.eulerAngles;
 				eulerAngles.x = 0;
-				targetCtrls[0].transform.eulerAngles = eulerAngles;
-				Vector3 eulerAngles2 = targetCtrls[0].transform.eulerAngles;
+				targetCtrls[(int)targetCtrlsIndex.Rotate].transform.eulerAngles = eulerAngles;
+				Vector3 eulerAngles2 = targetCtrls[(int)targetCtrlsIndex.Rotate].transform.eulerAngles;
 				eulerAngles2.z = 0;
-				targetCtrls[0].transform.eulerAngles = eulerAngles2;
+				targetCtrls[(int)targetCtrlsIndex.Rotate].transform.eulerAngles = eulerAngles2;
 				float upperLimit = goatOnTop.playerCameraScript.cameraOrbit.upperLimit;
-				Vector3 position = targetCtrls[1].transform.position;
+				Vector3 position = targetCtrls[(int)targetCtrlsIndex.Pan].transform.position;
 				position.y = upperLimit;
-				targetCtrls[1].transform.position = position;
+				targetCtrls[(int)targetCtrlsIndex.Pan].transform.position = position;
 				// The marker takes the rider camera's layer so it can be limited to that camera.
-				targetCtrls[3].layer = goatOnTop.playerCameraScript.playerCameraComponent.gameObject.layer;
+				targetCtrls[(int)targetCtrlsIndex.Point].layer = goatOnTop.playerCameraScript.playerCameraComponent.gameObject.layer;
 				if (gameManagerScript.globalGameType == gameType.Online)
 				{
-					targetCtrls[3].SetActive(!goatOnTop.isOverride);
+					targetCtrls[(int)targetCtrlsIndex.Point].SetActive(!goatOnTop.isOverride);
 				}
 			}
 			// Only the first goatOnTop.ammo existing bullets get a visible turret; the rest stay

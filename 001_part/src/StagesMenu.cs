@@ -136,7 +136,7 @@ public class StagesMenu : MonoBehaviour
 
 	public virtual void OnClick(Button inButton)
 	{
-		AudioPlayer.PlaySound(7);
+		AudioPlayer.PlaySound((int)soundIndex.Press);
 		string buttonName = inButton.gameObject.name;
 		if (buttonName == "Btn Game")
 		{

@@ -49,7 +49,7 @@ public class TutorialMenu : MonoBehaviour
 
 	public virtual void OnClick(Button inButton)
 	{
-		AudioPlayer.PlaySound(7);
+		AudioPlayer.PlaySound((int)soundIndex.Press);
 		
 		string name = inButton.gameObject.name;
 		// Exit clicks only play the sound; no close animation or scene change follows.
