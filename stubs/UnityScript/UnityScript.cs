@@ -1,4 +1,4 @@
-// Stand-in for the UnityScript/Boo runtime helpers that the decompiled scripts call: string concatenation and
+// Stand-in for the UnityScript/Boo runtime helpers that the scripts call: string concatenation and
 // loose equality (Boo.Lang.Runtime.RuntimeServices), and the growable script Array (UnityScript.Lang).
 using System;
 using System.Collections;
@@ -8,8 +8,6 @@ namespace Boo.Lang.Runtime
 	public static class RuntimeServices
 	{
 		public static string op_Addition(string lhs, string rhs) { return lhs + rhs; }
-		public static string op_Addition(string lhs, object rhs) { return lhs + rhs; }
-		public static string op_Addition(object lhs, string rhs) { return lhs + rhs; }
 
 		// Numbers of different types compare by value, as the script language does.
 		public static bool EqualityOperator(object lhs, object rhs)
@@ -38,10 +36,5 @@ namespace UnityScript.Lang
 			for (int i = 0; i < Count; i++) a.SetValue(List[i], i);
 			return a;
 		}
-	}
-
-	public static class Extensions
-	{
-		public static int get_length(System.Array a) { return a.Length; }
 	}
 }
