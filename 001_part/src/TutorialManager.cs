@@ -320,7 +320,7 @@ public class TutorialManager : MonoBehaviour
 		}
 		if (playTutorial >= 0)
 		{
-			// A replay goes back to the main menu, opening menu 17.
+			// A replay goes back to the main menu, opening the Tutorial menu.
 			PlayerPrefs.SetInt("Menu", (int)menuIndex.Tutorial);
 			SceneManager.LoadScene("Main");
 			yield break;
