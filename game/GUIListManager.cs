@@ -152,9 +152,9 @@ public class GUIListManager : MonoBehaviour
 			AudioPlayer.PlaySound((int)soundIndex.Won);
 
 			var startTime = Time.time;
-			var ap = false;
-			while(Time.time < (startTime+5) && !ap) {
-				ap = UserInput();
+			var isPressed = false;
+			while(Time.time < (startTime+5) && !isPressed) {
+				isPressed = UserInput();
 				yield return null;
 			}
 			awardPanel.gameObject.SetActive(false);
@@ -170,17 +170,17 @@ public class GUIListManager : MonoBehaviour
 		float maxNum = counters.Length;
 
 		for(var a = 1; a < counters.Length; a++) {
-			float val = 0;
+			float barValue = 0;
 			float scrollBarVal = 0;
-			var ap2 = false;
+			var isSkipped = false;
 			// Fill the bar until it reaches counter/total, clamped to 0..1, and the scrollbar is
 			// within 0.001 of its target. A press ends the fill early.
-			while((val < (Mathf.Clamp(counters[a], 0, totals[a]) / totals[a] ) || scrollBarCtrl.value < (scrollBarVal - 0.001f)) && !ap2) {
-				val += 0.01f;
-				// The +0.03 lets val pass the target. A full bar reaches 1.03, so the val >= 1
+			while((barValue < (Mathf.Clamp(counters[a], 0, totals[a]) / totals[a] ) || scrollBarCtrl.value < (scrollBarVal - 0.001f)) && !isSkipped) {
+				barValue += 0.01f;
+				// The +0.03 lets barValue pass the target. A full bar reaches 1.03, so the barValue >= 1
 				// check below can succeed; a half-done one stops at 0.53.
-				val = Mathf.Clamp(val, 0, ( Mathf.Clamp(counters[a], 0, totals[a]) / totals[a] )) + .03f;
-				rows[a].progressBar.value = val;
+				barValue = Mathf.Clamp(barValue, 0, ( Mathf.Clamp(counters[a], 0, totals[a]) / totals[a] )) + .03f;
+				rows[a].progressBar.value = barValue;
 				// This scrolls to row a. With 10 stages, row 4 targets 0.5.
 				scrollBarVal = ( (a+1) / (float)maxNum );
 				scrollBarCtrl.value = Mathf.Lerp(scrollBarCtrl.value, scrollBarVal, Time.deltaTime * 8);
@@ -191,13 +191,13 @@ public class GUIListManager : MonoBehaviour
 					startTime2 = Time.time;
 				}
 				
-				ap2 = UserInput();
+				isSkipped = UserInput();
 				yield return null;
 			}
 
 			// Announce a stage only if it was not complete before and its bar filled this time.
 			// The announcement stays up to 8 seconds or until a press.
-			if(a > 0 && !prevCompletedTasks[a] && val >= 1) {
+			if(a > 0 && !prevCompletedTasks[a] && barValue >= 1) {
 				awardPanel.gameObject.SetActive(true);
 				awardPanel.titleLabel.text = awardPanel.descLabel.text = LanguageX.GetText("StageName"+a).ToUpper()+"\n"+LanguageX.GetText("Text Stage Unlocked");
 				rows[a].descLabel.text = LanguageX.GetText("Text Complete");
@@ -205,22 +205,22 @@ public class GUIListManager : MonoBehaviour
 				unlockedStage = a;
 				
 				var startTime3 = Time.time;
-				var ap3 = false;
-				while(Time.time < (startTime3+8) && !ap3) {
-					ap3 = UserInput();
+				var isPressed = false;
+				while(Time.time < (startTime3+8) && !isPressed) {
+					isPressed = UserInput();
 					yield return null;
 				}
 				awardPanel.gameObject.SetActive(false);
-			} else if(a > 0 && prevCompletedTasks[a] == false && val > .65f) {
+			} else if(a > 0 && prevCompletedTasks[a] == false && barValue > .65f) {
 				SteamX.ShowProgress("StageStats"+(a+1), counters[a], totals[a]);
 				noticePanel.titleLabel.text = LanguageX.GetText("StageName"+a)+"\n"+( totals[a] - counters[a] ).ToString()+" "+LanguageX.GetText("Text To Go");
 				noticePanel.descLabel.text = LanguageX.GetText("Text Stage Challenge "+a).Replace("<N>",totals[a].ToString());
 				noticePanel.gameObject.SetActive(true);
 
 				var startTime4 = Time.time;
-				var ap4 = false;
-				while(Time.time < (startTime4+5) && !ap4) {
-					ap4 = UserInput();
+				var isPressed = false;
+				while(Time.time < (startTime4+5) && !isPressed) {
+					isPressed = UserInput();
 					yield return null;
 				}
 				noticePanel.gameObject.SetActive(false);
@@ -233,9 +233,9 @@ public class GUIListManager : MonoBehaviour
 		}
 
 		// Wait for a final press before returning, so that Close runs only then.
-		var ap6 = false;
-		while(!ap6) {
-			ap6 = UserInput();
+		var isFinished = false;
+		while(!isFinished) {
+			isFinished = UserInput();
 			yield return null;
 		}
 	}

@@ -123,15 +123,9 @@ public class StagesMenu : MonoBehaviour
 	public virtual System.Collections.IEnumerator Close()
 	{
 		isClosed = true;
-		Vector3 vector;
-		vector = Vector3.zero;
-		locatorTarget = vector;
+		locatorTarget = Vector3.zero;
 		animComponent.Play("HideSideMenu");
-		AnimationState animationState;
-		animationState = animComponent["HideSideMenu"];
-		object waitTime;
-		waitTime = new WaitForSeconds(animationState.length);
-		yield return waitTime;
+		yield return new WaitForSeconds(animComponent["HideSideMenu"].length);
 	}
 
 	public virtual void OnClick(Button inButton)
@@ -182,15 +176,12 @@ public class StagesMenu : MonoBehaviour
 	{
 		mainManager.isInputEnabled = false;
 		StageAchievements.SavePrevious(1);
-		MenuCamera menuCamera;
-		menuCamera = (MenuCamera)MonoBehaviour.FindObjectOfType(typeof(MenuCamera));
+		MenuCamera menuCamera = (MenuCamera)MonoBehaviour.FindObjectOfType(typeof(MenuCamera));
 		// Parenting the camera target to the chosen marker makes the menu camera move there during
 		// the one-second wait before the game starts.
 		menuCamera.cameraTarget.transform.parent = stagePos[select].transform;
 		menuCamera.targetRotation = Quaternion.Euler(new Vector3(-15f, 0f, 0f));
-		object waitTime;
-		waitTime = new WaitForSeconds(1f);
-		yield return waitTime;
+		yield return new WaitForSeconds(1f);
 		// The stage index is stored only after the camera wait, just before StartGame runs.
 		mainManager.globalStageSelect = select;
 		StartCoroutine(mainManager.StartGame());
@@ -210,11 +201,7 @@ public class StagesMenu : MonoBehaviour
 
 	public virtual void LocatorUpdate()
 	{
-		Vector3 vector;
-		Vector3 position;
-		vector = locatorPin.transform.position;
-		position = Vector3.Lerp(vector, locatorTarget, Time.deltaTime * selectSpeed);
-		locatorPin.transform.position = position;
+		locatorPin.transform.position = Vector3.Lerp(locatorPin.transform.position, locatorTarget, Time.deltaTime * selectSpeed);
 	}
 
 	public virtual void HighlightUpdate()
@@ -255,10 +242,7 @@ public class StagesMenu : MonoBehaviour
 	{
 		for (int i = 0; i < GamepadX.maxControllers; i++)
 		{
-			Vector2 allDirection;
-			allDirection = GamepadX.GetAllDirection(i);
-			float x;
-			x = allDirection.x;
+			float x = GamepadX.GetAllDirection(i).x;
 			// Only one step is allowed per 0.2 s window. inputTime is shared by all controllers,
 			// so two pads cannot double-step within that window. Once Next has confirmed a stage,
 			// input is off and the stage stays.
@@ -284,16 +268,12 @@ public class StagesMenu : MonoBehaviour
 		// Wraps the index in both directions. With 5 stages, stepping right from 4 gives 0 and
 		// stepping left from 0 gives 4.
 		select = (int)Mathf.Repeat(select, stageLength);
-		Vector3 position;
-		position = stagePos[select].transform.position;
-		locatorTarget = position;
+		locatorTarget = stagePos[select].transform.position;
 		// The modulo lets the map hold more stage markers than GameData.stagesLength while reusing
 		// name and description keys. With stagesLength 4, marker 5 shows the text of stage 1, but
 		// its number still reads "6. ".
 		stageDesc.text = select + 1 + ". " + LanguageX.GetText("StageName" + select % GameData.stagesLength) + "\n" + LanguageX.GetText("StageDesc" + select % GameData.stagesLength);
-		float num;
-		num = StageAchievements.values[(int)PlayerDataX.difficultyLevel, select];
-		achievementBar.value = num;
+		achievementBar.value = StageAchievements.values[(int)PlayerDataX.difficultyLevel, select];
 		bool completedTask;
 		completedTask = StageAchievements.completedTasks[(int)PlayerDataX.difficultyLevel, select];
 		missionDesc.gameObject.SetActive(!completedTask);
@@ -318,8 +298,7 @@ public class StagesMenu : MonoBehaviour
 	public virtual System.Collections.IEnumerator RandomSelect(int inSelect)
 	{
 		int i;
-		bool isNext;
-		isNext = false;
+		bool isNext = false;
 		if (inSelect < 0)
 		{
 			isNext = true;
@@ -331,16 +310,13 @@ public class StagesMenu : MonoBehaviour
 		i = 0;
 		// Makes the locator pin and the highlights follow the fast spin.
 		selectSpeed = 30f;
-		float delay;
-		delay = 0.01f;
+		float delay = 0.01f;
 		while (true)
 		{
 			i++;
 			StartCoroutine(NextSelect(1));
 			delay += 0.01f;
-			object waitTime;
-			waitTime = new WaitForSeconds(delay);
-			yield return waitTime;
+			yield return new WaitForSeconds(delay);
 			// The list always spins at least 20 steps and then keeps going until it rests on a
 			// completed stage. The wait grows by 0.01 s per step (0.02, 0.03, ...), so the first
 			// 20 steps take about 2.3 s and the spin visibly slows.
